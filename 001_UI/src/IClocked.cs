@@ -1,0 +1,7 @@
+/// <summary>
+/// Members implement a per-tick update.
+/// </summary>
+public interface IClocked
+{
+    void UpdateTick();
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace Misc.LerpMethods
+{
+    public class LinearLerp : ILerpMethod { }
+}

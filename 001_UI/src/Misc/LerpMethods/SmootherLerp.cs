@@ -1,0 +1,7 @@
+namespace Misc.LerpMethods
+{
+    public class SmootherLerp : ILerpMethod
+    {
+        
+    }
+}

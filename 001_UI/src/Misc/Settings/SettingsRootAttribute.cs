@@ -1,0 +1,10 @@
+using System;
+
+namespace Misc.Settings
+{
+    [AttributeUsage(AttributeTargets.Class)]
+    public class SettingsRootAttribute : Attribute
+    {
+        
+    }
+}

@@ -1,0 +1,11 @@
+namespace Networking.Commands.Games
+{
+    /// <summary>
+    /// Give up the current game.
+    /// </summary>
+    public class SurrenderCommand : ICommand
+    {
+
+
+    }
+}

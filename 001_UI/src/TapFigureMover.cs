@@ -1,0 +1,15 @@
+using Types;
+
+/// <summary>
+/// Both methods have empty bodies and do nothing.
+/// </summary>
+public class TapFigureMover
+{
+    public void TakeFigure()
+    {
+    }
+
+    public void ReleaseFigure()
+    {
+    }
+}

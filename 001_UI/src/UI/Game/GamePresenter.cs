@@ -1,0 +1,48 @@
+using System;
+using UI.Data;
+using UI.Services;
+using UI.Services.Factories;
+
+namespace UI.Game
+{
+	/// <summary>
+	/// Links the game view's menu click to a menu presenter and exposes a menu-load callback.
+	/// </summary>
+	public class GamePresenter
+	{
+		public Action OnLoadMenu;
+		
+		private UIMenuPresenter _uiMenuPresenter;
+		private GameModel _gameModel;
+		private GameView _gameView;
+		
+		public GamePresenter(UIGamePresenter uiMenuPresenter, GameModel gameModel, GameView gameView)
+		{
+			_gameModel = gameModel;
+			_gameView = gameView;
+			
+			Subscribe();
+		}
+
+		private void Subscribe()
+		{
+			// Uses the menu presenter field, which the constructor never assigns.
+			_gameView.OnMenuClick += _uiMenuPresenter.LaunchUI;
+		}
+
+		public void Unsubscribe()
+		{
+
+		}
+		
+		private void UpdateViewersCounter(int numberNotifications)
+		{
+			_gameView.UpdateViewersCounter(numberNotifications);
+		}
+		
+		private void UpdateNotificationCounter(int numberNotifications)
+		{
+			_gameView.UpdateNotificationCounter(numberNotifications);
+		}
+	}
+}

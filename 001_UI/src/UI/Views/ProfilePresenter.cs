@@ -1,0 +1,16 @@
+namespace UI.Views
+{
+    /// <summary>
+    /// Placeholder presenter; it keeps no references and subscribes to nothing.
+    /// </summary>
+    public class ProfilePresenter : IUnsubscribe
+    {
+        public ProfilePresenter(UIMenuPresenterBase uiMenuPresenter, ProfileModel uiModelsNewsModel, ProfileView requiredView)
+        {
+        }
+
+        public void Unsubscribe()
+        {
+        }
+    }
+}
