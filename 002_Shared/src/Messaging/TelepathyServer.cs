@@ -1,6 +1,5 @@
 using System;
 using System.Net;
-using Shared.Messaging.Misc;
 using Shared.Transport;
 using Shared.Transport.Misc;
 

@@ -1,0 +1,10 @@
+namespace Shared {
+    /// <summary>
+    /// Итог партии; передается по сети одним байтом
+    /// </summary>
+    public enum GameResult : byte {
+        Draw,
+        WhiteWin,
+        BlackWin
+    }
+}
