@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Classes;
-using Types;
+using static Types;
 using UnityEngine;
 
 /// <summary>
@@ -168,7 +168,7 @@ public class Board : ICloneable
     /// The side is compared without a null assert, so a null side matches only sideless figures
     /// such as King or Queen.
     /// </summary>
-    public Figure FindFigure(FigureTypes? type, GameTeam? team, FigureOnBoardSide? side)
+    public Figure FindFigure(FigureTypes? type, GameTeam? team, FigureOnBoardSide? side = null)
     {
         AssertsManager.AssertByNull(type);
         AssertsManager.AssertByNull(team);
@@ -184,10 +184,8 @@ public class Board : ICloneable
 
     public Figure FindFigure(int id)
     {
-        if (_figuresByIdMap.TryGetValue(id, out var figure))
-            return figure;
-        throw new Exception(
-            "При попытке поиска объекта фигуры из другой доски не было найденони одной фигуры, что невозможно!");
+        // An unknown id (e.g. from the network) gives null, which TryUnpack reports as a failure.
+        return _figuresByIdMap.TryGetValue(id, out var figure) ? figure : null;
     }
 
     public Figure FindFigure(Figure otherBoardFigure)
@@ -466,6 +464,10 @@ public class Board : ICloneable
             boardCopy._figureToIsMoveFlagsMap.Add(clonedFig, IsFigureWasMoving(fig));
             boardCopy._figuresByIdMap[clonedFig.Id] = clonedFig;
         }
+        // The last move is kept (with this copy's figures), so en passant is seen on the copy too.
+        boardCopy._lastTowerMove = _lastTowerMove;
+        boardCopy._lastTowerMove.TopFigure = _lastTowerMove.TopFigure == null ? null : boardCopy.FindFigure(_lastTowerMove.TopFigure.Id);
+        boardCopy._lastTowerMove.BaseFigure = _lastTowerMove.BaseFigure == null ? null : boardCopy.FindFigure(_lastTowerMove.BaseFigure.Id);
 
         return boardCopy;
     }

@@ -1,5 +1,5 @@
 using Classes;
-using InspectorFields;
+using static InspectorFields;
 using UnityEngine;
 
 public class DataHandler : MonoBehaviour

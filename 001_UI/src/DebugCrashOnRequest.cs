@@ -1,11 +1,17 @@
+using Classes;
 using UnityEngine;
 
 /// <summary>
-/// Empty Update still makes Unity call this each frame; it never crashes the game.
+/// Debug helper: Ctrl+Shift+Alt+C reports a crash through CrashHandler, which shows the crash
+/// dialog.
 /// </summary>
 public class DebugCrashOnRequest : MonoBehaviour
 {
     private void Update()
     {
+        if (Input.GetKeyDown(KeyCode.C) && Input.GetKey(KeyCode.LeftShift) && Input.GetKey(KeyCode.LeftControl) && Input.GetKey(KeyCode.LeftAlt))
+        {
+            CrashHandler.Report("Падение по запросу (отладочная комбинация клавиш)");
+        }
     }
 }

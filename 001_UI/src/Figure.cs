@@ -1,6 +1,6 @@
 using System;
 using Classes;
-using Types;
+using static Types;
 using UnityEngine;
 
 /// <summary>
@@ -34,7 +34,7 @@ public class Figure : ICloneable, IEquatable<Figure>
         Team = viewFigureView.Team;
         IsFlipped = false;
 
-        // The start cell is derived from type, team and side: e.g. a First-team left Knight starts
+        // The start cell is derived from type, team and side: e.g. a White left Knight starts
         // at (2,1), a Second-team Queen pawn at (4,7).
         Cell = CalcCellFromType();
     }
@@ -66,7 +66,7 @@ public class Figure : ICloneable, IEquatable<Figure>
     }
 
     /// <summary>
-    /// Rows 1/2 belong to team First and rows 8/7 to the other team. Sided types need a non-null
+    /// Rows 1/2 belong to team White and rows 8/7 to the other team. Sided types need a non-null
     /// Side or the assert fires.
     /// </summary>
     private Cell CalcCellFromType()
@@ -82,14 +82,14 @@ public class Figure : ICloneable, IEquatable<Figure>
             case FigureTypes.PawnCastle:
             case FigureTypes.PawnKnight:
             case FigureTypes.PawnBishop:
-                cell_offset_y = Team == GameTeam.First ? 2 : 7;
+                cell_offset_y = Team == GameTeam.White ? 2 : 7;
                 break;
             case FigureTypes.King:
             case FigureTypes.Queen:
             case FigureTypes.Castle:
             case FigureTypes.Knight:
             case FigureTypes.Bishop:
-                cell_offset_y = Team == GameTeam.First ? 1 : 8;
+                cell_offset_y = Team == GameTeam.White ? 1 : 8;
                 break;
             default:
                 throw new ArgumentOutOfRangeException(nameof(Type), Type, null);

@@ -2,7 +2,7 @@ using System;
 using Classes;
 using InGameLevel.Animation;
 using Misc;
-using Types;
+using static Types;
 using UnityEngine;
 
 public class FigureMover

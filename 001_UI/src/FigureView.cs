@@ -1,5 +1,5 @@
 using System;
-using Types;
+using static Types;
 using UnityEngine;
 using Classes;
 

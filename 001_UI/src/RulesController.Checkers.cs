@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Classes;
-using Types;
+using static Types;
 
 public partial class RulesController //Правила игры
 {
@@ -163,8 +163,7 @@ public partial class RulesController //Правила игры
                         {
                             Figure tmpFlipPawn = null;
                             //Может отсутствовать, т.к. выбранная фигура мжет быть нижней
-                            if(tmpBaseFigure.Index > 0)
-                                tmpFlipPawn = tmpBoard.FindFigure(tmpBaseFigure.Cell, tmpBaseFigure.Index - 1);
+                            tmpFlipPawn = tmpBoard.GetTopFigure(moveInfo.StartCell);
 
                             if (tmpFlipPawn != null)
                             {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Classes;
-using Types;
+using static Types;
 using UnityEngine;
 
 
@@ -213,7 +213,7 @@ public partial class RulesController //Правила игры
         var move = new MoveInfo(towerFigures);
         move.EndCell = t_expectedCell;
         move.EndFigure = tfigure;
-        move.MoveType = RuleMoveType.Default;
+        move.MoveType = RuleMoveType.Moving;
 
         // Landing on a flipped figure is recorded so the move handler can treat that target
         // specially.
@@ -670,7 +670,7 @@ public partial class RulesController //Правила игры
         {
             var move = new MoveInfo(towerFigures);
             move.EndCell = new Cell(figureCell.X - 1, figureCell.Y + fDir);
-            move.MoveType = RuleMoveType.En_Passant;
+            move.MoveType = RuleMoveType.CaptureEnPassant;
             // MoveTypeParams holds the pawn to remove and the landing cell, since the end cell is
             // empty and EndFigure stays null.
             move.MoveTypeParams = new object[]{ leftFigure, new Cell(figureCell.X - 1, figureCell.Y + fDir) };
@@ -680,7 +680,7 @@ public partial class RulesController //Правила игры
         {
             var move = new MoveInfo(towerFigures);
             move.EndCell = new Cell(figureCell.X + 1, figureCell.Y + fDir);
-            move.MoveType = RuleMoveType.En_Passant;
+            move.MoveType = RuleMoveType.CaptureEnPassant;
             move.MoveTypeParams = new object[]{ rightFigure, new Cell(figureCell.X + 1, figureCell.Y + fDir) };
             moves.Add(move);
         }

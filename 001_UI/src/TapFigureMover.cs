@@ -1,4 +1,4 @@
-using Types;
+using static Types;
 
 /// <summary>
 /// Both methods have empty bodies and do nothing.

@@ -65,14 +65,14 @@ public abstract class Types
             {
                 case RuleMoveType.Castling:
                     {
-                        struc.paramFigure = PacketFigureStruct.Pack(moveInfo.MoveTypeParams[0] as Packs.ModelsPack.Figures.Figure)
+                        struc.paramFigure = PacketFigureStruct.Pack(moveInfo.MoveTypeParams[0] as Figure)
                             .Serialize();
                         struc.paramCell = (moveInfo.MoveTypeParams[1] as Cell?).Value.ToByte();
                     }
                     break;
                 case RuleMoveType.CaptureEnPassant:
                     {
-                        struc.paramFigure = PacketFigureStruct.Pack(moveInfo.MoveTypeParams[0] as Packs.ModelsPack.Figures.Figure)
+                        struc.paramFigure = PacketFigureStruct.Pack(moveInfo.MoveTypeParams[0] as Figure)
                             .Serialize();
                     }
                     break;
@@ -89,7 +89,7 @@ public abstract class Types
         /// Rebuilds a move against destBoard, finding figures by id on that board. It returns false
         /// on the first bad cell or unknown figure, and moveInfo then stays null.
         /// </summary>
-        public static bool TryUnpack(PackedMoveInfoStruct packetMoveInfo, Entities.Boards.Board destBoard,
+        public static bool TryUnpack(PackedMoveInfoStruct packetMoveInfo, Board destBoard,
             out Classes.MoveInfo moveInfo)
         {
             moveInfo = null;
@@ -117,7 +117,7 @@ public abstract class Types
                 return false;
             }
             info.EndFigure = endFigure;
-            List<Packs.ModelsPack.Figures.Figure> movingTowerFigures = new();
+            List<Figure> movingTowerFigures = new();
             for (int i = 0; i < packetMoveInfo.movingTowerFigures.Length; i++)
             {
                 if (!PacketFigureStruct.TryDeserialize(packetMoveInfo.movingTowerFigures[i], out packedFigure))
@@ -250,7 +250,7 @@ public abstract class Types
         private byte isNull;
         private byte figureId;
 
-        public static PacketFigureStruct Pack(Packs.ModelsPack.Figures.Figure figure)
+        public static PacketFigureStruct Pack(Figure figure)
         {
             PacketFigureStruct struc;
             if (figure == null)
@@ -266,7 +266,7 @@ public abstract class Types
             return struc;
         }
 
-        public static bool TryUnpack(PacketFigureStruct packedData, Entities.Boards.Board destBoard, out Packs.ModelsPack.Figures.Figure figure)
+        public static bool TryUnpack(PacketFigureStruct packedData, Board destBoard, out Figure figure)
         {
             figure = null;
             // A null marker counts as a successful unpack, with figure left null.
@@ -274,7 +274,7 @@ public abstract class Types
             {
                 return true;
             }
-            Packs.ModelsPack.Figures.Figure fig = destBoard.FindFigure(packedData.figureId);
+            Figure fig = destBoard.FindFigure(packedData.figureId);
             if (fig == null)
             {
                 return false;

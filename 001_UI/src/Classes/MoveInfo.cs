@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Packs.ModelsPack.Figures;
 
 namespace Classes
 {

@@ -1,6 +1,6 @@
 using System.Collections;
 using UnityEngine;
-using Misc.Interfaces;
+using Interfaces;
 
 namespace Misc
 {

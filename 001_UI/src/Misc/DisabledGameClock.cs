@@ -1,5 +1,5 @@
-using Misc.Interfaces;
-using Misc.Types;
+using Interfaces;
+using static Types;
 
 namespace Misc
 {

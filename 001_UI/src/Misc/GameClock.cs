@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System;
-using Misc.Interfaces;
-using Misc.Types;
+using Interfaces;
+using static Types;
 
 namespace Misc
 {

@@ -1,6 +1,6 @@
 using System.Linq;
 using Classes;
-using Misc.Types;
+using static Types;
 
 namespace Misc
 {

@@ -1,5 +1,5 @@
 using Classes;
-using Misc.Types;
+using static Types;
 
 namespace Misc
 {

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Misc.Interfaces;
+using Interfaces;
 
 namespace Misc
 {

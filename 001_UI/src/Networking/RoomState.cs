@@ -9,7 +9,24 @@ namespace Networking
     /// </summary>
     public class RoomState
     {
-        public RoomSettings Settings { get; set; }
+        private RoomSettings _settings;
+        private bool _isFirstConnectedPlayer;
+
+        /// <summary>
+        /// Settings handed in get the room's IsFirstConnectedPlayer, which only the server knows.
+        /// </summary>
+        public RoomSettings Settings
+        {
+            get => _settings;
+            set { _settings = value; IsFirstConnectedPlayer = _isFirstConnectedPlayer; }
+        }
+
+        public bool IsFirstConnectedPlayer
+        {
+            get => _isFirstConnectedPlayer;
+            set { _isFirstConnectedPlayer = value; if (_settings != null) _settings.IsFirstConnectedPlayer = value; }
+        }
+
         public int Id { get; set; }
         public List<MoveFigureMessage> MoveHistory { get; } = new();
     }

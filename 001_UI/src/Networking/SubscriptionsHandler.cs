@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Classes;
-using Types;
+using static Types;
 using UnityEngine;
 using Networking.Responses;
 

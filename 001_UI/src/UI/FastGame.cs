@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UI.Data;
 using UI.Views;
 using UI.Views.CreateGame;
-using UI.Views.PuzzleMovementEditor;
 using UnityEngine;
 using UnityEngine.UI;
 

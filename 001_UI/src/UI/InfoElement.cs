@@ -1,6 +1,5 @@
 using System;
 using UI.Data;
-using UI.Views.PuzzleMovementEditor;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -6,8 +6,7 @@ using UI.Data;
 using UI.Views;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using Logger = UI.Classes.ValravioLogger;
-using Screen = UI.Classes.Generated.Screen;
+using Logger = Classes.ValravioLogger;
 
 namespace UI
 {

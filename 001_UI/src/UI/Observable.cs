@@ -9,6 +9,16 @@ namespace UI
 	public class Observable<T>
 	{
 		private T _value;
+
+		public Observable()
+		{
+		}
+
+		// Sets the field directly, so creating the holder raises no event.
+		public Observable(T value)
+		{
+			_value = value;
+		}
 		
 		public T Value
 		{

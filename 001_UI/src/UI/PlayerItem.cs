@@ -2,7 +2,6 @@ using System;
 using TMPro;
 using UI.Data;
 using UI.Views;
-using UI.Views.PuzzleMovementEditor;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -4,7 +4,7 @@ using UI.Data;
 using UI.Views;
 using UnityEngine;
 using UnityEngine.UI;
-using Logger = UI.Classes.ValravioLogger;
+using Logger = Classes.ValravioLogger;
 
 namespace UI
 {

@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Image = UnityEngine.UI.Image;
-using Logger = UI.Classes.ValravioLogger;
+using Logger = Classes.ValravioLogger;
 
 namespace UI
 {

@@ -1,5 +1,4 @@
 using UI.Data;
-using UI.Views.PuzzleMovementEditor;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -69,7 +69,11 @@ namespace UI
                 GraphicSettings = new GraphicSettingsModel
                 {
                     GraphicQuality = currentSettingsModel.GraphicSettings.GraphicQuality.Value,
-                    ResolutionModel = currentSettingsModel.GraphicSettings.ResolutionModel,
+                    ResolutionModel = new ResolutionModel
+                    {
+                        Resolutions = currentSettingsModel.GraphicSettings.ResolutionModel.Resolutions,
+                        CurrentResolutionIndex = currentSettingsModel.GraphicSettings.ResolutionModel.CurrentResolutionIndex.Value
+                    },
                     ScreenConfiguration = currentSettingsModel.GraphicSettings.ScreenConfiguration.Value,
                 },
 

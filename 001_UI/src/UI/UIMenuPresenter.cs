@@ -726,7 +726,7 @@ namespace UI
         {
             if (_utilitiesModel != null && _utilitiesModel.IsOnline != null)
             {
-                _createGamePresenter.SetOnlineStatus(_utilitiesModel.IsOnline.Value);
+                _createGamePresenter.SetOnlineStatus(_utilitiesModel.IsOnline);
             }
             else
             {
@@ -781,7 +781,7 @@ namespace UI
         {
             if (_utilitiesModel != null && _utilitiesModel.IsOnline != null)
             {
-                _systemSelectionPresenter.SetOnlineStatus(_utilitiesModel.IsOnline.Value);
+                _systemSelectionPresenter.SetOnlineStatus(_utilitiesModel.IsOnline);
             }
             else
             {

@@ -4,12 +4,12 @@ using UI.Data;
 
 namespace Utils
 {
-    public class Converter
+    public static class Converter
     {
         /// <summary>
         /// Any team other than White or Black throws, including undefined enum values.
         /// </summary>
-        public static OwnerTeam ConvertLegacy(Types.GameTeam team)
+        public static OwnerTeam ConvertLegacy(this Types.GameTeam team)
         {
             OwnerTeam result = team switch
             {

@@ -34,6 +34,8 @@ namespace Shared.Messaging {
             TourStarted,
             TournamentStarted,
             TournamentFinished,
+            Auth,
+            JoinRoom,
         }
 
         private static readonly Dictionary<Type, MessageUID> IdsByType = new Dictionary<Type, MessageUID> {
@@ -64,6 +66,8 @@ namespace Shared.Messaging {
             { typeof(Messages.Tournaments.TourStartedMessage), MessageUID.TourStarted },
             { typeof(Messages.Tournaments.TournamentStartedMessage), MessageUID.TournamentStarted },
             { typeof(Messages.Tournaments.TournamentFinishedMessage), MessageUID.TournamentFinished },
+            { typeof(Messages.AuthMessage), MessageUID.Auth },
+            { typeof(Messages.Common.JoinRoomMessage), MessageUID.JoinRoom },
         };
 
         private static readonly Dictionary<MessageUID, Type> TypesById = new Dictionary<MessageUID, Type>();

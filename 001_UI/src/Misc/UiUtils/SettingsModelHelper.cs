@@ -7,9 +7,9 @@ using UI.Data;
 namespace Misc.UiUtils
 {
     /// <summary>
-    /// Абстрактный класс, предоставляющей утилитарные методы для конвертации из SettingsProvider в SettingsModel
+    /// Статический класс, предоставляющий утилитарные методы для конвертации из SettingsProvider в SettingsModel
     /// </summary>
-    public abstract class SettingsModelHelper
+    public static class SettingsModelHelper
     {
         /// <summary>
         ///     Генерирует полный SettingsModel из переданного источника.<br />
@@ -18,7 +18,7 @@ namespace Misc.UiUtils
         ///     <returns><see cref="SettingsModel" /> взятый целиком из переданного провайдера</returns>
         /// </summary>
         /// <remarks>внимание! По окончанию метода точка во времени берется момент, когда уже сформировались все ресолюшны</remarks>
-        public static SettingsModel CreateSettingsModel(Settings.Settings dataSource, SettingsModel targetModel = null)
+        public static SettingsModel CreateSettingsModel(this Settings.Settings dataSource, SettingsModel targetModel = null)
         {
             // A null target gets a fresh model, so callers may pass an existing model to fill in
             // place.

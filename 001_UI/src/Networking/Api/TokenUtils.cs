@@ -36,7 +36,7 @@ namespace Networking.Api
             }
             catch (Exception e)
             {
-                ValravioLogger.LogError(null, $"При получении Exp токена возникло исключение. Текст: {e.Message}");
+                ValravioLogger.LogError(0, $"При получении Exp токена возникло исключение. Текст: {e.Message}");
             }
 
             // Any failure counts as expired, so a token that cannot be read is never treated as
@@ -54,7 +54,7 @@ namespace Networking.Api
             }
             catch (Exception e)
             {
-                ValravioLogger.LogError(null, $"При получении payload токена возникло исключение. Текст: {e.Message}");
+                ValravioLogger.LogError(0, $"При получении payload токена возникло исключение. Текст: {e.Message}");
             }
             // On failure returns default(T): null for classes, so callers must check for it.
             return default;
@@ -106,7 +106,7 @@ namespace Networking.Api
             }
             catch (Exception e)
             {
-                ValravioLogger.LogError(null, $"При декодировании токена возникло исключение. Текст: {e.Message}");
+                ValravioLogger.LogError(0, $"При декодировании токена возникло исключение. Текст: {e.Message}");
             }
         }
     }

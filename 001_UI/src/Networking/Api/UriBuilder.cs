@@ -37,7 +37,7 @@ namespace Networking.Api
             // values could not be told from null.
             if (default(T) != null)
             {
-                ValravioLogger.LogError(null, "Попытка использовать valueType!");
+                ValravioLogger.LogError(0, "Попытка использовать valueType!");
                 return this;
             }           
 

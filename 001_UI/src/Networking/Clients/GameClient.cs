@@ -6,7 +6,7 @@ using Networking.Commands.Games;
 using Shared;
 using Shared.Messaging.Messages;
 using Shared.Messaging.Messages.Common;
-using Types;
+using static Types;
 using Shared.Messaging;
 using UnityEngine;
 

@@ -49,7 +49,7 @@ namespace Networking.Clients
                 return;
             }
 
-            ValravioLogger.LogWarning(this,
+            ValravioLogger.LogWarning(0,
                 $"Попытка отправить неподдерживаемую команду. Тип команды: {command.GetType()}");
         }
 
@@ -83,7 +83,7 @@ namespace Networking.Clients
                 default:
                     // Unknown messages are logged, not thrown, so one unexpected message does not
                     // stop later ones from being handled.
-                    ValravioLogger.LogError(this, $"Не известное сообщение типа [{message.GetType()}]");
+                    ValravioLogger.LogError(0, $"Не известное сообщение типа [{message.GetType()}]");
                     break;
             }
         }

@@ -1,5 +1,5 @@
 using Shared;
-using Types;
+using static Types;
 
 namespace Networking.Commands
 {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Classes;
-using Types;
+using static Types;
 using UnityEngine.EventSystems;
 
 namespace Networking.Commands

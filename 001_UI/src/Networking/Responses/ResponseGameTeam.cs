@@ -1,4 +1,4 @@
-using Types;
+using static Types;
 
 namespace Networking.Responses
 {

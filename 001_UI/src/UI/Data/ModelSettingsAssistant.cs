@@ -23,7 +23,7 @@ namespace UI.Data
                 {
                     Gamma = (Observable<float>)0.5f,
                     ColorThemesName = (Observable<ColorThemesName>)ThemeData.SelectedColorTheme,
-                    Language = (Observable<Language>)Language.RU,
+                    Language = (Observable<Language>)Language.Russian,
                     InterfaceStyle = (Observable<InterfaceStyle>)InterfaceStyle.Classic
                 },
                 GameSettings = new GameSettingsModel()

@@ -2,8 +2,6 @@ using System;
 using DG.Tweening;
 using NaughtyAttributes;
 using UI.Data;
-using UI.Services;
-using UI.Services.Factories;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,7 +1,5 @@
 using System;
 using UI.Data;
-using UI.Services;
-using UI.Services.Factories;
 
 namespace UI.Game
 {

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Classes;
 using UI.Data;
-using UI.Services;
-using UI.Services.Factories;
 using UI.Views;
 
 namespace UI.Game

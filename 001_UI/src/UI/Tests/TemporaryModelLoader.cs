@@ -3,7 +3,6 @@ using NaughtyAttributes;
 using UI.Bootstrap;
 using UI.Data;
 using UI.Game;
-using UI.Tools;
 using UI.Views;
 using UnityEngine;
 using Utils;

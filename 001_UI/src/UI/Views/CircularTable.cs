@@ -1,9 +1,12 @@
 namespace UI.Views
 {
     /// <summary>
-    /// Table with no members of its own.
+    /// Round-robin table. Its model carries no data yet, so there is nothing to fill.
     /// </summary>
     public class CircularTable : Table
     {
+        public void Initialize()
+        {
+        }
     }
 }

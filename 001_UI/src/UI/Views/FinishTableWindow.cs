@@ -136,7 +136,7 @@ namespace UI.Views
         
         private void SetColor()
         {
-            var color = Data.ThemeData.GetElementColor(Data.ColorsGroup.Text);
+            var color = Data.ThemeData.GetElementColor(Data.ColorsGroup.Text, 6);
             _hexColor = ColorUtility.ToHtmlStringRGB(color);
             
             SetData(_swissTournamentLobby);

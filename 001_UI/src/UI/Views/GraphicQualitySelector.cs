@@ -28,6 +28,7 @@ namespace UI.Views
         public void SetValue(GraphicQuality graphicQuality)
         {
             _currentGraphicQuality = graphicQuality;
+            _indexSelectedItem = (int)graphicQuality;
             
             SetValueText();
             SetButtonsInteractableStatus();

@@ -4,6 +4,7 @@ using UI.Components;
 using UI.Data;
 using UnityEngine;
 using UnityEngine.Rendering;
+using Utils;
 
 namespace UI.Views
 {

@@ -142,7 +142,7 @@ namespace UI.Views
 
             // A Free participant has no own entry, so the pinned item is hidden and
             // SetMainPlayerItem is skipped.
-            if (_tournamentHeaderModel.ParticipantStatus.Value == ParticipantStatus.Free)
+            if (_tournamentHeaderModel.ParticipantStatus.Value == ParticipantStatus.Guest)
             {
                 _subscribe.gameObject.SetActive(false);
                 _unsubscribe.gameObject.SetActive(false);
@@ -359,7 +359,7 @@ namespace UI.Views
  
         private void SetParticipantStatus(ParticipantStatus current, ParticipantStatus previous)
         {
-            if (current == ParticipantStatus.Free)
+            if (current == ParticipantStatus.Guest)
             {
                 _subscribe.gameObject.SetActive(false);
                 _unsubscribe.gameObject.SetActive(false);

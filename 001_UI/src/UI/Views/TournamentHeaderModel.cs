@@ -1,6 +1,5 @@
 using System;
 using UI.Data;
-using Client.Connection;
 
 namespace UI.Views
 {

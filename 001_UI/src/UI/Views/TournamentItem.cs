@@ -102,7 +102,7 @@ namespace UI.Views
         {
             switch (participantStatus)
             {
-                case Data.ParticipantStatus.NotSigned:
+                case Data.ParticipantStatus.Guest:
                     _subscribe.gameObject.SetActive(true);
                     _unsubscribe.gameObject.SetActive(false);
                     break;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UI.Data;
-using UI.Views.Parents;
 using Utils;
 using UnityEngine;
 using UnityEngine.UI;

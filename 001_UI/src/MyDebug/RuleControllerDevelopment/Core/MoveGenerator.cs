@@ -124,7 +124,7 @@ namespace MyDebug.RuleControllerDevelopment.Core
                 case PawnFigure pawn when pawn.IsPawnNow: return __PawnSquares(targetFigure);
                 default:
                     {
-                        DefaultFigure figure = targetFigure as DefaultFigure;
+                        IFigure figure = targetFigure;
                         switch (targetFigure.Type)
                         {
                             case FigureType.Castle: return __LineSquares(figure);
@@ -163,7 +163,7 @@ namespace MyDebug.RuleControllerDevelopment.Core
 #endregion
             }
 
-            ulong __DiagonalSquares(DefaultFigure figure)
+            ulong __DiagonalSquares(IFigure figure)
             {
                 long mask = 0b_00000000;
                 Cell baseCell = _board.GetCell(figure);
@@ -200,7 +200,7 @@ namespace MyDebug.RuleControllerDevelopment.Core
 #endregion
             }
 
-            ulong __LineSquares(DefaultFigure figure)
+            ulong __LineSquares(IFigure figure)
             {
                 long mask = 0b_00000000;
                 Cell baseCell = _board.GetCell(figure);
@@ -233,7 +233,7 @@ namespace MyDebug.RuleControllerDevelopment.Core
 #endregion
             }
 
-            ulong __KnightSquares(DefaultFigure figure)
+            ulong __KnightSquares(IFigure figure)
             {
                 long mask = 0b_00000000;
                 Cell baseCell = _board.GetCell(figure);
@@ -262,7 +262,7 @@ namespace MyDebug.RuleControllerDevelopment.Core
 #endregion
             }
 
-            ulong __KingSquares(DefaultFigure figure)
+            ulong __KingSquares(IFigure figure)
             {
                 long mask = 0b_00000000;
                 Cell baseCell = _board.GetCell(figure);
@@ -345,6 +345,7 @@ namespace MyDebug.RuleControllerDevelopment.Core
                     hasStopCriteria = true;
                 }
                 else {
+                    allMoves.Add(new DefaultMove(_board, selectedFigure, offsetCell));
                     hasStopCriteria = false;
                 }
             }
@@ -447,7 +448,7 @@ namespace MyDebug.RuleControllerDevelopment.Core
         /// </summary>
         private void CalcCaptureEnPassantMoves(List<IMove> allMoves, PawnFigure topTowerFigure, IFigure selectedFigure)
         {
-            if (!TryGetEnemyPawn(out PawnFigure enemyPawnFigure)) return;
+            if (!TryGetEnemyPawn(topTowerFigure.Team, out PawnFigure enemyPawnFigure)) return;
 
             Cell baseCell = _board.GetCell(topTowerFigure);
             Cell enemyPawnCell = _board.GetCell(enemyPawnFigure);
@@ -1017,7 +1018,7 @@ namespace MyDebug.RuleControllerDevelopment.Core
         /// <summary>
         /// Проверяет ход пешки забором пустого поля при неподвижной пешке
         /// </summary>
-        private bool TryGetEnemyPawn(out PawnFigure enemyPawnFigure)
+        private bool TryGetEnemyPawn(Team pawnTeam, out PawnFigure enemyPawnFigure)
         {
             enemyPawnFigure = null;
             
@@ -1031,9 +1032,7 @@ namespace MyDebug.RuleControllerDevelopment.Core
             {
                 return false;
             }
-            // enemyTowerFigure and pawnFigure are one figure, so this compares the team with its
-            // own opposite.
-            if (pawnFigure.Team != enemyTowerFigure.Team.GetOpposite())
+            if (pawnFigure.Team != pawnTeam.GetOpposite())
             {
                 return false;
             }

@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
-using JetBrains.Annotations;
 using Networking.Api.Enquiries.GameEnquiries;
 using UnityEngine;
-using UnityEngine.Networking;
 
 namespace Networking.Api.Services
 {

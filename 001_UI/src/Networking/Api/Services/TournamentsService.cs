@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using JetBrains.Annotations;
 using Networking.Api.Enquiries.TournamentEnquiries;
 using UnityEngine;
 

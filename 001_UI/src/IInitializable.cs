@@ -1,0 +1,7 @@
+/// <summary>
+/// A scene object that is set up by an explicit Initialize call.
+/// </summary>
+public interface IInitializable
+{
+    void Initialize();
+}

@@ -1,0 +1,11 @@
+namespace Interfaces
+{
+    /// <summary>
+    /// Источник времени кадра (в секундах).
+    /// </summary>
+    public interface ITimeProvider
+    {
+        float DeltaTime { get; }
+        float Time { get; }
+    }
+}

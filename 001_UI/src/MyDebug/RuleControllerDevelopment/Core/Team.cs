@@ -1,0 +1,8 @@
+namespace MyDebug.RuleControllerDevelopment.Core
+{
+    public enum Team
+    {
+        White,
+        Black
+    }
+}

@@ -1,0 +1,9 @@
+namespace Networking.Api.Common
+{
+    public enum TournamentStatus
+    {
+        WaitingForPlayers,
+        Started,
+        Finished
+    }
+}

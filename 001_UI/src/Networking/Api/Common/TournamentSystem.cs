@@ -1,0 +1,7 @@
+namespace Networking.Api.Common
+{
+    public enum TournamentSystem
+    {
+        Swiss
+    }
+}

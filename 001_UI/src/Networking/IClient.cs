@@ -1,0 +1,17 @@
+using System;
+
+namespace Networking
+{
+    /// <summary>
+    /// A client of one of the game's servers (matchmaking, tournaments) over a NetworkService:
+    /// commands go out as messages, messages come back as responses to subscribers.
+    /// </summary>
+    public interface IClient
+    {
+        void Init();
+        void Deinit();
+        void SendCommand(Commands.ICommand command);
+        void SubscribeToResponse<T>(Action<T> method) where T : Responses.IResponse;
+        void UnsubscribeFromResponse<T>(Action<T> method) where T : Responses.IResponse;
+    }
+}

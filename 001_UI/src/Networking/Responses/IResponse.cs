@@ -1,0 +1,9 @@
+namespace Networking.Responses
+{
+    /// <summary>
+    /// Marker of a response that a client raises for its subscribers.
+    /// </summary>
+    public interface IResponse
+    {
+    }
+}

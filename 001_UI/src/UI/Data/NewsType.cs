@@ -1,0 +1,12 @@
+namespace UI.Data
+{
+    /// <summary>
+    /// News category; All (the default) shows every category.
+    /// </summary>
+    public enum NewsType
+    {
+        All,
+        Updates,
+        Events
+    }
+}

@@ -1,0 +1,12 @@
+namespace UI.Tests
+{
+    /// <summary>
+    /// Which scene's UI the test loader runs.
+    /// </summary>
+    public enum SceneType
+    {
+        Authorization,
+        Menu,
+        Game
+    }
+}

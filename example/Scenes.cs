@@ -1,0 +1,67 @@
+using System;
+using Classes;
+using SplashscreenLevel;
+using UnityEngine;
+
+namespace Example
+{
+    /// <summary>
+    /// The host's part of the build: one builder per scene (scenes are built in code, not read from
+    /// files). Build indexes: 0 splash, 1 main menu; the other scenes are loaded by name.
+    /// </summary>
+    public static class Scenes
+    {
+        public const string SplashName = "Splash";
+
+        private static bool _hooked;
+
+        /// <summary>
+        /// Registers every scene this build has and makes a request for a scene it lacks end the
+        /// program (with the reason in the log).
+        /// </summary>
+        public static void RegisterAll(Options options)
+        {
+            Host.RegisterScene(0, SplashName, () => BuildSplash(options));
+            if (!_hooked)
+            {
+                _hooked = true;
+                Host.SceneLoadFailed += OnSceneLoadFailed;
+            }
+        }
+
+        private static void OnSceneLoadFailed(string scene)
+        {
+            Debug.Log($"Scene '{scene}' is not in this build yet: the program ends here.");
+            Application.Quit();
+        }
+
+        /// <summary>
+        /// Scene 0: a canvas with the splash loader (its filter image covers the screen) and the
+        /// version text, and the Diagnostics object with its crash dialog (hidden until a crash
+        /// is reported) and the debug crash key.
+        /// </summary>
+        public static void BuildSplash(Options options)
+        {
+            var canvas = new GameObject("Canvas", typeof(RectTransform));
+            SerializedFieldFiller.Fill(canvas.AddComponent<MainSceneLoader>());
+            SerializedFieldFiller.Fill(canvas.AddComponent<VersionWriter>());
+
+            var diagnosticsObject = new GameObject("Diagnostics");
+            Diagnostics diagnostics = SerializedFieldFiller.Fill(diagnosticsObject.AddComponent<Diagnostics>());
+            diagnosticsObject.AddComponent<DebugCrashOnRequest>();
+
+            var crash = (DiagnosticsComponentsData.CrashHandlerComponents)SerializedFieldFiller.Get(
+                SerializedFieldFiller.Get(diagnostics, "_componentsData"), "_crashHandler");
+            // The dialog and the sending window are overlays shown on demand; the buttons sit in
+            // the dialog.
+            crash.SendLogsButton.transform.SetParent(crash.CrashDialogWindow.transform, false);
+            crash.CloseGameButton.transform.SetParent(crash.CrashDialogWindow.transform, false);
+            crash.CrashDialogWindow.SetActive(false);
+            crash.LogTransmittingProcessWindow.SetActive(false);
+
+            var logSenderParams = (LogSenderParamsClass)SerializedFieldFiller.Get(diagnostics, "_logSenderParams");
+            SerializedFieldFiller.Set(logSenderParams, "_logServerAddress", options.ServerAddress);
+            SerializedFieldFiller.Set(logSenderParams, "_logServerPort", options.LogServerPort);
+        }
+    }
+}

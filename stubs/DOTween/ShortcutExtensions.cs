@@ -1,0 +1,134 @@
+// Stand-in for DOTween's shortcut tweens (namespace DG.Tweening) on transforms, canvas groups
+// and the uGUI / TextMeshPro components: each tweens one value of its target to an end value.
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace DG.Tweening
+{
+    public static class ShortcutExtensions
+    {
+        // ---- Transform ----
+
+        public static Tweener DOMoveX(this Transform target, float endValue, float duration)
+        {
+            return To(target, () => target.position.x, x =>
+            {
+                Vector3 position = target.position;
+                position.x = x;
+                target.position = position;
+            }, endValue, duration);
+        }
+
+        public static Tweener DOMoveY(this Transform target, float endValue, float duration)
+        {
+            return To(target, () => target.position.y, y =>
+            {
+                Vector3 position = target.position;
+                position.y = y;
+                target.position = position;
+            }, endValue, duration);
+        }
+
+        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration)
+        {
+            return To(target, () => target.localPosition.x, x =>
+            {
+                Vector3 position = target.localPosition;
+                position.x = x;
+                target.localPosition = position;
+            }, endValue, duration);
+        }
+
+        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
+        {
+            return To(target, () => target.localPosition.y, y =>
+            {
+                Vector3 position = target.localPosition;
+                position.y = y;
+                target.localPosition = position;
+            }, endValue, duration);
+        }
+
+        /// <summary>Scales all three axes to endValue.</summary>
+        public static Tweener DOScale(this Transform target, float endValue, float duration)
+        {
+            return To(target, () => target.localScale, scale => target.localScale = scale,
+                new Vector3(endValue, endValue, endValue), duration, LerpVector3);
+        }
+
+        public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration)
+        {
+            return To(target, () => target.anchoredPosition, position => target.anchoredPosition = position,
+                endValue, duration, (a, b, t) => new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t));
+        }
+
+        // ---- CanvasGroup and graphics ----
+
+        public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
+        {
+            return To(target, () => target.alpha, alpha => target.alpha = alpha, endValue, duration);
+        }
+
+        /// <summary>Tweens the alpha of the graphic's colour; the other channels stay as they are.</summary>
+        public static Tweener DOFade(this Graphic target, float endValue, float duration)
+        {
+            return To(target, () => target.color.a, alpha =>
+            {
+                Color color = target.color;
+                color.a = alpha;
+                target.color = color;
+            }, endValue, duration);
+        }
+
+        public static Tweener DOColor(this Graphic target, Color endValue, float duration)
+        {
+            return To(target, () => target.color, color => target.color = color, endValue, duration,
+                (a, b, t) => new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t));
+        }
+
+        public static Tweener DOFillAmount(this Image target, float endValue, float duration)
+        {
+            return To(target, () => target.fillAmount, amount => target.fillAmount = amount, endValue, duration);
+        }
+
+        // ---- Slider and ScrollRect ----
+
+        public static Tweener DOValue(this Slider target, float endValue, float duration)
+        {
+            return To(target, () => target.value, value => target.value = value, endValue, duration);
+        }
+
+        public static Tweener DOHorizontalNormalizedPos(this ScrollRect target, float endValue, float duration)
+        {
+            return To(target, () => target.horizontalNormalizedPosition,
+                position => target.horizontalNormalizedPosition = position, endValue, duration);
+        }
+
+        public static Tweener DOVerticalNormalizedPos(this ScrollRect target, float endValue, float duration)
+        {
+            return To(target, () => target.verticalNormalizedPosition,
+                position => target.verticalNormalizedPosition = position, endValue, duration);
+        }
+
+        // ---- helpers ----
+
+        private static Tweener To(Object target, System.Func<float> getter, System.Action<float> setter,
+            float endValue, float duration)
+        {
+            return To(target, getter, setter, endValue, duration, (a, b, t) => a + (b - a) * t);
+        }
+
+        private static Tweener To<T>(Object target, System.Func<T> getter, System.Action<T> setter, T endValue,
+            float duration, System.Func<T, T, float, T> lerp)
+        {
+            var tween = new TweenerCore<T>(target, getter, setter, endValue, duration, lerp);
+            DOTween.Add(tween);
+            return tween;
+        }
+
+        private static Vector3 LerpVector3(Vector3 a, Vector3 b, float t)
+        {
+            return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
+        }
+    }
+}

@@ -1,0 +1,58 @@
+// Stand-in for the game's servers (stubs/Server): matchmaking. A QuickGameMessage enters the
+// queue; two players of the same time control get one new game, the one who waited longer as White.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Shared.Messaging;
+using Shared.Messaging.Messages;
+using Shared.Messaging.Messages.Matchmaking;
+
+namespace Stubs.Server
+{
+    public sealed class MatchmakingServer : MessageServer
+    {
+        private sealed class Entry
+        {
+            public int ConnId;
+            public string UserId;
+            public int MainTime;
+            public int AdditionalTime;
+        }
+
+        private readonly List<Entry> _queue = new List<Entry>();
+
+        public MatchmakingServer(Store store, Tokens tokens) : base(store, tokens)
+        {
+        }
+
+        protected override void OnMessage(int connId, string userId, IMessage message)
+        {
+            if (message is not QuickGameMessage quickGame)
+                return;
+
+            _queue.RemoveAll(e => e.UserId == userId);
+            Send(connId, new QuickGameQueueEnteredMessage());
+
+            var waiting = _queue.FirstOrDefault(e =>
+                e.MainTime == quickGame.MainTime && e.AdditionalTime == quickGame.AdditionalTime);
+            if (waiting == null)
+            {
+                _queue.Add(new Entry
+                {
+                    ConnId = connId, UserId = userId, MainTime = quickGame.MainTime, AdditionalTime = quickGame.AdditionalTime
+                });
+                return;
+            }
+
+            _queue.Remove(waiting);
+            var game = Store.CreateGame(waiting.UserId, userId, quickGame.MainTime, quickGame.AdditionalTime, DateTime.UtcNow);
+            Send(waiting.ConnId, new YourGameStartedMessage { GameId = game.Id });
+            Send(connId, new YourGameStartedMessage { GameId = game.Id });
+        }
+
+        protected override void OnDisconnected(int connId)
+        {
+            _queue.RemoveAll(e => e.ConnId == connId);
+        }
+    }
+}

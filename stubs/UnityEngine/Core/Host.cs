@@ -1,0 +1,123 @@
+// Stand-in only (no Unity counterpart): the host's entry points into the stand-in engine.
+// The host registers one builder per scene, loads the first scene, sets the input device and
+// runs frames; tests reset the engine between runs and point the data folders at a temp folder.
+using System;
+using System.Diagnostics;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public static class Host
+    {
+        /// <summary>Simulated seconds per frame (Time.deltaTime). Default 1/60 s.</summary>
+        public static float FrameStep { get; set; } = 1f / 60f;
+
+        /// <summary>When true, RunUntilQuit waits so that frames follow the wall clock.</summary>
+        public static bool PaceToWallClock { get; set; }
+
+        /// <summary>Folder holding Application.dataPath and persistentDataPath (overrides the
+        /// UNITY_STANDIN_DATA environment variable when set).</summary>
+        public static string DataRoot { get; set; }
+
+        /// <summary>Application.version; when null, the entry assembly's version.</summary>
+        public static string Version { get; set; }
+
+        public static bool IsQuitRequested => Engine.QuitRequested;
+
+        /// <summary>Sets the screen size (and, when given, the display modes Screen.resolutions lists).</summary>
+        public static void SetScreen(int width, int height, Resolution[] modes = null) => Screen.SetHost(width, height, modes);
+
+        public static int ExitCode => Engine.ExitCode;
+
+        /// <summary>Raised on every SceneManager.LoadScene call with the index or name asked for.</summary>
+        public static event Action<string> SceneRequested;
+
+        /// <summary>Raised when SceneManager.LoadScene asks for a scene no builder was registered for.</summary>
+        public static event Action<string> SceneLoadFailed;
+
+        /// <summary>Registers the code that builds a scene: it creates the scene's objects and
+        /// sets their serialized values. Awake/OnEnable run after it returns.</summary>
+        public static void RegisterScene(int buildIndex, string name, Action build)
+            => SceneManager.Register(buildIndex, name, build);
+
+        public static bool IsSceneRegistered(string indexOrName) => SceneManager.TryFind(indexOrName, out _, out _);
+
+        /// <summary>Loads a scene at once (by build index or name), as the player does at start.</summary>
+        public static void LoadScene(string indexOrName) => SceneManager.LoadNow(indexOrName);
+
+        public static void LoadScene(int buildIndex) => SceneManager.LoadNow(buildIndex.ToString());
+
+        /// <summary>Runs one frame: fixed steps, Start, Update, coroutines, LateUpdate, end of frame
+        /// (destroys, scene switch, quit).</summary>
+        public static void RunFrame()
+        {
+            Engine.RunFrame(FrameStep);
+            if (Engine.QuitRequested)
+            {
+                Engine.DestroyScene(null);
+            }
+        }
+
+        public static void RunFrames(int count)
+        {
+            for (int i = 0; i < count && !Engine.QuitRequested; i++)
+            {
+                RunFrame();
+            }
+        }
+
+        /// <summary>Runs frames until Application.Quit or until the simulated time passes
+        /// maxSeconds (null: no limit). Returns true when the application quit.</summary>
+        public static bool RunUntilQuit(float? maxSeconds = null)
+        {
+            var clock = Stopwatch.StartNew();
+            float start = Time.time;
+            while (!Engine.QuitRequested)
+            {
+                if (maxSeconds.HasValue && Time.time - start >= maxSeconds.Value)
+                {
+                    return false;
+                }
+                RunFrame();
+                if (PaceToWallClock)
+                {
+                    double ahead = (Time.time - start) - clock.Elapsed.TotalSeconds;
+                    if (ahead > 0)
+                    {
+                        System.Threading.Thread.Sleep(TimeSpan.FromSeconds(ahead));
+                    }
+                }
+            }
+            return true;
+        }
+
+        /// <summary>Runs frames until the condition holds, the application quits or the simulated
+        /// time limit passes. Returns whether the condition held.</summary>
+        public static bool RunUntil(Func<bool> condition, float maxSeconds)
+        {
+            float start = Time.time;
+            while (!condition())
+            {
+                if (Engine.QuitRequested || Time.time - start >= maxSeconds)
+                {
+                    return condition();
+                }
+                RunFrame();
+            }
+            return true;
+        }
+
+        /// <summary>Ends the current run: every object is destroyed (OnDisable/OnDestroy), time,
+        /// input, quit state and the active scene start afresh. Registered builders stay.</summary>
+        public static void Reset()
+        {
+            Engine.Reset();
+            SceneManager.Reset();
+            PlayerPrefs.Reload();
+        }
+
+        internal static void OnSceneRequested(string asked) => SceneRequested?.Invoke(asked);
+
+        internal static void OnSceneLoadFailed(string asked) => SceneLoadFailed?.Invoke(asked);
+    }
+}

@@ -1,0 +1,20 @@
+// Stand-in for Unity's ScriptableObject: a data asset made with CreateInstance (Awake and
+// OnEnable are sent, as Unity does).
+using System;
+
+namespace UnityEngine
+{
+    public partial class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject => (T) CreateInstance(typeof(T));
+
+        public static ScriptableObject CreateInstance(Type type)
+        {
+            var so = (ScriptableObject) Activator.CreateInstance(type, true);
+            so.name = "";
+            Engine.SendToObject(so, "Awake");
+            Engine.SendToObject(so, "OnEnable");
+            return so;
+        }
+    }
+}

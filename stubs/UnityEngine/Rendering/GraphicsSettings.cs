@@ -1,0 +1,22 @@
+// Stand-in for Unity's UnityEngine.Rendering.GraphicsSettings: the current render pipeline asset
+// with the project's rendering layer names (Default, Outline).
+namespace UnityEngine.Rendering
+{
+    public partial class RenderPipelineAsset : ScriptableObject
+    {
+        private string[] _renderingLayerMaskNames = { "Default", "Outline" };
+
+        public virtual string[] renderingLayerMaskNames => _renderingLayerMaskNames;
+    }
+
+    public sealed partial class GraphicsSettings : Object
+    {
+        private static RenderPipelineAsset _current;
+
+        public static RenderPipelineAsset currentRenderPipeline
+        {
+            get => _current ??= ScriptableObject.CreateInstance<RenderPipelineAsset>();
+            set => _current = value;
+        }
+    }
+}

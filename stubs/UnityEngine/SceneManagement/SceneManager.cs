@@ -1,0 +1,157 @@
+// Stand-in for Unity's SceneManagement: scenes are built in code by builders the host registers
+// (Host.RegisterScene). LoadScene switches at the end of the frame: the old scene's objects are
+// destroyed (not the DontDestroyOnLoad ones) and the new scene's builder runs.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode
+    {
+        Single = 0,
+        Additive = 1
+    }
+
+    public partial struct Scene : IEquatable<Scene>
+    {
+        internal readonly int Handle;
+
+        internal Scene(int handle, string name, int buildIndex)
+        {
+            Handle = handle;
+            this.name = name;
+            this.buildIndex = buildIndex;
+        }
+
+        public string name { get; }
+
+        public int buildIndex { get; }
+
+        public bool isLoaded => Handle != 0;
+
+        public bool IsValid() => Handle != 0;
+
+        public bool Equals(Scene other) => Handle == other.Handle;
+
+        public override bool Equals(object obj) => obj is Scene s && Equals(s);
+
+        public override int GetHashCode() => Handle;
+
+        public static bool operator ==(Scene a, Scene b) => a.Handle == b.Handle;
+
+        public static bool operator !=(Scene a, Scene b) => a.Handle != b.Handle;
+    }
+
+    public static partial class SceneManager
+    {
+        private sealed class Entry
+        {
+            public int BuildIndex;
+            public string Name;
+            public Action Build;
+        }
+
+        private static readonly List<Entry> Registered = new();
+        private static Scene _active;
+        private static Entry _pending;
+        private static int _nextHandle = 2;
+
+        internal static readonly Scene DontDestroyOnLoadScene = new Scene(1, "DontDestroyOnLoad", -1);
+
+        public static event Action<Scene, LoadSceneMode> sceneLoaded;
+
+        public static event Action<Scene> sceneUnloaded;
+
+        public static event Action<Scene, Scene> activeSceneChanged;
+
+        public static int sceneCountInBuildSettings => Registered.Count;
+
+        public static Scene GetActiveScene() => _active;
+
+        public static void LoadScene(int sceneBuildIndex) => Request(Registered.Find(e => e.BuildIndex == sceneBuildIndex),
+            $"Scene with build index: {sceneBuildIndex}", sceneBuildIndex.ToString());
+
+        public static void LoadScene(string sceneName) => Request(
+            Registered.Find(e => string.Equals(e.Name, sceneName, StringComparison.OrdinalIgnoreCase)),
+            $"Scene '{sceneName}'", sceneName);
+
+        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => LoadScene(sceneBuildIndex);
+
+        public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadScene(sceneName);
+
+        private static void Request(Entry entry, string what, string asked)
+        {
+            Host.OnSceneRequested(asked);
+            if (entry == null)
+            {
+                // Unity's answer to a scene that is not in the build.
+                Debug.LogError($"{what} couldn't be loaded because it has not been added to the build settings " +
+                               "or the AssetBundle has not been loaded.");
+                Host.OnSceneLoadFailed(asked);
+                return;
+            }
+            _pending = entry;
+        }
+
+        internal static void Register(int buildIndex, string name, Action build)
+        {
+            Registered.RemoveAll(e => e.BuildIndex == buildIndex && buildIndex >= 0
+                                      || string.Equals(e.Name, name, StringComparison.OrdinalIgnoreCase));
+            Registered.Add(new Entry { BuildIndex = buildIndex, Name = name, Build = build });
+        }
+
+        internal static bool TryFind(string indexOrName, out int buildIndex, out string name)
+        {
+            Entry entry = int.TryParse(indexOrName, out int i)
+                ? Registered.Find(e => e.BuildIndex == i)
+                : Registered.Find(e => string.Equals(e.Name, indexOrName, StringComparison.OrdinalIgnoreCase));
+            buildIndex = entry?.BuildIndex ?? -1;
+            name = entry?.Name;
+            return entry != null;
+        }
+
+        internal static void ProcessPendingLoad()
+        {
+            if (_pending == null)
+            {
+                return;
+            }
+            Entry entry = _pending;
+            _pending = null;
+            Switch(entry);
+        }
+
+        internal static void LoadNow(string indexOrName)
+        {
+            Entry entry = int.TryParse(indexOrName, out int i)
+                ? Registered.Find(e => e.BuildIndex == i)
+                : Registered.Find(e => string.Equals(e.Name, indexOrName, StringComparison.OrdinalIgnoreCase));
+            if (entry == null)
+            {
+                throw new ArgumentException($"No scene builder registered for '{indexOrName}'.");
+            }
+            _pending = null;
+            Switch(entry);
+        }
+
+        private static void Switch(Entry entry)
+        {
+            Scene old = _active;
+            if (old.IsValid())
+            {
+                Engine.DestroyScene(old);
+                sceneUnloaded?.Invoke(old);
+            }
+            _active = new Scene(_nextHandle++, entry.Name, entry.BuildIndex);
+            activeSceneChanged?.Invoke(old, _active);
+            Engine.RunInLoadingMode(entry.Build);
+            sceneLoaded?.Invoke(_active, LoadSceneMode.Single);
+        }
+
+        internal static void Reset()
+        {
+            _active = default;
+            _pending = null;
+        }
+    }
+}

@@ -1,0 +1,29 @@
+// Stand-in for Unity's CanvasGroup: keeps the group's alpha and its input flags (nothing is
+// drawn here).
+namespace UnityEngine
+{
+    public sealed class CanvasGroup : Behaviour
+    {
+        [SerializeField] private float m_Alpha = 1f;
+        [SerializeField] private bool m_Interactable = true;
+        [SerializeField] private bool m_BlocksRaycasts = true;
+
+        public float alpha
+        {
+            get => m_Alpha;
+            set => m_Alpha = value < 0f ? 0f : value > 1f ? 1f : value;
+        }
+
+        public bool interactable
+        {
+            get => m_Interactable;
+            set => m_Interactable = value;
+        }
+
+        public bool blocksRaycasts
+        {
+            get => m_BlocksRaycasts;
+            set => m_BlocksRaycasts = value;
+        }
+    }
+}
