@@ -22,6 +22,7 @@ namespace Example
         public static void RegisterAll(Options options)
         {
             Host.RegisterScene(0, SplashName, () => BuildSplash(options));
+            UiTestScene.Register();
             if (!_hooked)
             {
                 _hooked = true;

@@ -1,4 +1,4 @@
-using Types;
+using static Types;
 using Classes;
 using UnityEngine;
 using static Consts;
@@ -97,7 +97,7 @@ public class CameraController : MonoBehaviour
     {
         Debug.Log($"Camera {nameof(SetBasePosition)}()");
 
-        if (team != GameTeam.None)
+        if (System.Enum.IsDefined(team))
         {
             // The z component is zeroed so the move stays parallel to the board; the camera
             // travels twice the planar offset, ending mirrored across the pivot.

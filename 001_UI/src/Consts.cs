@@ -8,6 +8,7 @@ public static class Consts
     // Сцены (загружаются по имени; индексы: 0 - заставка, 1 - главное меню)
     public const string SCENES_MAIN_MENU_NAME = "MainMenu";
     public const string SCENES_IN_GAME_NAME = "InGame";
+    public const string SCENES_AUTHORIZATION_NAME = "Authorization";
 
     // Башни: на доске 32 фигуры, выше башня быть не может
     public const int MAX_FIGURES_IN_TOWER = 32;

@@ -35,7 +35,7 @@ public class Figure : ICloneable, IEquatable<Figure>
         IsFlipped = false;
 
         // The start cell is derived from type, team and side: e.g. a White left Knight starts
-        // at (2,1), a Second-team Queen pawn at (4,7).
+        // at (2,1), a Black Queen pawn at (4,7).
         Cell = CalcCellFromType();
     }
 

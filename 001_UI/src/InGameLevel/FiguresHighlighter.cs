@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Classes;
 using InGameLevel.Animation;
-using Types;
+using static Types;
 using UnityEngine;
 
 namespace InGameLevel

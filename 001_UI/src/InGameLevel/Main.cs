@@ -6,14 +6,13 @@ using Handlers;
 using InGame;
 using Misc;
 using Packs.ModelsPack;
-using Types;
+using static Types;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Networking.Commands;
 using Networking.Responses.Tournaments;
 using Shared.Messaging.Messages;
 using UI.Bootstrap;
-using UnityEngine.Serialization;
 using Interfaces;
 using Networking;
 using Networking.Api.Models;
@@ -175,13 +174,14 @@ namespace InGameLevel
                 {
                     // The leave message is sent before the client is deinitialized, while the
                     // connection still exists.
-                    _client.SendCommand(new LeaveRoom(ignorePendingCheck: true));
+                    _client.SendCommand(new LeaveRoom(isFullRemoveNeeded: true));
                 }
                 _cohesive.DeinitGameClient();
                 gameClient.Deinit();
                 _networkManager.DeinitGameNetworkService();
                 
-                if (SessionContext.SceneMode == SceneMode.Tournament)
+                // After a finished tour the delayed teardown has already deinitialised the client.
+                if (_tournamentClient != null)
                 {
                     DeinitTournamentClient();
                 }
@@ -365,8 +365,8 @@ namespace InGameLevel
             History history = new History();
             MoveHighlighter highlighter = new MoveHighlighter(_selectedPack);
             TrivialCoreModuleBuilder.GameMode gameMode = _cohesive.IsOnline
-                ? TrivialCoreModuleBuilder.GameMode.Online
-                : TrivialCoreModuleBuilder.GameMode.Offline;
+                ? TrivialCoreModuleBuilder.GameMode.Network
+                : TrivialCoreModuleBuilder.GameMode.Local;
             RoomSettings roomSettings = _cohesive.IsOnline
                 ? _networkManager.GameNetworkService.RoomData.Settings
                 : LoadLocalRoomSettings();
@@ -463,8 +463,7 @@ namespace InGameLevel
             yield return new WaitForSeconds(5f);
             _tournamentClient.Deinit();
             _tournamentClient.UnsubscribeFromResponse<TourFinishedResponse>(OnTourFinished);
-            // Clearing the field means a later OnDestroy in a tournament would call
-            // DeinitTournamentClient on null.
+            // Clearing the field tells OnDestroy that the client is already deinitialised.
             _tournamentClient = null;
             SceneManager.LoadScene(Consts.SCENES_MAIN_MENU_NAME);
         }

@@ -15,8 +15,6 @@ using UI;
 using UI.Bootstrap;
 using UI.Data;
 using UI.Game;
-using UI.Helpers;
-using UI.Items;
 using UI.Views;
 using UnityEngine.SceneManagement;
 using Utils;
@@ -413,6 +411,30 @@ namespace InGameLevel
 			{
 				ShowResultScreen(MatchEndStatus.Stalemate);
 			}
+		}
+
+		/// <summary>
+		/// The account joined this game from another place, and the server has ended this
+		/// connection: the game here is over, and the only way on is back to the menu.
+		/// </summary>
+		public void ShowDoubleAppStartMessage()
+		{
+			_isResultWindowShown = true;
+
+			var doubleAppStartPopUpModel = new PopUpModel();
+			doubleAppStartPopUpModel.Title = "Партия открыта в другом месте";
+			doubleAppStartPopUpModel.Message = "Ваш аккаунт подключился к этой партии из другого места. Здесь партия завершена";
+
+			doubleAppStartPopUpModel.ButtonsModels = new List<ButtonsModel>()
+			{
+				new ButtonsModel(new ButtonOperation(() =>
+					{
+						IsLeaveMessageSendNeeded = false;
+						SceneManager.LoadScene(Consts.SCENES_MAIN_MENU_NAME);
+					}
+				), ButtonType.Accent, "Выйти")
+			};
+			_models.Utils.ShowPopUp(doubleAppStartPopUpModel);
 		}
 
 		/// <summary>

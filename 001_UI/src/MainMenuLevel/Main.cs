@@ -11,7 +11,7 @@ using Networking.Api.Models;
 using UI.Views;
 using System.Collections.Generic;
 using UI.Data;
-using Networking.Api.JwtModelsVault;
+using static Networking.Api.JwtModelsVault;
 using Networking.Clients;
 using Networking.Commands.Tournaments;
 using Networking.Responses;
@@ -112,7 +112,8 @@ namespace MainMenuLevel
             _userService?.UpdateTick();
             _tournamentsService?.UpdateTick();
 
-            // R clears both tokens, so the next launch cannot refresh and falls back to offline.
+            // R clears both tokens, so the next launch cannot refresh and goes to the
+            // authorization scene.
             if (Input.GetKeyDown(KeyCode.R) && !Input.GetKey(KeyCode.LeftShift))
             {
                 SecretsHandler.UpdateAuth(string.Empty, string.Empty);
@@ -252,8 +253,10 @@ namespace MainMenuLevel
                 },
                 (error) =>
                 {
+                    // The API answers but the stored tokens can't be used: the player signs in
+                    // again in the authorization scene.
                     ValravioLogger.LogWarning(1, "During the tokens receiving an error occurred!");
-                    SetState(ToOfflineState);
+                    SceneManager.LoadScene(Consts.SCENES_AUTHORIZATION_NAME);
                     return;
                 });
             });
@@ -401,6 +404,7 @@ namespace MainMenuLevel
             _cohesive.TournamentClientStopNeeded += OnTournamentClientStopNeeded;
             _cohesive.TournamentServerWantsToStartRoom += OnTournamentServerWantsToStartRoom;
             _cohesive.MatchmakingClientStartNeeded += OnMatchmakingClientStartNeeded;
+            _cohesive.MatchmakingClientStopNeeded += CloseMatchmakingClient;
         }
 
         private void UnsubscribeFromCohesiveTournamentEvents()
@@ -410,6 +414,7 @@ namespace MainMenuLevel
             _cohesive.TournamentClientStopNeeded -= OnTournamentClientStopNeeded;
             _cohesive.TournamentServerWantsToStartRoom -= OnTournamentServerWantsToStartRoom;
             _cohesive.MatchmakingClientStartNeeded -= OnMatchmakingClientStartNeeded;
+            _cohesive.MatchmakingClientStopNeeded -= CloseMatchmakingClient;
         }
 
         private void OnMatchmakingServerWantsToStartRoom(ServerWantToStartRoomResponse response)

@@ -15,10 +15,6 @@ using Networking.Api.Models;
 using Networking.Api.Services;
 using Networking.Clients;
 using Networking.Commands;
-using Networking.Httpu;
-using Networking.Transport.Utilities;
-using Networking.Models;
-using Networking.Requests;
 using Networking.Responses;
 using Networking.Responses.Tournaments;
 using UI;
@@ -33,6 +29,7 @@ using TournamentStatus = Networking.Api.Common.TournamentStatus;
 using UserData = Networking.Api.Models.UserData;
 using TournamentUserScore = Networking.Api.Models.TournamentUserScore;
 using TournamentTourResult = Networking.Api.Models.TournamentTourResult;
+using ParticipantTourResult = UI.Data.ParticipantTourResult;
 
 namespace MainMenuLevel
 {
@@ -90,6 +87,7 @@ namespace MainMenuLevel
         public event Action<string> TournamentServerWantsToStartRoom;
         public event Action TournamentClientHotStartNeeded;
         public event Action<int, int> MatchmakingClientStartNeeded;
+        public event Action MatchmakingClientStopNeeded;
         
         /// <summary>
         /// The online flag is read through its observable wrapper and cast to bool.
@@ -257,7 +255,7 @@ namespace MainMenuLevel
                         StopHeaderUpdaterCoroutine();
                         
                         ValravioLogger.LogWarning(1, "There are too many API errors! Switch to offline mode");
-                        SwitchToOfflineState();
+                        SwitchToOffline();
                     }
                 }
                 );
@@ -381,7 +379,7 @@ namespace MainMenuLevel
                         StopHeaderUpdaterCoroutine();
                         
                         ValravioLogger.LogWarning(1, "There are too many API errors! Switch to offline mode");
-                        SwitchToOfflineState();
+                        SwitchToOffline();
                     }
 
                     return;
@@ -450,11 +448,6 @@ namespace MainMenuLevel
             }
         }
 
-        private void SwitchToOfflineState()
-        {
-            
-        }
-        
         /// <summary>
         /// Polls one tournament's data, tours and scores each period for the lobby of a player who
         /// is not yet playing. It hands over to ValravioLobbyUpdaterCoroutine once the player is in the
@@ -578,7 +571,7 @@ namespace MainMenuLevel
                         StopLobbyUpdaterCoroutine();
                         
                         ValravioLogger.LogWarning(1, "There are too many API errors! Switch to offline mode");
-                        SwitchToOfflineState();
+                        SwitchToOffline();
                     }
 
                     return;
@@ -807,7 +800,7 @@ namespace MainMenuLevel
                         StopLobbyUpdaterCoroutine();
                         
                         ValravioLogger.LogWarning(1, "There are too many API errors! Switch to offline mode");
-                        SwitchToOfflineState();
+                        SwitchToOffline();
                     }
 
                     return;
@@ -987,6 +980,7 @@ namespace MainMenuLevel
             models.TopBar.OnCloseClick += OnCloseClick;
 
             models.CreateGame.OnFastGameClick += OnFastGameClick;
+            models.QuickGame.OnCancelClick += () => MatchmakingClientStopNeeded?.Invoke();
 
             _models.GameConfiguration.OnSinglePlayerClick += OnCreateLocalGameButtonPressed;
 
@@ -994,6 +988,7 @@ namespace MainMenuLevel
             _models.Settings.OnResetSettingsToDefault += OnDefaultSettingsButtonPressed;
 
             _models.Info.OnSendLogClick += OnSendLogButtonPressed;
+            _models.Info.Message.ValueChanged += OnMessageToDevelopersSent;
         }
 
         private void UnsubscribeFromModels()
@@ -1014,7 +1009,7 @@ namespace MainMenuLevel
             };
             _models.Utilities.ShowPopUp(popup);
     
-            var logSender = new LogsSender(timeoutDuration: 3f);
+            var logSender = new LogsSender(timeoutSeconds: 3f);
             logSender.LogSent += () => 
             {
                 _models.Utilities.ClosePopUp(popup);
@@ -1024,6 +1019,16 @@ namespace MainMenuLevel
                 _models.Utilities.ClosePopUp(popup);
             }; 
             logSender.SendLog();
+        }
+
+        /// <summary>
+        /// The message goes into the log file, which is then sent to the log receiver as Send log
+        /// does.
+        /// </summary>
+        private void OnMessageToDevelopersSent(string message, string previous)
+        {
+            ValravioLogger.Log(0, "Сообщение разработчикам: " + message);
+            OnSendLogButtonPressed();
         }
 
         private void CreateAllModels()
@@ -1066,7 +1071,7 @@ namespace MainMenuLevel
                 }
             };
 
-            _models.Info = new InfoModel();
+            _models.Info = new InfoModel() { Message = new Observable<string>() };
             
             _models.Profile = new ProfileModel();
 
@@ -1371,13 +1376,13 @@ namespace MainMenuLevel
         
         /// <summary>
         /// Refreshes an expired access token before signing on. A failed refresh calls
-        /// SwitchToOfflineState and sends no request.
+        /// SwitchToOffline and sends no request.
         /// </summary>
         private void OnTournamentSubscribeButtonPressed(string tournamentId)
         {
             Debug.Log($"Вы нажали на подписку на турнир {{{tournamentId}}}");
             
-            if (TokenUtils.IsExpired(SecretsHandler.Auth.AccessToken))
+            if (TokenUtils.IsExpired<JwtModelsVault.AccessToken>(SecretsHandler.Auth.AccessToken))
             {
                 _authService.UpdateAccessTokenAsync(result =>
                 {
@@ -1388,7 +1393,7 @@ namespace MainMenuLevel
                         },
                         error =>
                         {
-                            SwitchToOfflineState();
+                            SwitchToOffline();
                         }
                     );
                 });
@@ -1428,7 +1433,7 @@ namespace MainMenuLevel
         {
             Debug.Log($"Вы нажали на отписку от турнира {{{tournamentId}}}");
             
-            if (TokenUtils.IsExpired(SecretsHandler.Auth.AccessToken))
+            if (TokenUtils.IsExpired<JwtModelsVault.AccessToken>(SecretsHandler.Auth.AccessToken))
             {
                 _authService.UpdateAccessTokenAsync(result =>
                 {
@@ -1439,7 +1444,7 @@ namespace MainMenuLevel
                         }, 
                         (error) =>
                         {
-                            SwitchToOfflineState();
+                            SwitchToOffline();
                         }
                     );
                 });
@@ -1472,13 +1477,13 @@ namespace MainMenuLevel
         
         private void OnTournamentLobbyExitButtonPressed()
         {
-            ValravioLogger.Log(tag: 2, "Нажата кнопка выхода из лобби турнира");
+            ValravioLogger.Log(level: 2, "Нажата кнопка выхода из лобби турнира");
             CloseTournamentLobby();
         }
         
         private void OnTournamentLobbyExitByChangeView()
         {
-            ValravioLogger.Log(tag: 2, "Пользователь переключил View с турнира на что-то другое");
+            ValravioLogger.Log(level: 2, "Пользователь переключил View с турнира на что-то другое");
             CloseTournamentLobby();
         }
         

@@ -4,7 +4,7 @@ using System.Linq;
 using Classes;
 using UI.Data;
 using UnityEngine;
-using LogType = Classes.LogType;
+using LogType = UI.LogType;
 
 namespace UI
 {

@@ -6,21 +6,21 @@ using System;
 namespace UnityEngine
 {
     [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SerializeField : Attribute
+    public sealed partial class SerializeField : Attribute
     {
     }
 
     [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HideInInspector : Attribute
+    public sealed partial class HideInInspector : Attribute
     {
     }
 
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property | AttributeTargets.Class, AllowMultiple = true)]
-    public class PropertyAttribute : Attribute
+    public partial class PropertyAttribute : Attribute
     {
     }
 
-    public sealed class TooltipAttribute : PropertyAttribute
+    public sealed partial class TooltipAttribute : PropertyAttribute
     {
         public readonly string tooltip;
 
@@ -30,7 +30,7 @@ namespace UnityEngine
         }
     }
 
-    public sealed class HeaderAttribute : PropertyAttribute
+    public sealed partial class HeaderAttribute : PropertyAttribute
     {
         public readonly string header;
 
@@ -40,7 +40,7 @@ namespace UnityEngine
         }
     }
 
-    public sealed class SpaceAttribute : PropertyAttribute
+    public sealed partial class SpaceAttribute : PropertyAttribute
     {
         public readonly float height;
 
@@ -55,7 +55,7 @@ namespace UnityEngine
         }
     }
 
-    public sealed class RangeAttribute : PropertyAttribute
+    public sealed partial class RangeAttribute : PropertyAttribute
     {
         public readonly float min;
         public readonly float max;
@@ -67,7 +67,7 @@ namespace UnityEngine
         }
     }
 
-    public sealed class TextAreaAttribute : PropertyAttribute
+    public sealed partial class TextAreaAttribute : PropertyAttribute
     {
         public TextAreaAttribute()
         {
@@ -78,7 +78,7 @@ namespace UnityEngine
         }
     }
 
-    public sealed class MinAttribute : PropertyAttribute
+    public sealed partial class MinAttribute : PropertyAttribute
     {
         public readonly float min;
 
@@ -89,7 +89,7 @@ namespace UnityEngine
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class RequireComponent : Attribute
+    public sealed partial class RequireComponent : Attribute
     {
         public RequireComponent(Type requiredComponent)
         {
@@ -105,12 +105,12 @@ namespace UnityEngine
     }
 
     [AttributeUsage(AttributeTargets.Class)]
-    public sealed class DisallowMultipleComponent : Attribute
+    public sealed partial class DisallowMultipleComponent : Attribute
     {
     }
 
     [AttributeUsage(AttributeTargets.Class)]
-    public sealed class CreateAssetMenuAttribute : Attribute
+    public sealed partial class CreateAssetMenuAttribute : Attribute
     {
         public string fileName { get; set; }
         public string menuName { get; set; }
@@ -118,7 +118,7 @@ namespace UnityEngine
     }
 
     [AttributeUsage(AttributeTargets.Class)]
-    public sealed class AddComponentMenu : Attribute
+    public sealed partial class AddComponentMenu : Attribute
     {
         public AddComponentMenu(string menuName)
         {

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class YieldInstruction
+    public partial class YieldInstruction
     {
     }
 
@@ -23,6 +23,7 @@ namespace UnityEngine
         private readonly Stack<IEnumerator> _stack = new();
         private WaitKind _kind;
         private float _resumeAt;
+        private int _yieldFrame;
         private Coroutine _waitFor;
 
         internal readonly MonoBehaviour Owner;
@@ -39,6 +40,11 @@ namespace UnityEngine
         internal bool IsReady(WaitKind phase)
         {
             if (_kind != phase)
+            {
+                return false;
+            }
+            // What waits for a frame resumes in a later frame than the one it yielded in.
+            if (_kind == WaitKind.Frame && Time.frameCount <= _yieldFrame)
             {
                 return false;
             }
@@ -60,6 +66,7 @@ namespace UnityEngine
         {
             _waitFor = null;
             _resumeAt = 0f;
+            _yieldFrame = Time.frameCount;
             while (_stack.Count > 0 && !IsDone)
             {
                 IEnumerator top = _stack.Peek();
@@ -115,7 +122,7 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed partial class WaitForSeconds : YieldInstruction
     {
         internal readonly float Seconds;
 
@@ -125,17 +132,17 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction
+    public sealed partial class WaitForFixedUpdate : YieldInstruction
     {
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction
+    public sealed partial class WaitForEndOfFrame : YieldInstruction
     {
     }
 
     // A yield instruction that waits while keepWaiting is true: the coroutine runs it as a nested
     // enumerator, checked once per frame.
-    public abstract class CustomYieldInstruction : IEnumerator
+    public abstract partial class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
 
@@ -148,7 +155,7 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
+    public sealed partial class WaitUntil : CustomYieldInstruction
     {
         private readonly Func<bool> _predicate;
 
@@ -160,7 +167,7 @@ namespace UnityEngine
         public override bool keepWaiting => !_predicate();
     }
 
-    public sealed class WaitWhile : CustomYieldInstruction
+    public sealed partial class WaitWhile : CustomYieldInstruction
     {
         private readonly Func<bool> _predicate;
 

@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public static class Host
+    public static partial class Host
     {
         /// <summary>Simulated seconds per frame (Time.deltaTime). Default 1/60 s.</summary>
         public static float FrameStep { get; set; } = 1f / 60f;
@@ -43,9 +43,13 @@ namespace UnityEngine
         public static bool IsSceneRegistered(string indexOrName) => SceneManager.TryFind(indexOrName, out _, out _);
 
         /// <summary>Loads a scene at once (by build index or name), as the player does at start.</summary>
-        public static void LoadScene(string indexOrName) => SceneManager.LoadNow(indexOrName);
+        public static void LoadScene(string indexOrName)
+        {
+            SynchronizationContextBridge.Install();
+            SceneManager.LoadNow(indexOrName);
+        }
 
-        public static void LoadScene(int buildIndex) => SceneManager.LoadNow(buildIndex.ToString());
+        public static void LoadScene(int buildIndex) => LoadScene(buildIndex.ToString());
 
         /// <summary>Runs one frame: fixed steps, Start, Update, coroutines, LateUpdate, end of frame
         /// (destroys, scene switch, quit).</summary>

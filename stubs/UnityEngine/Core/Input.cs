@@ -109,7 +109,7 @@ namespace UnityEngine
     }
 
     /// <summary>Stand-in only: the simulated keyboard and mouse the host or a test drives.</summary>
-    public static class InputDevice
+    public static partial class InputDevice
     {
         internal static readonly object Sync = new();
         internal static readonly HashSet<KeyCode> NextHeld = new();

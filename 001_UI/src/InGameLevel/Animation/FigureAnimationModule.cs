@@ -7,7 +7,7 @@ using Misc.ActivitiesSystem;
 using Misc.ActivitiesSystem.Activities;
 using Misc.LerpMethods;
 using Packs.ModelsPack;
-using Types;
+using static Types;
 using ActivitiesDictionary = System.Collections.Generic.Dictionary<FigureView, Misc.ActivitiesSystem.IActivity>;
 using FigureFollowHandlersDictionary = System.Collections.Generic.Dictionary<FigureView, InGameLevel.Animation.FigureFollowHandler>;
 
@@ -615,7 +615,7 @@ namespace InGameLevel.Animation
                                .AddNode(new DelayActivity(offsetTime))
                                .AddNode(new NotifyingActivity
                                (
-                                   onRunning: () => figure.ViewFigureView.GameObject.SetActive(true)
+                                   calledMethod: () => figure.ViewFigureView.GameObject.SetActive(true)
                                ))
                                .AddNode(new MoveToActivity
                                (

@@ -842,6 +842,7 @@ namespace UI.Tests
                 IsShortCastling = _historyMoveInfo.IsShortCastling,
                 IsLongCastling = _historyMoveInfo.IsLongCastling,
                 IsDraw = _historyMoveInfo.IsDraw,
+                IsFullTowerMoving = _historyMoveInfo.IsFullTowerMoving,
             };
             _gameModel.AddMoveToHistory(historyMoveInfo);
         }
@@ -851,7 +852,7 @@ namespace UI.Tests
         {
             // The cooldown is raised before starting, so every press begins a cooldown one unit
             // longer than the last.
-            _gameModel.DrawCooldown += 1;
+            _gameModel.DrawCooldown.Value += 1;
             _gameModel.StartDrawCooldown();
         }
 

@@ -203,7 +203,7 @@ namespace UI.Tests
 
             // Set after FinishTournament, so the header shows the finished tournament with the
             // user as a guest.
-            wrapper.SwissTournamentLobby.Value.TournamentHeaderModel.ParticipantStatus = 
+            wrapper.SwissTournamentLobby.Value.TournamentHeaderModel.ParticipantStatus.Value = 
                 ParticipantStatus.Guest;
         }
         

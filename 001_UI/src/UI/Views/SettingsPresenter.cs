@@ -1,11 +1,10 @@
-using CustomUI.UI.Scripts.Classes;
-using CustomUI.UI.Scripts.Data;
+using Classes;
 
 namespace UI.Views
 {
     using UI.Data;
     using UI.Game;
-    using UI.Scripts.Views.UIMenu;
+    using LogType = UI.LogType;
     using UnityEngine;
     using System.Collections.Generic;
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Classes;
 using UI.Components;
 using UnityEngine;
 using UnityEngine.UI;

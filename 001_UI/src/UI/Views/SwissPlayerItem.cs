@@ -30,6 +30,7 @@ namespace UI.Views
         public void Initialize(int number, ParticipantModel participantModel)
         {
             _participantModel = participantModel;
+            _item.interactable = true;
             _item.onClick.AddListener(() => { OnItemClick?.Invoke(number, participantModel); });
             _number.text = number.ToString();
             _name.text = participantModel.Nickname;

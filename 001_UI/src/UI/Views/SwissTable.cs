@@ -140,7 +140,7 @@ namespace UI.Views
             _tournamentHeaderModel = tournamentHeaderModel;
             _tournamentHeaderModel.ParticipantStatus.ValueChanged += SetParticipantStatus;
 
-            // A Free participant has no own entry, so the pinned item is hidden and
+            // A guest (not signed on) has no own entry, so the pinned item is hidden and
             // SetMainPlayerItem is skipped.
             if (_tournamentHeaderModel.ParticipantStatus.Value == ParticipantStatus.Guest)
             {

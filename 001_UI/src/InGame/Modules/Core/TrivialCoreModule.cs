@@ -3,7 +3,7 @@ using Handlers;
 using InGame;
 using InGame.Modules.Core.States;
 using InGame.Modules.Core.States.Interfaces;
-using InGame.Modules.Misc;
+using Misc;
 using InGameLevel;
 using InGameLevel.Animation;
 using Interfaces;
@@ -11,7 +11,7 @@ using Networking;
 using Networking.Commands;
 using Networking.Responses;
 using Packs.ModelsPack;
-using Types;
+using static Types;
 using UnityEngine;
 
 namespace InGame.Modules.Core

@@ -1,7 +1,7 @@
 using System;
 using Classes;
 using InGame.Modules.Core.States;
-using InGame.Modules.Misc;
+using Misc;
 using InGameLevel.Animation;
 using Networking;
 using Packs.ModelsPack;

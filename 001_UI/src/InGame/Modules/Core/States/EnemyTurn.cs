@@ -4,7 +4,7 @@ using InGame.Modules.Core.States.Interfaces;
 using Networking.Responses;
 using InGameLevel;
 using Networking.Commands;
-using Types;
+using static Types;
 using UnityEngine;
 
 namespace InGame.Modules.Core.States

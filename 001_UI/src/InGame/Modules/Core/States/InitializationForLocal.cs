@@ -1,6 +1,6 @@
 using Classes;
 using Handlers;
-using InGame.Modules.Misc;
+using Misc;
 using InGame.Modules.Core.States.Interfaces;
 using Interfaces;
 using UnityEngine;

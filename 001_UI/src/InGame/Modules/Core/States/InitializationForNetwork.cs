@@ -1,6 +1,6 @@
 using Classes;
 using Handlers;
-using InGame.Modules.Misc;
+using Misc;
 using InGame.Modules.Core.States.Interfaces;
 using InGameLevel;
 using Networking.Responses;
@@ -70,7 +70,7 @@ namespace InGame.Modules.Core.States
             }
             else
             {
-                ValravioLogger.Log(ValravioLogger.MessageType.Info, $"Контроль времени: [{roomSettings.MainTime}] - [{roomSettings.AdditionalTime}]");
+                ValravioLogger.Log(LogLevel.Info, $"Контроль времени: [{roomSettings.MainTime}] - [{roomSettings.AdditionalTime}]");
                 Core.GameClock.SetSettings(roomSettings.MainTime, roomSettings.AdditionalTime);
             }
 

@@ -3,7 +3,7 @@ using Handlers;
 using InGame.Modules.Core.States.Interfaces;
 using InGameLevel;
 using Networking.Commands;
-using Types;
+using static Types;
 using UnityEngine;
 
 namespace InGame.Modules.Core.States

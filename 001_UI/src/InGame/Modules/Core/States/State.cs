@@ -1,8 +1,8 @@
 using InGameLevel.Animation;
-using InGame.Modules.Misc;
+using Misc;
 using Interfaces;
 using Networking;
-using Types;
+using static Types;
 
 namespace InGame.Modules.Core.States
 {

@@ -3,7 +3,7 @@ using Classes;
 using InGame.Modules.Core.States;
 using InGame.Modules.Core.States.Interfaces;
 using Networking.Responses;
-using Types;
+using static Types;
 
 namespace InGame.Modules.Core.States
 {
@@ -81,15 +81,15 @@ namespace InGame.Modules.Core.States
 
         private void ApplyFlipTargets(MoveInfo moveInfo)
         {
-            if ((moveInfo.FlipTargets & FlipFigureFlags.Move) > 0)
+            if ((moveInfo.FlipTargets & RuleMovingFlipTargets.Active) > 0)
             {
-                // The first entry of the moving tower is the figure flipped for the Move flag.
+                // The first entry of the moving tower is the figure flipped for the Active flag.
                 var targetFigure = moveInfo.MovingTowerFigures[0];
                 targetFigure.Flip();
                 ViewModule.InstantlyFlipFigure(targetFigure.ViewFigureView);
             }
             
-            if ((moveInfo.FlipTargets & FlipFigureFlags.NewCoord) > 0)
+            if ((moveInfo.FlipTargets & RuleMovingFlipTargets.Target) > 0)
             {
                 var lastFigure = moveInfo.MovingTowerFigures[^1];
                 // Index - 1 is the figure directly beneath the bottom of the moved tower on its
@@ -99,7 +99,7 @@ namespace InGame.Modules.Core.States
                 ViewModule.InstantlyFlipFigure(targetFigure.ViewFigureView);
             }
             
-            if ((moveInfo.FlipTargets & FlipFigureFlags.StartCoord) > 0)
+            if ((moveInfo.FlipTargets & RuleMovingFlipTargets.UnderActive) > 0)
             {
                 // After the tower leaves, the figure now on top of the start cell is the one
                 // flipped; on an empty start cell this returns whatever GetTopFigure gives for an

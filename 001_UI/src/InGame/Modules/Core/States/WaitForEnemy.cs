@@ -3,7 +3,7 @@ namespace InGame.Modules.Core.States
     using Networking.Responses;
     using States;
     using Interfaces;
-    using Types;
+    using static Types;
     
     /// <summary>
     /// Waits for the opponent to join an online room before handing control to the player state.

@@ -1,0 +1,117 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using Classes;
+using Example;
+using Stubs.Server;
+using UnityEngine;
+using Xunit;
+using Debug = UnityEngine.Debug;
+
+namespace Tests
+{
+    public class LoggingTests
+    {
+        private static string LogText() => File.ReadAllText(ValravioLogger.Instance.LogFilePath);
+
+        [Fact]
+        public void UnityLogsReachTheLogFileAtTheDefaultLevel()
+        {
+            ClientStart.Splash();
+            string marker = Guid.NewGuid().ToString("N");
+            Debug.LogWarning("warning " + marker);
+            Debug.LogError("error " + marker);
+            ValravioLogger.Log(2, "info " + marker);
+            ValravioLogger.Log(3, "detail " + marker);
+
+            Assert.StartsWith(Application.dataPath, ValravioLogger.Instance.LogFilePath);
+            string log = LogText();
+            Assert.Contains($"L1 UNITY_WARN \"Текст: warning {marker}\"", log);
+            Assert.Contains($"L0 UNITY_ERR \"Тип: Error. Текст: error {marker}\"", log);
+            Assert.Contains($"L2 LOG \"info {marker}\"", log);
+            Assert.DoesNotContain("detail " + marker, log);
+        }
+
+        [Fact]
+        public void LogLevelOptionOfTheProgramDropsHigherLevels()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "client-level-" + Guid.NewGuid().ToString("N"));
+            var start = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Example.dll")}\" -LOG_LEVEL 1")
+            {
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            };
+            start.Environment["UNITY_STANDIN_DATA"] = root;
+            using (Process process = Process.Start(start))
+            {
+                process.StandardOutput.ReadToEnd();
+                Assert.True(process.WaitForExit(30000));
+            }
+            string log = File.ReadAllText(Path.Combine(root, "Data", "log.txt"));
+            // The run ends at the request for scene 1: its error is written, the info line after it is not.
+            Assert.Contains("Уровень ведения логов: L1", log);
+            Assert.Contains("L0 UNITY_ERR", log);
+            Assert.DoesNotContain("] L2 ", log);
+        }
+
+        [Fact]
+        public void AFailedCheckShowsTheCrashDialogWhoseSendLogsButtonUploadsTheLogAndQuits()
+        {
+            string logs = Path.Combine(Path.GetTempPath(), "client-logs-" + Guid.NewGuid().ToString("N"));
+            using StandInServer server = StandInServer.Start(new ServerOptions { LogsFolder = logs, SeedFile = null });
+            ClientStart.Splash(new Options { ServerAddress = "127.0.0.1", LogServerPort = server.Options.ApiPort });
+            Host.RunFrames(2);
+            var crash = ClientStart.CrashDialog();
+            Assert.False(crash.CrashDialogWindow.activeSelf);
+
+            AssertsManager.AssertByNull<object>(null, "test");
+            Assert.True(crash.CrashDialogWindow.activeSelf);
+
+            crash.SendLogsButton.onClick.Invoke();
+            Assert.True(crash.LogTransmittingProcessWindow.activeSelf);
+            Host.PaceToWallClock = true;
+            try
+            {
+                Assert.True(Host.RunUntilQuit(5f));
+            }
+            finally
+            {
+                Host.PaceToWallClock = false;
+            }
+            Assert.Equal(0, Host.ExitCode);
+            string stored = File.ReadAllText(Directory.GetFiles(logs).Single());
+            Assert.Contains("Объект типа Object был null! Комментарий: test", stored);
+        }
+
+        [Fact]
+        public void SendingToNoReceiverQuitsWithMinusOneAndCloseJustQuits()
+        {
+            // A port nobody listens on.
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            ushort port = (ushort)((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+
+            ClientStart.Splash(new Options { LogServerPort = port });
+            CrashHandler.Report("test");
+            ClientStart.CrashDialog().SendLogsButton.onClick.Invoke();
+            Host.PaceToWallClock = true;
+            try
+            {
+                Assert.True(Host.RunUntilQuit(5f));
+            }
+            finally
+            {
+                Host.PaceToWallClock = false;
+            }
+            Assert.Equal(-1, Host.ExitCode);
+
+            ClientStart.Splash();
+            CrashHandler.Report("test");
+            ClientStart.CrashDialog().CloseGameButton.onClick.Invoke();
+            Assert.True(Host.RunUntilQuit(1f));
+            Assert.Equal(0, Host.ExitCode);
+        }
+    }
+}

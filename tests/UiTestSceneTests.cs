@@ -1,0 +1,153 @@
+using System.Linq;
+using TMPro;
+using UI;
+using UI.Data;
+using UI.Game;
+using UI.Tests;
+using UI.Views;
+using UnityEngine;
+using Xunit;
+using static Tests.UiScene;
+
+namespace Tests
+{
+    // The UI test scene (UI/Tests): TemporaryModelLoader loads sample models into the bootstrap of
+    // the chosen scene type; its [Button] methods are pressed as the inspector would.
+    public class UiTestSceneTests
+    {
+        [Fact]
+        public void AuthorizationShowsSignInSignUpAndTheirErrorStates()
+        {
+            TemporaryModelLoader loader = Load(SceneType.Authorization);
+            var signIn = Find<SignInView>();
+            Assert.True(Shown(signIn));
+            Assert.Empty(Screens<SignUpView>());
+
+            Press(signIn, "signUp");
+            var signUp = Find<SignUpView>();
+            Assert.True(Shown(signUp));
+            Assert.False(Shown(signIn));
+            Field<SignUpModel>(loader, "_signUpModel").ShowError();
+            Assert.True(Child(signUp, "login/narrowOutline").gameObject.activeSelf);
+            Assert.True(Child(signUp, "password/boldOutline").gameObject.activeSelf);
+
+            Press(signUp, "back");
+            Assert.True(Shown(signIn));
+            Assert.False(Shown(signUp));
+            Assert.False(Child(signIn, "login/narrowOutline").gameObject.activeSelf);
+            Field<SignInModel>(loader, "_signInModel").ShowError();
+            Assert.True(Child(signIn, "login/narrowOutline").gameObject.activeSelf);
+            Assert.True(Child(signIn, "password/narrowOutline").gameObject.activeSelf);
+
+            // Enter sends what was typed in the visible form only.
+            string signedIn = null;
+            bool signedUp = false;
+            Field<SignInModel>(loader, "_signInModel").OnSignInClick += (login, password) => signedIn = login + ":" + password;
+            Field<SignUpModel>(loader, "_signUpModel").OnSignUpClick += (login, password) => signedUp = true;
+            Type(signIn, "login/inputField", "player");
+            Type(signIn, "password/inputField", "secret");
+            loader.PressEnter();
+            Assert.Equal("player:secret", signedIn);
+            Assert.False(signedUp);
+
+            // The eye shows the password.
+            var password = Child(signIn, "password/inputField").GetComponent<TMP_InputField>();
+            Assert.Equal(TMP_InputField.ContentType.Password, password.contentType);
+            Press(Child(signIn, "password/TogglePassword"), "button");
+            Assert.Equal(TMP_InputField.ContentType.Standard, password.contentType);
+            Assert.Same(SpriteData.HideContent, Child(signIn, "password/TogglePassword/icon").GetComponent<UnityEngine.UI.Image>().sprite);
+        }
+
+        [Fact]
+        public void MenuShowsEachTabsScreenAndASwissLobby()
+        {
+            TemporaryModelLoader loader = Load(SceneType.Menu);
+            var topBar = Find<TopBarView>();
+            Assert.True(Shown(topBar));
+            Assert.True(Shown(Find<CreateGameView>()));
+            Assert.Equal("Player", Text(topBar, "profileWidget/name"));
+
+            Press(topBar, "tabs2/button");
+            Assert.True(Shown(Find<NewsView>()));
+            Assert.False(Shown(Find<CreateGameView>()));
+            Press(topBar, "tabs3/button");
+            Assert.True(Shown(Find<InfoView>()));
+            Press(topBar, "tabs4/button");
+            Assert.True(Shown(Find<SettingsView>()));
+            Assert.False(Shown(Find<InfoView>()));
+
+            // Tournaments: the Swiss tile, its list, the lobby of the one tournament.
+            Press(topBar, "tabs1/button");
+            var systems = Find<SystemSelectionView>();
+            Assert.True(Shown(systems));
+            Assert.EndsWith(">1</color>", Text(systems, "swiss/availableTournaments"));
+            Press(systems, "swiss/button");
+            var item = Assert.Single(FindAll<TournamentItem>());
+            Assert.StartsWith("ЖЖЖ", Text(item, "title"));
+            Press(item, "item");
+            var lobby = Find<SwissTournamentView>();
+            Assert.True(Shown(lobby));
+            Assert.False(Shown(systems));
+            // Standings by points: Index1 (100), Index0 (80), Index2 (0).
+            var rows = Field<System.Collections.Generic.List<SwissPlayerItem>>(Find<SwissTable>(), "_swissPlayerItems");
+            Assert.Equal(new[] { "Index1", "Index0", "Index2", "" }, rows.Take(4).Select(r => Text(r, "name")));
+            Assert.Equal(new[] { "100", "80", "0" }, rows.Take(3).Select(r => Text(r, "points")));
+
+            // A participant added and refreshed gets a row that opens their details.
+            var test = loader.GetComponent<TestSwissTournament>();
+            test.AddNewParticipantsToTable();
+            test.RefreshTableData();
+            Host.RunFrames(2);
+            Assert.Equal("3", Text(rows[3], "name").Substring("Index".Length));
+            Press(rows[3], "item");
+            Assert.Contains("Index3", Text(Field<PlayerDataTable>(lobby, "_playerDataTable"), "title"));
+
+            Press(topBar, "tabs0/button");
+            Assert.True(Shown(Find<CreateGameView>()));
+            Assert.False(Shown(lobby));
+        }
+
+        [Theory]
+        [InlineData(InterfaceStyle.Classic)]
+        [InlineData(InterfaceStyle.Modern)]
+        public void GameShowsTheHudClocksHistoryAndEndScreens(InterfaceStyle style)
+        {
+            TemporaryModelLoader loader = Load(SceneType.Game, style);
+            View hud = style == InterfaceStyle.Classic ? Find<ClassicGameView>() : Find<ModernGameView>();
+            Assert.True(Shown(hud));
+            PlayerScoreboard[] boards = FindAll<PlayerScoreboard>();
+            PlayerScoreboard white = boards.First(b => Text(b, "name") == "Player1");
+            PlayerScoreboard black = boards.First(b => Text(b, "name") == "Player2");
+
+            // White's clock runs; after the turn passes, Black's.
+            Host.RunFrames(120);
+            Assert.Equal("01:57", Text(white, "time"));
+            Assert.Equal("02:00", Text(black, "time"));
+            loader.ChangeActivePlayer();
+            Host.RunFrames(60);
+            Assert.Equal("01:57", Text(white, "time"));
+            Assert.Equal("01:59", Text(black, "time"));
+
+            // The inspector's move (a whole tower e2-e4 for White) fills row 1.
+            loader.AddHistoryMoveInfo();
+            Host.RunFrame();
+            MoveItem move = Assert.Single(FindAll<MoveItem>());
+            Assert.Equal("1", Text(move, "number"));
+            Assert.Equal("e2-e4", Text(move, "whiteMove"));
+
+            loader.ShowWin();
+            Host.RunFrames(30);
+            var end = Find<EndGameView>();
+            Assert.True(Shown(end));
+            Assert.False(Shown(hud));
+            Assert.Equal("ПОБЕДА", Text(end, "title"));
+            Assert.Equal("Вы поставили мат", Text(end, "reason"));
+            loader.ShowLose();
+            Host.RunFrames(30);
+            Assert.Equal("ПОРАЖЕНИЕ", Text(end, "title"));
+            loader.ShowNeutral();
+            Host.RunFrames(30);
+            Assert.Equal("НИЧЬЯ", Text(end, "title"));
+        }
+    }
+}
