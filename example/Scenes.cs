@@ -23,6 +23,9 @@ namespace Example
         {
             Host.RegisterScene(0, SplashName, () => BuildSplash(options));
             UiTestScene.Register();
+            MenuScene.Register(options);
+            AuthorizationScene.Register(options);
+            GameScene.Register(options);
             if (!_hooked)
             {
                 _hooked = true;

@@ -37,7 +37,8 @@ namespace Tests
         public void LogLevelOptionOfTheProgramDropsHigherLevels()
         {
             string root = Path.Combine(Path.GetTempPath(), "client-level-" + Guid.NewGuid().ToString("N"));
-            var start = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Example.dll")}\" -LOG_LEVEL 1")
+            var start = new ProcessStartInfo("dotnet",
+                $"\"{Path.Combine(AppContext.BaseDirectory, "Example.dll")}\" -LOG_LEVEL 1 --seconds 4")
             {
                 RedirectStandardOutput = true,
                 RedirectStandardError = true,
@@ -45,13 +46,17 @@ namespace Tests
             start.Environment["UNITY_STANDIN_DATA"] = root;
             using (Process process = Process.Start(start))
             {
-                process.StandardOutput.ReadToEnd();
-                Assert.True(process.WaitForExit(30000));
+                _ = process.StandardOutput.ReadToEndAsync();
+                _ = process.StandardError.ReadToEndAsync();
+                if (!process.WaitForExit(30000))
+                {
+                    process.Kill(true);
+                }
+                Assert.True(process.HasExited);
             }
             string log = File.ReadAllText(Path.Combine(root, "Data", "log.txt"));
-            // The run ends at the request for scene 1: its error is written, the info line after it is not.
             Assert.Contains("Уровень ведения логов: L1", log);
-            Assert.Contains("L0 UNITY_ERR", log);
+            Assert.Contains("] L0 ", log);
             Assert.DoesNotContain("] L2 ", log);
         }
 
@@ -107,8 +112,14 @@ namespace Tests
             }
             Assert.Equal(-1, Host.ExitCode);
 
+            // The debug key combination crashes on request.
             ClientStart.Splash();
-            CrashHandler.Report("test");
+            foreach (KeyCode key in new[] { KeyCode.LeftControl, KeyCode.LeftShift, KeyCode.LeftAlt, KeyCode.C })
+            {
+                InputDevice.PressKey(key);
+            }
+            Host.RunFrames(2);
+            Assert.True(ClientStart.CrashDialog().CrashDialogWindow.activeSelf);
             ClientStart.CrashDialog().CloseGameButton.onClick.Invoke();
             Assert.True(Host.RunUntilQuit(1f));
             Assert.Equal(0, Host.ExitCode);

@@ -10,9 +10,9 @@ namespace Tests
     public class SplashTests
     {
         // Scene 0 covers the screen, fades the filter out step by step, holds, fades it back in,
-        // then asks for scene 1, which this build lacks: the program ends.
+        // then asks for scene 1.
         [Fact]
-        public void SplashFadesThenRequestsTheMainMenuAndTheProgramEnds()
+        public void SplashFadesThenRequestsTheMainMenu()
         {
             var requests = new List<(string scene, float time)>();
             void OnRequested(string s) => requests.Add((s, Time.time));
@@ -25,18 +25,12 @@ namespace Tests
                 // Diagnostics is kept across scene loads.
                 Assert.Equal("DontDestroyOnLoad", Classes.Diagnostics.Instance.gameObject.scene.name);
                 var alphas = new List<float>();
-                bool quit = false;
-                while (!quit && Time.time < 10f)
+                while (requests.Count == 0 && Time.time < 10f)
                 {
+                    alphas.Add(filter.color.a);
                     Host.RunFrame();
-                    quit = Host.IsQuitRequested;
-                    if (!quit)
-                    {
-                        alphas.Add(filter.color.a);
-                    }
                 }
 
-                Assert.True(quit);
                 Assert.Equal("Версия - " + Application.version, version.text);
                 Assert.Equal(1f, alphas[0]);
                 Assert.Contains(0f, alphas);
@@ -65,10 +59,9 @@ namespace Tests
                 ClientStart.Splash();
                 Host.RunFrames(30);
                 InputDevice.TapKey(KeyCode.Space);
-                Host.RunUntilQuit(10f);
+                Host.RunUntil(() => requests.Count > 0, 10f);
 
-                Assert.True(Host.IsQuitRequested);
-                Assert.InRange(requests[0], 0.5f, 0.55f);
+                Assert.InRange(Assert.Single(requests), 0.5f, 0.55f);
             }
             finally
             {

@@ -71,6 +71,10 @@ namespace Tests
         /// <summary>The screens of type T in the scene (instances made from the prefab).</summary>
         public static T[] Screens<T>() where T : View => FindAll<T>().ToArray();
 
+        /// <summary>A value the inspector shows (a serialized or private field).</summary>
         public static T Field<T>(object target, string name) => (T)SerializedFieldFiller.Get(target, name);
+
+        /// <summary>Edits a value as the inspector would.</summary>
+        public static void SetField(object target, string name, object value) => SerializedFieldFiller.Set(target, name, value);
     }
 }

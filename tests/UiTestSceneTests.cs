@@ -3,6 +3,7 @@ using TMPro;
 using UI;
 using UI.Data;
 using UI.Game;
+using UI.Components;
 using UI.Tests;
 using UI.Views;
 using UnityEngine;
@@ -84,6 +85,13 @@ namespace Tests
             Press(systems, "swiss/button");
             var item = Assert.Single(FindAll<TournamentItem>());
             Assert.StartsWith("ЖЖЖ", Text(item, "title"));
+            // A guest is offered to sign on; once signed on, to sign off.
+            Assert.True(Child(item, "subscribe").gameObject.activeSelf);
+            Assert.False(Child(item, "unsubscribe").gameObject.activeSelf);
+            SetField(loader, "ParticipantStatus", ParticipantStatus.SignedOn);
+            loader.ChangeParticipantStatus();
+            Assert.False(Child(item, "subscribe").gameObject.activeSelf);
+            Assert.True(Child(item, "unsubscribe").gameObject.activeSelf);
             Press(item, "item");
             var lobby = Find<SwissTournamentView>();
             Assert.True(Shown(lobby));
@@ -107,6 +115,46 @@ namespace Tests
             Assert.False(Shown(lobby));
         }
 
+        // The menu's lists follow their ObservableLists, and the quick-game buttons follow the
+        // live online state (the presenter watches UtilitiesModel.IsOnline itself).
+        [Fact]
+        public void MenuListsAndQuickGameButtonsFollowTheirModels()
+        {
+            TemporaryModelLoader loader = Load(SceneType.Menu);
+            var topBar = Find<TopBarView>();
+            var quickGame = Child(Find<CreateGameView>(), "fastGame/timeButtons0/button").GetComponent<UnityEngine.UI.Button>();
+            Assert.True(quickGame.interactable);
+            loader.InvertIsOnline();
+            Assert.False(quickGame.interactable);
+            loader.InvertIsOnline();
+            Assert.True(quickGame.interactable);
+
+            Press(topBar, "tabs2/button");
+            Assert.Single(FindAll<NewsItem>());
+            loader.AddEventNews();
+            Host.RunFrame();
+            Assert.Equal(2, FindAll<NewsItem>().Length);
+            // Under Events only the event; an update added then stays out of the list.
+            Press(Find<NewsView>(), "newsMenu/newsMenuTabs2/button");
+            Assert.Single(FindAll<NewsItem>());
+            loader.AddAllNews();
+            Host.RunFrame();
+            Assert.Single(FindAll<NewsItem>());
+
+            Press(topBar, "tabs1/button");
+            Press(Find<SystemSelectionView>(), "swiss/button");
+            Assert.Single(FindAll<TournamentItem>());
+            loader.AddTournament();
+            Host.RunFrame();
+            Assert.Equal(2, FindAll<TournamentItem>().Length);
+            loader.RemoveAddedTournament();
+            Host.RunFrame();
+            Assert.Single(FindAll<TournamentItem>());
+            loader.ClearTournaments();
+            Host.RunFrame();
+            Assert.Empty(FindAll<TournamentItem>());
+        }
+
         [Theory]
         [InlineData(InterfaceStyle.Classic)]
         [InlineData(InterfaceStyle.Modern)]
@@ -119,14 +167,14 @@ namespace Tests
             PlayerScoreboard white = boards.First(b => Text(b, "name") == "Player1");
             PlayerScoreboard black = boards.First(b => Text(b, "name") == "Player2");
 
-            // White's clock runs; after the turn passes, Black's.
+            // White's clock runs (2.5 s by now); after the turn passes, Black's (1.5 s).
             Host.RunFrames(120);
             Assert.Equal("01:57", Text(white, "time"));
             Assert.Equal("02:00", Text(black, "time"));
             loader.ChangeActivePlayer();
-            Host.RunFrames(60);
+            Host.RunFrames(90);
             Assert.Equal("01:57", Text(white, "time"));
-            Assert.Equal("01:59", Text(black, "time"));
+            Assert.Equal("01:58", Text(black, "time"));
 
             // The inspector's move (a whole tower e2-e4 for White) fills row 1.
             loader.AddHistoryMoveInfo();

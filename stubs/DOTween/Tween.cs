@@ -186,7 +186,8 @@ namespace DG.Tweening
             }
 
             float t = Duration <= 0f ? 1f : Math.Clamp(position / Duration, 0f, 1f);
-            _setter(_lerp(_startValue, _endValue, Evaluate(Ease, t)));
+            // The end is the end value itself, not a lerp that may miss it by a rounding error.
+            _setter(t >= 1f ? _endValue : _lerp(_startValue, _endValue, Evaluate(Ease, t)));
         }
 
         internal override void Rewind()

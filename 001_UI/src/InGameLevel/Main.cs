@@ -10,6 +10,7 @@ using static Types;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Networking.Commands;
+using Networking.Responses;
 using Networking.Responses.Tournaments;
 using Shared.Messaging.Messages;
 using UI.Bootstrap;
@@ -232,14 +233,23 @@ namespace InGameLevel
             var client = (Client)_client;
             _cohesive.InitGameClient(client);
             client.Init();
+            // The game data is asked for once the room has taken the player: by then RoomData
+            // holds the join order and the moves played so far, which the core is built from.
+            client.SubscribeToResponse<OnRoomSuccessfulConnectedResponse>(OnRoomJoined);
             
             // Осуществляем подключение к серверу
             _networkManager.GameNetworkService.Connect(
                 _networkManager.IPAddress,
                 _networkManager.GamePort);
 
-            SetState(LoadNetworkDataState);
+            SetState(IdleState);
             yield return null;
+        }
+
+        private void OnRoomJoined(OnRoomSuccessfulConnectedResponse response)
+        {
+            ((Client)_client).UnsubscribeFromResponse<OnRoomSuccessfulConnectedResponse>(OnRoomJoined);
+            SetState(LoadNetworkDataState);
         }
         
         // Выполняет запрос к API на получение данных об игре

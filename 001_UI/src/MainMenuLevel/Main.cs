@@ -44,6 +44,7 @@ namespace MainMenuLevel
 
         private Func<IEnumerator> _currentState;
         private object[] _stateArgs;
+        private bool _isGoingToAuthorization;
 
         private void Awake()
         {
@@ -84,7 +85,11 @@ namespace MainMenuLevel
             UnsubscribeFromCohesiveTournamentEvents();
             CloseMatchmakingClient();
 
-            _bootstrap.Unload();
+            // The authorization path leaves the scene before any state has loaded the UI.
+            if (!_isGoingToAuthorization)
+            {
+                _bootstrap.Unload();
+            }
         }
 
         /// <summary>
@@ -256,6 +261,7 @@ namespace MainMenuLevel
                     // The API answers but the stored tokens can't be used: the player signs in
                     // again in the authorization scene.
                     ValravioLogger.LogWarning(1, "During the tokens receiving an error occurred!");
+                    _isGoingToAuthorization = true;
                     SceneManager.LoadScene(Consts.SCENES_AUTHORIZATION_NAME);
                     return;
                 });

@@ -20,6 +20,8 @@ namespace UnityEngine
         private static int _loadingDepth;
 
         internal static bool QuitRequested;
+        // Set once the quit has been carried out at the end of a frame.
+        internal static bool QuitProcessed;
         internal static int ExitCode;
 
         // ---- registration ----
@@ -296,15 +298,32 @@ namespace UnityEngine
             }
             try
             {
-                object result = method.Invoke(mb, null);
-                if (result is IEnumerator routine && message == "Start")
+                // Called through a delegate, so the call stack holds only the script's own frames
+                // (no reflection stubs), as Unity's native calls do.
+                if (method.ReturnType == typeof(IEnumerator))
                 {
-                    mb.StartCoroutine(routine);
+                    IEnumerator routine = ((Func<IEnumerator>) method.CreateDelegate(typeof(Func<IEnumerator>), mb))();
+                    if (message == "Start" && routine != null)
+                    {
+                        mb.StartCoroutine(routine);
+                    }
+                }
+                else if (method.ReturnType == typeof(void))
+                {
+                    ((Action) method.CreateDelegate(typeof(Action), mb))();
+                }
+                else
+                {
+                    method.Invoke(mb, null);
                 }
             }
             catch (TargetInvocationException e)
             {
                 Debug.LogException(e.InnerException ?? e, mb);
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e, mb);
             }
         }
 
@@ -319,11 +338,14 @@ namespace UnityEngine
             }
             try
             {
-                method?.Invoke(target, null);
+                if (method != null && method.ReturnType == typeof(void))
+                {
+                    ((Action) method.CreateDelegate(typeof(Action), target))();
+                }
             }
-            catch (TargetInvocationException e)
+            catch (Exception e)
             {
-                Debug.LogException(e.InnerException ?? e);
+                Debug.LogException(e);
             }
         }
 
@@ -400,9 +422,10 @@ namespace UnityEngine
 
             ProcessDestroys();
             SceneManager.ProcessPendingLoad();
-            if (QuitRequested)
+            if (QuitRequested && !QuitProcessed)
             {
                 SendQuit();
+                QuitProcessed = true;
             }
         }
 
@@ -451,7 +474,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            if (!QuitRequested && Behaviours.Count > 0)
+            if (!QuitProcessed && Behaviours.Count > 0)
             {
                 // Like leaving play mode: the objects hear OnApplicationQuit before they go.
                 foreach (MonoBehaviour mb in Behaviours.ToArray())
@@ -470,6 +493,7 @@ namespace UnityEngine
             DeferredWake.Clear();
             _loadingDepth = 0;
             QuitRequested = false;
+            QuitProcessed = false;
             ExitCode = 0;
             Time.Reset();
             Input.Reset();

@@ -55,28 +55,34 @@ namespace UnityEngine
         /// (destroys, scene switch, quit).</summary>
         public static void RunFrame()
         {
-            Engine.RunFrame(FrameStep);
-            if (Engine.QuitRequested)
+            if (Engine.QuitProcessed)
             {
+                return;
+            }
+            Engine.RunFrame(FrameStep);
+            if (Engine.QuitProcessed)
+            {
+                // The player is gone: every object is destroyed.
                 Engine.DestroyScene(null);
             }
         }
 
         public static void RunFrames(int count)
         {
-            for (int i = 0; i < count && !Engine.QuitRequested; i++)
+            for (int i = 0; i < count && !Engine.QuitProcessed; i++)
             {
                 RunFrame();
             }
         }
 
-        /// <summary>Runs frames until Application.Quit or until the simulated time passes
-        /// maxSeconds (null: no limit). Returns true when the application quit.</summary>
+        /// <summary>Runs frames until Application.Quit (carried out at the end of that frame, also
+        /// when Quit was called between frames) or until the simulated time passes maxSeconds (null:
+        /// no limit). Returns true when the application quit.</summary>
         public static bool RunUntilQuit(float? maxSeconds = null)
         {
             var clock = Stopwatch.StartNew();
             float start = Time.time;
-            while (!Engine.QuitRequested)
+            while (!Engine.QuitProcessed)
             {
                 if (maxSeconds.HasValue && Time.time - start >= maxSeconds.Value)
                 {
@@ -102,7 +108,7 @@ namespace UnityEngine
             float start = Time.time;
             while (!condition())
             {
-                if (Engine.QuitRequested || Time.time - start >= maxSeconds)
+                if (Engine.QuitProcessed || Time.time - start >= maxSeconds)
                 {
                     return condition();
                 }

@@ -1,0 +1,204 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Classes;
+using Example;
+using Handlers;
+using Misc;
+using Networking;
+using Networking.Api.Models;
+using Networking.Clients;
+using Networking.Commands;
+using Networking.Commands.Games;
+using Networking.Responses;
+using Networking.Responses.Games;
+using UnityEngine;
+using Xunit;
+using static Tests.GameSceneDriver;
+using static Types;
+
+namespace Tests
+{
+    /// <summary>
+    /// The network game: this scene (Ann, White) against an opponent (Bob, Black) played through
+    /// the project's GameClient and GameNetworkService, with the server stand-in in-process.
+    /// </summary>
+    public class GameNetworkTests
+    {
+        private sealed class Opponent
+        {
+            public NetworkManager Manager;
+            public GameClient Client;
+            public readonly Board Board = ChessBoard.Create();
+            public readonly List<IResponse> Responses = new List<IResponse>();
+            public bool Has<T>() => Responses.OfType<T>().Any();
+
+            /// <summary>A move of Bob's, as his rules give it, sent and made on his board.</summary>
+            public void Move(string from, string to)
+            {
+                Cell end = C(to);
+                MoveInfo move = new RulesController(Board).ComputeAvailableMoves(Board.Top(from))
+                    .Single(m => m.IsActive && m.EndCell.Value.Equals(end));
+                Client.SendCommand(new MoveFigure(move));
+                Board.Move(from, to);
+            }
+        }
+
+        private sealed class Game : IDisposable
+        {
+            public readonly NetHarness Net = new NetHarness();
+            public AuthTokens Ann, Bob;
+            public string GameId;
+
+            public Game()
+            {
+                Scenes.RegisterAll(new Options());
+                MenuScene.ApiUrl = Net.ApiUrl;
+                var (bobId, bob) = Net.SignUp("bob");
+                var (annId, ann) = Net.SignUp("ann");
+                (Ann, Bob) = (ann, bob);
+                lock (Net.Server.Store.Sync)
+                    GameId = Net.Server.Store.CreateGame(annId, bobId, 300, 5, DateTime.UtcNow).Id;
+
+                // As the menu leaves it when matchmaking has found the game.
+                SessionContext.SceneMode = SceneMode.Network;
+                SessionContext.RoomID = GameId;
+                SessionContext.OwnerID = annId;
+                SessionContext.MainTime = 300;
+                SessionContext.AdditionalTime = 5;
+                SessionContext.IsInfinityMode = false;
+                Net.CreateNetworkManager();
+            }
+
+            /// <summary>Ann (re)opens the game scene and waits until her side is set up.</summary>
+            public void StartScene()
+            {
+                SecretsHandler.UpdateAuth(Ann.AccessToken, Ann.RefreshToken);
+                Host.LoadScene(Consts.SCENES_IN_GAME_NAME);
+                Assert.True(Net.RunUntil(() => TopFigure("e2") != null));
+                Settle();
+            }
+
+            public Opponent JoinBob()
+            {
+                SecretsHandler.UpdateAuth(Bob.AccessToken, Bob.RefreshToken);
+                var bob = new Opponent { Manager = Net.CreateNetworkManager() };
+                bob.Manager.InitGameNetworkService(Net.Auth);
+                bob.Client = new GameClient(bob.Manager.GameNetworkService);
+                void Record<T>() where T : IResponse => bob.Client.SubscribeToResponse<T>(r => bob.Responses.Add(r));
+                Record<OnRoomSuccessfulConnectedResponse>();
+                Record<EnemyMoveFigure>();
+                Record<DrawAcceptedResponse>();
+                Record<SurrenderResponse>();
+                bob.Client.Init();
+                bob.Client.Board = bob.Board;
+                bob.Manager.GameNetworkService.Connect(bob.Manager.IPAddress, bob.Manager.GamePort);
+                bob.Manager.GameNetworkService.RoomData.Settings = new RoomSettings
+                    { MainTime = 300, AdditionalTime = 5, UserTeam = GameTeam.Black };
+                SecretsHandler.UpdateAuth(Ann.AccessToken, Ann.RefreshToken);
+                Assert.True(Net.RunUntil(bob.Has<OnRoomSuccessfulConnectedResponse>));
+                return bob;
+            }
+
+            public bool RunUntil(Func<bool> condition) => Net.RunUntil(condition);
+
+            public void Dispose() => Net.Dispose();
+        }
+
+        [Fact]
+        public void TheFirstToComeWaitsThenAMoveGoesEachWayAndADrawIsAccepted()
+        {
+            using var game = new Game();
+            game.StartScene();
+            // Alone in the room, Ann's figures stand and Black's are not there yet; nothing moves.
+            Assert.Null(TopFigure("e7"));
+            Drag("e2", "e4");
+            Assert.NotNull(TopFigure("e2"));
+
+            Opponent bob = game.JoinBob();
+            Assert.True(game.RunUntil(() => TopFigure("e7") != null));
+            Settle();
+            GameObject pawn = TopFigure("e2");
+            Drag("e2", "e4");
+            Assert.True(IsOn(pawn, "e4"));
+            Assert.True(game.RunUntil(bob.Has<EnemyMoveFigure>));
+            MoveInfo annMove = bob.Responses.OfType<EnemyMoveFigure>().Single().MoveInfo;
+            Assert.Equal(0, annMove.MovingTowerFigures.Single().Id);
+            Assert.True(annMove.EndCell.Value.Equals(C("e4")));
+
+            GameObject blackPawn = TopFigure("e7");
+            bob.Move("e7", "e5");
+            Assert.True(game.RunUntil(() => IsOn(blackPawn, "e5")));
+            Assert.Equal(new List<string> { "E2-E4|E7-E5" }, History());
+
+            bob.Client.SendCommand(new OfferDrawCommand());
+            Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectOfType<UI.PopUpView>() != null));
+            ClickPopUp("Принять");
+            Assert.True(game.RunUntil(bob.Has<DrawAcceptedResponse>));
+            Assert.True(game.RunUntil(() => EndTitle() != null));
+            Assert.Equal("НИЧЬЯ", EndTitle());
+            Assert.Equal("Стороны выбрали ничью", EndReason());
+        }
+
+        [Fact]
+        public void ASurrenderEndsTheGameWithTheRatingsFromTheApi()
+        {
+            using var game = new Game();
+            Opponent bob = game.JoinBob();
+            game.StartScene();
+
+            ClickControl("_giveUp");
+            ClickPopUp("Сдаться");
+
+            Assert.True(game.RunUntil(bob.Has<SurrenderResponse>));
+            Assert.True(game.RunUntil(() => EndTitle() != null));
+            Assert.Equal(("ПОРАЖЕНИЕ", "Вы сдались"), (EndTitle(), EndReason()));
+            Assert.True(game.RunUntil(() => Ratings() == ("1184", "1216")));
+        }
+
+        [Fact]
+        public void TheOpponentLeavingEndsTheGameByAbandon()
+        {
+            using var game = new Game();
+            Opponent bob = game.JoinBob();
+            game.StartScene();
+
+            bob.Client.SendCommand(new LeaveRoom(false));
+
+            Assert.True(game.RunUntil(() => EndTitle() != null));
+            Assert.Equal(("ПОБЕДА", "Соперник покинул матч"), (EndTitle(), EndReason()));
+        }
+
+        [Fact]
+        public void APlayerWhoComesBackGetsTheMovesReplayedAndPlaysOn()
+        {
+            using var game = new Game();
+            Opponent bob = game.JoinBob();
+            game.StartScene();
+            Drag("e2", "e4");
+            Assert.True(game.RunUntil(bob.Has<EnemyMoveFigure>));
+            bob.Move("e7", "e5");
+            Assert.True(game.RunUntil(() => TopFigure("e5") != null));
+
+            // Ann comes back to the game: a new scene, a new connection.
+            game.StartScene();
+
+            Assert.NotNull(TopFigure("e4"));
+            Assert.NotNull(TopFigure("e5"));
+            Assert.Null(TopFigure("e2"));
+            Assert.Equal(new List<string> { "E2-E4|E7-E5" }, History());
+            GameObject knight = TopFigure("g1");
+            Drag("g1", "f3");
+            Assert.True(IsOn(knight, "f3"));
+            Assert.True(game.RunUntil(() => bob.Responses.OfType<EnemyMoveFigure>().Count() == 2));
+        }
+
+        private static (string Main, string Opponent) Ratings()
+        {
+            var view = UnityEngine.Object.FindObjectOfType<UI.Game.EndGameView>();
+            string Rating(string player) => ((TMPro.TMP_Text)SerializedFieldFiller.Get(
+                SerializedFieldFiller.Get(view, player), "_newRating")).text;
+            return (Rating("_mainPlayerResult"), Rating("_opponentPlayerResult"));
+        }
+    }
+}
