@@ -6,9 +6,9 @@
 // prefabs (the board, twenty figures, two move points) built here under an inactive root.
 // Diagnostics and the NetworkManager come from the scenes before; started on its own, the scene
 // makes them as the menu does.
+using System;
 using System.Collections.Generic;
 using System.IO;
-using System;
 using InGame.Input;
 using InGameLevel;
 using Packs.ModelsPack;

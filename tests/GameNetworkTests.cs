@@ -193,6 +193,27 @@ namespace Tests
             Assert.True(game.RunUntil(() => bob.Responses.OfType<EnemyMoveFigure>().Count() == 2));
         }
 
+        [Fact]
+        public void ASecondConnectionOfTheAccountEndsThisGameWithItsMessage()
+        {
+            using var game = new Game();
+            game.StartScene();
+
+            // Ann opens the game elsewhere.
+            var elsewhere = new GameNetworkService();
+            elsewhere.Connect(System.Net.IPAddress.Loopback, game.Net.Server.Options.GamePort);
+            Assert.True(game.RunUntil(() =>
+            {
+                elsewhere.Tick();
+                return UnityEngine.Object.FindObjectOfType<UI.PopUpView>() != null;
+            }));
+            ClickPopUp("Выйти");
+            Host.RunFrame();
+
+            Assert.Equal(Consts.SCENES_MAIN_MENU_NAME, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            elsewhere.Disconnect();
+        }
+
         private static (string Main, string Opponent) Ratings()
         {
             var view = UnityEngine.Object.FindObjectOfType<UI.Game.EndGameView>();

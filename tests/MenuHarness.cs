@@ -22,6 +22,11 @@ namespace Tests
         public MenuHarness(string apiUrl = null)
         {
             Net = new NetHarness();
+            // The run's one data folder (the logger keeps the first log path it sees), with
+            // PlayerPrefs emptied: a first start.
+            Host.DataRoot = ClientStart.DataRoot;
+            PlayerPrefs.DeleteAll();
+            PlayerPrefs.Save();
             _apiUrl = apiUrl ?? Net.ApiUrl;
             NewProcess();
         }

@@ -226,7 +226,7 @@ namespace Tests
             var info = Find<InfoView>();
             Assert.True(Shown(info));
 
-            Press(info, "contactWithDevelopers/copyLog");
+            Child(info, "contactWithDevelopers/copyLog").GetComponent<Button>().onClick.Invoke();
             Assert.NotNull(PopUp("Отправка логов"));
             Assert.True(menu.RunUntil(() => Received() == 1 && PopUp("Отправка логов") == null));
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Classes;
 using Handlers;
+using Misc;
 using Networking;
 using Networking.Api;
 using Networking.Api.Models;

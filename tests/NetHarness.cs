@@ -45,7 +45,7 @@ namespace Tests
             });
 
             Host.Reset();
-            Host.DataRoot = Folder;
+            Host.DataRoot = ClientStart.DataRoot;
             Runner = new GameObject("Runner").AddComponent<CoroutineRunner>();
             Auth = new AuthService(Runner, ApiUrl);
         }

@@ -56,6 +56,7 @@ namespace Tests
             Assert.Equal(TMP_InputField.ContentType.Password, password.contentType);
             Press(Child(signIn, "password/TogglePassword"), "button");
             Assert.Equal(TMP_InputField.ContentType.Standard, password.contentType);
+            Assert.NotNull(SpriteData.HideContent);
             Assert.Same(SpriteData.HideContent, Child(signIn, "password/TogglePassword/icon").GetComponent<UnityEngine.UI.Image>().sprite);
         }
 

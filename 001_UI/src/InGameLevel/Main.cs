@@ -65,6 +65,7 @@ namespace InGameLevel
         
         // Специально передается через всю цепочку, для защиты от создания в другом месте и видоизменения в моменте
         private GameClock _clock;
+        private RoomSettings _networkRoomSettings;
         
         #region Работа с MonoBehaviour
 
@@ -282,7 +283,7 @@ namespace InGameLevel
                             UserTeam = SessionContext.OwnerTeam
                         };
             
-                        _networkManager.GameNetworkService.RoomData.Settings = settings;
+                        _networkRoomSettings = settings;
                         
                         SetState(InitializeCohesiveState);
                     },
@@ -326,6 +327,12 @@ namespace InGameLevel
         // Запускает ядро игры после того, как прогрузились сетевые состояния
         private IEnumerator StartCoreState()
         {
+            if (_client is Client)
+            {
+                // Given to the room only now, in the frame the client gets the board: moves that
+                // come before wait in RoomData for SyncMovesState.
+                _networkManager.GameNetworkService.RoomData.Settings = _networkRoomSettings;
+            }
             _core = BuildCore(_clock);
             AssertsManager.AssertByNull(_core, "Не удалось создать модуль ядра");
             
