@@ -36,9 +36,11 @@ namespace Tests
         [Fact]
         public void LogLevelOptionOfTheProgramDropsHigherLevels()
         {
+            // With no stored tokens the program warns (L1) and goes on to the authorization scene.
             string root = Path.Combine(Path.GetTempPath(), "client-level-" + Guid.NewGuid().ToString("N"));
+            using StandInServer server = StandInServer.Start(new ServerOptions { LogsFolder = root, SeedFile = null });
             var start = new ProcessStartInfo("dotnet",
-                $"\"{Path.Combine(AppContext.BaseDirectory, "Example.dll")}\" -LOG_LEVEL 1 --seconds 4")
+                $"\"{Path.Combine(AppContext.BaseDirectory, "Example.dll")}\" -LOG_LEVEL 0 --seconds 4 --api {server.ApiUrl}")
             {
                 RedirectStandardOutput = true,
                 RedirectStandardError = true,
@@ -55,9 +57,9 @@ namespace Tests
                 Assert.True(process.HasExited);
             }
             string log = File.ReadAllText(Path.Combine(root, "Data", "log.txt"));
-            Assert.Contains("Уровень ведения логов: L1", log);
+            Assert.Contains("Уровень ведения логов: L0", log);
             Assert.Contains("] L0 ", log);
-            Assert.DoesNotContain("] L2 ", log);
+            Assert.DoesNotContain("] L1 ", log);
         }
 
         [Fact]

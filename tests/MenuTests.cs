@@ -34,9 +34,12 @@ namespace Tests
 
         private static PopUpView PopUp(string title) => FindAll<PopUpView>().SingleOrDefault(p => Text(p, "title") == title);
 
-        // The pop-up's buttons in the model's order.
-        private static void PressPopUpButton(PopUpView popUp, int index) =>
+        // The pop-up's buttons in the model's order; a new button takes a frame to start.
+        private static void PressPopUpButton(PopUpView popUp, int index)
+        {
+            Host.RunFrames(1);
             Press(Field<List<GameObject>>(popUp, "_buttons")[index].transform, "button");
+        }
 
         private static List<T> Items<T>(object owner, string field) => Field<List<T>>(owner, field);
 
@@ -52,8 +55,8 @@ namespace Tests
             Assert.Equal(Consts.SCENES_MAIN_MENU_NAME, SceneManager.GetActiveScene().name);
         }
 
-        // No usable token: the authorization scene; a wrong password shows the error state, the
-        // right one keeps the new pair and brings back the online menu.
+        // No usable token: the authorization scene; a taken name or a wrong password shows the
+        // error state, the right password keeps the new pair and brings back the online menu.
         [Fact]
         public void WithoutAValidTokenTheSignInSceneLeadsBackToTheOnlineMenu()
         {
@@ -66,8 +69,18 @@ namespace Tests
             Assert.True(menu.RunUntil(() => (signIn = Find<SignInView>()) != null));
             Assert.Equal(Consts.SCENES_AUTHORIZATION_NAME, SceneManager.GetActiveScene().name);
 
-            Image outline = Child(signIn, "password/narrowOutline").GetComponent<Image>();
             Color error = ThemeData.GetElementColor(ColorsGroup.Interactive, (int)ButtonState.Error);
+            Press(signIn, "signUp");
+            var signUp = Find<SignUpView>();
+            Assert.True(Shown(signUp));
+            Image taken = Child(signUp, "login/narrowOutline").GetComponent<Image>();
+            Type(signUp, "login/inputField", "bob");
+            Type(signUp, "password/inputField", "another");
+            Press(signUp, "signUp");
+            Assert.True(menu.RunUntil(() => taken.gameObject.activeSelf && taken.color == error));
+            Press(signUp, "back");
+
+            Image outline = Child(signIn, "password/narrowOutline").GetComponent<Image>();
             Assert.False(outline.gameObject.activeSelf);
             Type(signIn, "login/inputField", "bob");
             Type(signIn, "password/inputField", "wrong");
@@ -136,6 +149,7 @@ namespace Tests
                 Assert.True(menu.RunUntil(() => requested.Count > 0, tick: service.Tick));
                 Assert.Equal(Consts.SCENES_IN_GAME_NAME, Assert.Single(requested));
                 Assert.True(menu.RunUntil(() => room != null, tick: service.Tick));
+                Assert.Equal(Consts.SCENES_IN_GAME_NAME, SceneManager.GetActiveScene().name);
                 Assert.Equal(room, SessionContext.RoomID);
                 Assert.Equal(SceneMode.Network, SessionContext.SceneMode);
                 Assert.Equal((300, 0), (SessionContext.MainTime, SessionContext.AdditionalTime));
@@ -145,6 +159,27 @@ namespace Tests
                 Host.SceneRequested -= requested.Add;
                 service.Disconnect();
             }
+        }
+
+        // No matchmaking server: the connecting pop-up, after the wait the error pop-up, which OK
+        // closes; no search starts.
+        [Fact]
+        public void AQuickGameWithoutTheMatchmakingServerEndsInTheErrorPopUp()
+        {
+            using var menu = new MenuHarness();
+            menu.Net.SignUp("fay");
+            MenuScene.MatchmakingPort = (ushort)new System.Uri(NetHarness.DeadUrl()).Port;
+            menu.StartMenu();
+            Assert.True(menu.RunUntil(() => ShowsNickname("fay")));
+
+            var presets = Items<TimeButton>(Field<FastGame>(Find<CreateGameView>(), "_fastGame"), "_timeButtons");
+            Child(presets[0], "button").GetComponent<Button>().onClick.Invoke();
+            Assert.NotNull(PopUp("Подключение к серверу"));
+            Assert.True(menu.RunUntil(() => PopUp("Ошибка подключения") != null));
+            Assert.Null(PopUp("Подключение к серверу"));
+            PressPopUpButton(PopUp("Ошибка подключения"), 0);
+            Assert.Null(PopUp("Ошибка подключения"));
+            Assert.Null(Find<QuickGameView>());
         }
 
         // Single player opens the configuration; a preset sets both times, typed minutes are
@@ -172,6 +207,7 @@ namespace Tests
                 Press(configuration, "createGame/button");
 
                 Assert.Equal(Consts.SCENES_IN_GAME_NAME, Assert.Single(requested));
+                Assert.Equal(Consts.SCENES_IN_GAME_NAME, SceneManager.GetActiveScene().name);
                 Assert.Equal(SceneMode.Local, SessionContext.SceneMode);
                 Assert.Equal((1800, 2, false), (SessionContext.MainTime, SessionContext.AdditionalTime, SessionContext.IsInfinityMode));
             }
@@ -235,6 +271,68 @@ namespace Tests
             Assert.True(menu.RunUntil(() => Received() == 2 && PopUp("Отправка логов") == null));
             Assert.Contains(Directory.GetFiles(received),
                 f => File.ReadAllText(f).Contains("Сообщение разработчикам: Доска не поворачивается"));
+        }
+
+        // The tabs show their screens; in News a category filters the list and an item opens its
+        // content.
+        [Fact]
+        public void TheTabsShowTheirScreensAndANewsItemOpensItsContent()
+        {
+            using var menu = new MenuHarness(NetHarness.DeadUrl());
+            menu.StartMenu();
+            Assert.True(menu.RunUntil(IsShown<CreateGameView>));
+            var topBar = Find<TopBarView>();
+            Press(topBar, "tabs1/button");
+            Assert.True(IsShown<SystemSelectionView>());
+            Assert.False(Shown(Find<CreateGameView>()));
+
+            Press(topBar, "tabs2/button");
+            var news = Find<NewsView>();
+            Assert.True(Shown(news));
+            Assert.Equal("Обновление", Text(news, "newsContent/title"));
+            // The one news item is an update: Events lists nothing and clears the content.
+            Press(news, "newsMenu/newsMenuTabs2/button");
+            Assert.Empty(FindAll<NewsItem>());
+            Assert.Equal(string.Empty, Text(news, "newsContent/title"));
+            Press(news, "newsMenu/newsMenuTabs1/button");
+            Press(Assert.Single(FindAll<NewsItem>()), "button");
+            Assert.Equal("Обновление", Text(news, "newsContent/title"));
+
+            Press(topBar, "tabs3/button");
+            Assert.True(IsShown<InfoView>());
+            Assert.False(Shown(news));
+            Press(topBar, "tabs0/button");
+            Assert.True(IsShown<CreateGameView>());
+        }
+
+        // R clears both tokens, Shift+R the access token only, Ctrl+Shift+Alt+I clears PlayerPrefs
+        // and quits.
+        [Fact]
+        public void TheDebugKeysClearTheTokensAndThePrefs()
+        {
+            using var menu = new MenuHarness(NetHarness.DeadUrl());
+            SecretsHandler.UpdateAuth("access", "refresh");
+            menu.StartMenu();
+            Assert.True(menu.RunUntil(IsShown<CreateGameView>));
+
+            InputDevice.PressKey(KeyCode.LeftShift);
+            InputDevice.TapKey(KeyCode.R);
+            Host.RunFrames(2);
+            InputDevice.ReleaseKey(KeyCode.LeftShift);
+            Assert.Equal((string.Empty, "refresh"), (SecretsHandler.Auth.AccessToken, SecretsHandler.Auth.RefreshToken));
+            InputDevice.TapKey(KeyCode.R);
+            Host.RunFrames(2);
+            Assert.Equal(string.Empty, SecretsHandler.Auth.RefreshToken);
+
+            Assert.True(PlayerPrefs.HasKey("ROOT:Sound:MasterVolume"));
+            foreach (KeyCode key in new[] { KeyCode.LeftControl, KeyCode.LeftShift, KeyCode.LeftAlt })
+            {
+                InputDevice.PressKey(key);
+            }
+            InputDevice.TapKey(KeyCode.I);
+            Host.RunFrames(2);
+            Assert.True(Host.IsQuitRequested);
+            Assert.False(PlayerPrefs.HasKey("ROOT:Sound:MasterVolume"));
         }
 
         // Close asks first: No closes the pop-up, Yes quits. The channel buttons open their URL.
