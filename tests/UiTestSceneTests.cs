@@ -86,6 +86,8 @@ namespace Tests
             Press(systems, "swiss/button");
             var item = Assert.Single(FindAll<TournamentItem>());
             Assert.StartsWith("ЖЖЖ", Text(item, "title"));
+            // It started in 2023: the duration counts whole hours.
+            Assert.Matches(@"^Длительность: <color=#\w+>\d{3,}:\d\d:\d\d</color>$", Text(item, "start"));
             // A guest is offered to sign on; once signed on, to sign off.
             Assert.True(Child(item, "subscribe").gameObject.activeSelf);
             Assert.False(Child(item, "unsubscribe").gameObject.activeSelf);

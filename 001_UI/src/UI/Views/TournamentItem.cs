@@ -289,7 +289,7 @@ namespace UI.Views
 
             if (DateTime.Now > endOfWait)
             {
-                if (timeSinceStart.TotalHours >= 1)
+                if (Math.Abs(timeSinceStart.TotalHours) >= 1)
                 {
                     var absSinceStartHour = Math.Abs((int)timeSinceStart.TotalHours);
                     text = $"Длительность: <color=#{_hexColor}>{absSinceStartHour}:{timeSinceStart:mm':'ss}</color>";
