@@ -164,7 +164,7 @@ namespace Example
             return view;
         }
 
-        private static View PopUpView(Transform prefabs)
+        public static View PopUpView(Transform prefabs)
         {
             var view = View<PopUpView>(prefabs);
             AddItems<Image>(Get<Loader>(view, "_loader"), "_items", 3);
@@ -195,7 +195,7 @@ namespace Example
             return view;
         }
 
-        private static View SettingsView(Transform prefabs)
+        public static View SettingsView(Transform prefabs)
         {
             var view = View<SettingsView>(prefabs);
             // One tab per SettingsType, in its order.
