@@ -49,7 +49,6 @@ namespace Example
             var gameParams = Get<InspectorFields.GameParamsClass>(dataHandler, "_gameParams");
             var folders = Get<object>(Get<object>(gameParams, "_board"), "_folders");
             Set(folders, "_folderFiguresName", "Figures");
-            Set(folders, "_folderSelectedName", "Selected");
             Set(folders, "_folderHighlightedName", "Highlighted");
             GameObject pivot = gameParams.Scripts.Camera.PivotPointObject;
             pivot.name = "CameraPivot";
@@ -57,7 +56,6 @@ namespace Example
             cameraObject.transform.LookAt(pivot.transform, Vector3.back);
 
             new GameObject("Figures");
-            new GameObject("Selected");
             new GameObject("Highlighted");
 
             var mainObject = new GameObject("Main");

@@ -77,6 +77,8 @@ namespace Tests
                 Host.LoadScene(Consts.SCENES_IN_GAME_NAME);
                 Assert.True(Net.RunUntil(() => TopFigure("e2") != null));
                 Settle();
+                // Nothing that came before the game was set up (Bob's clock) reported a crash.
+                Assert.False(ClientStart.CrashDialog().CrashDialogWindow.activeSelf);
             }
 
             public Opponent JoinBob()
@@ -90,6 +92,8 @@ namespace Tests
                 Record<EnemyMoveFigure>();
                 Record<DrawAcceptedResponse>();
                 Record<SurrenderResponse>();
+                // As the scene does when the other player comes (InitializationForNetwork).
+                bob.Client.SubscribeToResponse<AnotherPlayerConnected>(_ => bob.Client.SendCommand(new SyncClientTime(300f, 300f)));
                 bob.Client.Init();
                 bob.Client.Board = bob.Board;
                 bob.Manager.GameNetworkService.Connect(bob.Manager.IPAddress, bob.Manager.GamePort);

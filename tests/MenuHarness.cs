@@ -19,9 +19,9 @@ namespace Tests
         public readonly NetHarness Net;
         private readonly string _apiUrl;
 
-        public MenuHarness(string apiUrl = null)
+        public MenuHarness(string apiUrl = null, string seedJson = null, TimeSpan? accessTokenLifetime = null)
         {
-            Net = new NetHarness();
+            Net = new NetHarness(seedJson, accessTokenLifetime: accessTokenLifetime);
             // The run's one data folder (the logger keeps the first log path it sees), with
             // PlayerPrefs emptied: a first start.
             Host.DataRoot = ClientStart.DataRoot;
@@ -52,6 +52,8 @@ namespace Tests
             SessionContext.OwnerID = null;
             SessionContext.RoomID = null;
             SessionContext.IsInTournament = false;
+            SessionContext.TournamentID = null;
+            SessionContext.EndTourTime = null;
 
             MenuScene.ApiUrl = _apiUrl;
             MenuScene.MatchmakingPort = Net.Server.Options.MatchmakingPort;

@@ -29,7 +29,7 @@ namespace Tests
 
         public string ApiUrl => Server.ApiUrl;
 
-        public NetHarness(string seedJson = null, double noShowSeconds = 60)
+        public NetHarness(string seedJson = null, double noShowSeconds = 60, TimeSpan? accessTokenLifetime = null)
         {
             Directory.CreateDirectory(Folder);
             string seedFile = null;
@@ -41,7 +41,8 @@ namespace Tests
             Server = StandInServer.Start(new ServerOptions
             {
                 LogsFolder = Path.Combine(Folder, "logs"), SeedFile = seedFile,
-                NoShowTimeout = TimeSpan.FromSeconds(noShowSeconds)
+                NoShowTimeout = TimeSpan.FromSeconds(noShowSeconds),
+                AccessTokenLifetime = accessTokenLifetime ?? TimeSpan.FromMinutes(30)
             });
 
             Host.Reset();

@@ -30,7 +30,6 @@ namespace DG.Tweening
         private void Add(Tween tween, float start)
         {
             DOTween.Remove(tween);
-            tween.IsSequenced = true;
             _items.Add((tween, start));
             _lastStart = start;
             float end = start + tween.Duration * (tween.Loops < 0 ? 1 : tween.Loops);

@@ -9,7 +9,7 @@ namespace DG.Tweening
     {
         // ---- Transform ----
 
-        public static Tweener DOMoveX(this Transform target, float endValue, float duration)
+        public static Tween DOMoveX(this Transform target, float endValue, float duration)
         {
             return To(target, () => target.position.x, x =>
             {
@@ -19,7 +19,7 @@ namespace DG.Tweening
             }, endValue, duration);
         }
 
-        public static Tweener DOMoveY(this Transform target, float endValue, float duration)
+        public static Tween DOMoveY(this Transform target, float endValue, float duration)
         {
             return To(target, () => target.position.y, y =>
             {
@@ -29,7 +29,7 @@ namespace DG.Tweening
             }, endValue, duration);
         }
 
-        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration)
+        public static Tween DOLocalMoveX(this Transform target, float endValue, float duration)
         {
             return To(target, () => target.localPosition.x, x =>
             {
@@ -39,7 +39,7 @@ namespace DG.Tweening
             }, endValue, duration);
         }
 
-        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
+        public static Tween DOLocalMoveY(this Transform target, float endValue, float duration)
         {
             return To(target, () => target.localPosition.y, y =>
             {
@@ -50,13 +50,13 @@ namespace DG.Tweening
         }
 
         /// <summary>Scales all three axes to endValue.</summary>
-        public static Tweener DOScale(this Transform target, float endValue, float duration)
+        public static Tween DOScale(this Transform target, float endValue, float duration)
         {
             return To(target, () => target.localScale, scale => target.localScale = scale,
                 new Vector3(endValue, endValue, endValue), duration, LerpVector3);
         }
 
-        public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration)
+        public static Tween DOAnchorPos(this RectTransform target, Vector2 endValue, float duration)
         {
             return To(target, () => target.anchoredPosition, position => target.anchoredPosition = position,
                 endValue, duration, (a, b, t) => new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t));
@@ -64,13 +64,13 @@ namespace DG.Tweening
 
         // ---- CanvasGroup and graphics ----
 
-        public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
+        public static Tween DOFade(this CanvasGroup target, float endValue, float duration)
         {
             return To(target, () => target.alpha, alpha => target.alpha = alpha, endValue, duration);
         }
 
         /// <summary>Tweens the alpha of the graphic's colour; the other channels stay as they are.</summary>
-        public static Tweener DOFade(this Graphic target, float endValue, float duration)
+        public static Tween DOFade(this Graphic target, float endValue, float duration)
         {
             return To(target, () => target.color.a, alpha =>
             {
@@ -80,45 +80,45 @@ namespace DG.Tweening
             }, endValue, duration);
         }
 
-        public static Tweener DOColor(this Graphic target, Color endValue, float duration)
+        public static Tween DOColor(this Graphic target, Color endValue, float duration)
         {
             return To(target, () => target.color, color => target.color = color, endValue, duration,
                 (a, b, t) => new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t));
         }
 
-        public static Tweener DOFillAmount(this Image target, float endValue, float duration)
+        public static Tween DOFillAmount(this Image target, float endValue, float duration)
         {
             return To(target, () => target.fillAmount, amount => target.fillAmount = amount, endValue, duration);
         }
 
         // ---- Slider and ScrollRect ----
 
-        public static Tweener DOValue(this Slider target, float endValue, float duration)
+        public static Tween DOValue(this Slider target, float endValue, float duration)
         {
             return To(target, () => target.value, value => target.value = value, endValue, duration);
         }
 
-        public static Tweener DOHorizontalNormalizedPos(this ScrollRect target, float endValue, float duration)
+        public static Tween DOHorizontalNormalizedPos(this ScrollRect target, float endValue, float duration)
         {
-            return To(target, () => target.horizontalNormalizedPosition,
-                position => target.horizontalNormalizedPosition = position, endValue, duration);
+            return To(target, () => target.normalizedPosition.x,
+                x => target.normalizedPosition = new Vector2(x, target.normalizedPosition.y), endValue, duration);
         }
 
-        public static Tweener DOVerticalNormalizedPos(this ScrollRect target, float endValue, float duration)
+        public static Tween DOVerticalNormalizedPos(this ScrollRect target, float endValue, float duration)
         {
-            return To(target, () => target.verticalNormalizedPosition,
-                position => target.verticalNormalizedPosition = position, endValue, duration);
+            return To(target, () => target.normalizedPosition.y,
+                y => target.normalizedPosition = new Vector2(target.normalizedPosition.x, y), endValue, duration);
         }
 
         // ---- helpers ----
 
-        private static Tweener To(Object target, System.Func<float> getter, System.Action<float> setter,
+        private static Tween To(Object target, System.Func<float> getter, System.Action<float> setter,
             float endValue, float duration)
         {
             return To(target, getter, setter, endValue, duration, (a, b, t) => a + (b - a) * t);
         }
 
-        private static Tweener To<T>(Object target, System.Func<T> getter, System.Action<T> setter, T endValue,
+        private static Tween To<T>(Object target, System.Func<T> getter, System.Action<T> setter, T endValue,
             float duration, System.Func<T, T, float, T> lerp)
         {
             var tween = new TweenerCore<T>(target, getter, setter, endValue, duration, lerp);

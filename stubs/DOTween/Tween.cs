@@ -1,4 +1,4 @@
-// Stand-in for DOTween's Tween, Tweener and Sequence (namespace DG.Tweening): a tween moves one
+// Stand-in for DOTween's Tween (namespace DG.Tweening): a tween moves one
 // value from the value it finds when it starts to an end value over a duration, with an ease,
 // loops and a completion callback. Tweens advance on the stand-in engine's frames (see
 // DOTween.cs); a tween put in a Sequence is driven by that sequence instead.
@@ -10,7 +10,6 @@ namespace DG.Tweening
 
     public enum Ease
     {
-        Unset,
         Linear,
         InOutSine,
         OutQuad
@@ -25,12 +24,10 @@ namespace DG.Tweening
     {
         internal float Duration;
         internal int Loops = 1;
-        internal LoopType LoopType = LoopType.Restart;
         internal Ease Ease;
         internal TweenCallback OnCompleteCallback;
 
         internal bool IsKilled;
-        internal bool IsSequenced;
         internal bool IsComplete;
 
         // Time inside the current loop, and the loops already finished.
@@ -38,20 +35,13 @@ namespace DG.Tweening
         internal int CompletedLoops;
 
         /// <summary>
-        /// Stops the tween for good; with complete, it first jumps to its end (and its completion
-        /// callback runs).
+        /// Stops the tween for good where it is.
         /// </summary>
         public void Kill(bool complete = false)
         {
             if (IsKilled)
             {
                 return;
-            }
-            if (complete && !IsComplete)
-            {
-                GotoEnd();
-                IsComplete = true;
-                OnCompleteCallback?.Invoke();
             }
             IsKilled = true;
             OnKilled();
@@ -114,12 +104,6 @@ namespace DG.Tweening
         /// <summary>Puts the tween's target back at its start.</summary>
         internal abstract void Rewind();
 
-        internal void GotoEnd()
-        {
-            ApplyAt(Duration);
-            Position = Duration;
-        }
-
         internal static float Evaluate(Ease ease, float t)
         {
             switch (ease)
@@ -129,20 +113,9 @@ namespace DG.Tweening
                 case Ease.InOutSine:
                     return -(MathF.Cos(MathF.PI * t) - 1f) / 2f;
                 default:
-                    // OutQuad, the default ease of a tweener.
+                    // OutQuad, the default ease of a single tween.
                     return 1f - (1f - t) * (1f - t);
             }
-        }
-    }
-
-    /// <summary>
-    /// A tween of one value of a target.
-    /// </summary>
-    public abstract class Tweener : Tween
-    {
-        protected Tweener()
-        {
-            Ease = Ease.OutQuad;
         }
     }
 
@@ -150,7 +123,7 @@ namespace DG.Tweening
     /// A tween of a value of type T reached through a getter and a setter. The start value is read
     /// when the tween first runs.
     /// </summary>
-    internal sealed class TweenerCore<T> : Tweener
+    internal sealed class TweenerCore<T> : Tween
     {
         private readonly Func<T> _getter;
         private readonly Action<T> _setter;
@@ -170,6 +143,7 @@ namespace DG.Tweening
             _endValue = endValue;
             _lerp = lerp;
             Duration = duration;
+            Ease = Ease.OutQuad;
         }
 
         internal override void ApplyAt(float position)

@@ -17,9 +17,9 @@ namespace DG.Tweening
             return tween;
         }
 
+        /// <summary>Restart, the only loop type here, is what every loop does.</summary>
         public static T SetLoops<T>(this T tween, int loops, LoopType loopType) where T : Tween
         {
-            tween.LoopType = loopType;
             return tween.SetLoops(loops);
         }
 

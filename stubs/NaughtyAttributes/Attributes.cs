@@ -1,5 +1,5 @@
 // Stand-in for the NaughtyAttributes inspector attributes the scripts carry. They only mark
-// members for the editor's inspector; there is no inspector here, so they hold their arguments
+// members for the editor's inspector; there is no inspector here, so they take their arguments
 // and do nothing else.
 using System;
 
@@ -9,11 +9,8 @@ namespace NaughtyAttributes
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = false, Inherited = true)]
     public class ButtonAttribute : Attribute
     {
-        public string Text { get; }
-
         public ButtonAttribute(string text = null)
         {
-            Text = text;
         }
     }
 
@@ -21,11 +18,8 @@ namespace NaughtyAttributes
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property, AllowMultiple = false, Inherited = true)]
     public class FoldoutAttribute : Attribute
     {
-        public string Name { get; }
-
         public FoldoutAttribute(string name)
         {
-            Name = name;
         }
     }
 
@@ -33,18 +27,12 @@ namespace NaughtyAttributes
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property | AttributeTargets.Method, AllowMultiple = false, Inherited = true)]
     public class ShowIfAttribute : Attribute
     {
-        public string Condition { get; }
-        public Enum EnumValue { get; }
-
         public ShowIfAttribute(string condition)
         {
-            Condition = condition;
         }
 
         public ShowIfAttribute(string enumName, object enumValue)
         {
-            Condition = enumName;
-            EnumValue = enumValue as Enum;
         }
     }
 
@@ -52,11 +40,8 @@ namespace NaughtyAttributes
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true, Inherited = true)]
     public class OnValueChangedAttribute : Attribute
     {
-        public string CallbackName { get; }
-
         public OnValueChangedAttribute(string callbackName)
         {
-            CallbackName = callbackName;
         }
     }
 }

@@ -2,7 +2,8 @@
 // tournament are told of its start, each tour's start and end, their own games and its end. The
 // server clock runs each tournament: it starts at its time with its signed-on players, pairs them
 // each tour (Swiss: by score, then rating, avoiding rematches; an odd player out gets a bye), starts
-// their games, ends the tour when its games are over, takes its break and ends after its last tour.
+// their games, ends the tour when its games are over and takes its break; the break after its last
+// tour ends it (players come back from their last game to the lobby before the end is told).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -51,18 +52,21 @@ namespace Stubs.Server
                 var tour = tournament.Tours.LastOrDefault();
                 if ((tour == null || tour.Finished) && now >= tournament.NextTourAt)
                 {
-                    StartTour(tournament, now);
+                    if (tournament.Tours.Count < tournament.ToursCount)
+                    {
+                        StartTour(tournament, now);
+                    }
+                    else
+                    {
+                        tournament.Status = TournamentStatus.Finished;
+                        ToListeners(tournament, null, new TournamentFinishedMessage { TournamentId = tournament.Id });
+                    }
                 }
                 else if (tour != null && !tour.Finished && tour.Games.All(g => g.Finished))
                 {
                     tour.Finished = true;
                     ToListeners(tournament, null, new TourFinishedMessage());
                     tournament.NextTourAt = now.AddSeconds(tournament.BreakDuration);
-                    if (tournament.Tours.Count == tournament.ToursCount)
-                    {
-                        tournament.Status = TournamentStatus.Finished;
-                        ToListeners(tournament, null, new TournamentFinishedMessage { TournamentId = tournament.Id });
-                    }
                 }
             }
         }

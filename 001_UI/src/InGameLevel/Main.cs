@@ -234,6 +234,9 @@ namespace InGameLevel
             var client = (Client)_client;
             _cohesive.InitGameClient(client);
             client.Init();
+            // The opponent's hovers and clock come as soon as this player is in the room, before
+            // the core is built: the board they are read against is the one made in Awake.
+            client.Board = _board;
             // The game data is asked for once the room has taken the player: by then RoomData
             // holds the join order and the moves played so far, which the core is built from.
             client.SubscribeToResponse<OnRoomSuccessfulConnectedResponse>(OnRoomJoined);
@@ -342,8 +345,7 @@ namespace InGameLevel
             // Отдаем стартовую доску клиенту для выполнения рокировок
             if (_client is Client gameClient)
             {
-                // The client gets the board only after StartCore, so server messages handled
-                // before this line find no board.
+                // The same board as handed over in InitNetworkLayerState.
                 gameClient.Board = _core.Board;
             }
             

@@ -401,6 +401,7 @@ namespace MainMenuLevel
         {
             _tournamentClient.Deinit();
             _cohesive.DeinitTournamentClient(_tournamentClient);
+            _tournamentClient = null;
         }
 
         private void SubscribeToCohesiveTournamentEvents()

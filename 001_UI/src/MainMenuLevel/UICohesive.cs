@@ -153,7 +153,13 @@ namespace MainMenuLevel
 
         public void ShowTournamentConnectingFailPopUp()
         {
-            
+            PopUpModel errorConnectionModel = new PopUpModel()
+            {
+                Title = "Ошибка подключения",
+                Message = "Не удалось подключиться к турнирному серверу. Пожалуйста, попробуйте еще раз позже"
+            };
+            errorConnectionModel.ButtonsModels = new List<ButtonsModel> { new ButtonsModel(() => { ClosePopUp(errorConnectionModel); }, ButtonType.Accent, "Хорошо") };
+            ShowPopUp(errorConnectionModel);
         }
         
         public void ShowMatchmakingConnectingFailPopUp()
@@ -459,12 +465,14 @@ namespace MainMenuLevel
             
             var isAwaiterCoroutineFinished = true;
             
-            // Created once and reused across rounds. The three callbacks fill it through the
-            // captured variable.
+            // The three callbacks fill it through the captured variable; each round starts it
+            // afresh, so a round is complete only with its own replies.
             TournamentsLobbyEnquiryData accumulator = new TournamentsLobbyEnquiryData();
             
             while (true)
             {
+                accumulator = new TournamentsLobbyEnquiryData();
+                
                 while (true)
                 {
                     _tournamentsService.GetTournamentDataAsync(tournamentId,
@@ -702,6 +710,8 @@ namespace MainMenuLevel
             
             while (true)
             {
+                accumulator = new TournamentsLobbyEnquiryData();
+                
                 while (true)
                 {
                     _tournamentsService.GetTournamentDataAsync(tournamentId,
@@ -1165,8 +1175,7 @@ namespace MainMenuLevel
                             var top3 = participants.Take(3).ToList();
                             mLobby.FinishTournament(top3);
                             
-                            // Closes the lobby once the podium is shown. While IsInTournament is
-                            // still set this only logs a warning.
+                            // Closes the lobby once the podium is shown.
                             CloseTournamentLobby();
                         },
                             error =>
@@ -1182,11 +1191,13 @@ namespace MainMenuLevel
         }
         
         /// <summary>
-        /// The finish screen loads asynchronously, so the card is set to Guest before the podium
-        /// appears.
+        /// The player is no longer in a tournament: the client stops first, so the lobby closes
+        /// once the podium is shown. The finish screen loads asynchronously, so the card is set to
+        /// Guest before the podium appears.
         /// </summary>
         private void OnTournamentFinished(TournamentFinishedResponse response)
         {
+            TournamentClientStopNeeded?.Invoke();
             ShowTournamentFinishScreen(response.TournamentId);
             _models.TourSwiss.SwissTournamentLobby.Value.TournamentHeaderModel.ParticipantStatus.Value = ParticipantStatus.Guest;
         }
@@ -1387,8 +1398,11 @@ namespace MainMenuLevel
                 _authService.UpdateAccessTokenAsync(result =>
                 {
                     result.Match(
-                        (_) =>
+                        (tokens) =>
                         {
+                            // Kept as TryUpdateTokensState keeps it, so the request below carries
+                            // the new access token.
+                            SecretsHandler.UpdateAuth(tokens.AccessToken, tokens.RefreshToken);
                             TrueWork();
                         },
                         error =>
@@ -1438,8 +1452,9 @@ namespace MainMenuLevel
                 _authService.UpdateAccessTokenAsync(result =>
                 {
                     result.Match(
-                        (_) =>
+                        (tokens) =>
                         {
+                            SecretsHandler.UpdateAuth(tokens.AccessToken, tokens.RefreshToken);
                             TrueWork();
                         }, 
                         (error) =>

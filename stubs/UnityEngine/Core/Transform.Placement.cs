@@ -10,11 +10,9 @@ namespace UnityEngine
             rotation = newRotation;
         }
 
-        public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
-
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+        public void LookAt(Transform target, Vector3 worldUp)
         {
-            Vector3 dir = worldPosition - position;
+            Vector3 dir = target.position - position;
             if (dir.sqrMagnitude > 0f)
             {
                 rotation = Quaternion.LookRotation(dir, worldUp);

@@ -6,7 +6,7 @@ namespace UnityEngine.Rendering
     {
         private string[] _renderingLayerMaskNames = { "Default", "Outline" };
 
-        public virtual string[] renderingLayerMaskNames => _renderingLayerMaskNames;
+        public string[] renderingLayerMaskNames => _renderingLayerMaskNames;
     }
 
     public sealed partial class GraphicsSettings : Object
@@ -14,9 +14,6 @@ namespace UnityEngine.Rendering
         private static RenderPipelineAsset _current;
 
         public static RenderPipelineAsset currentRenderPipeline
-        {
-            get => _current ??= ScriptableObject.CreateInstance<RenderPipelineAsset>();
-            set => _current = value;
-        }
+            => _current ??= ScriptableObject.CreateInstance<RenderPipelineAsset>();
     }
 }

@@ -13,7 +13,7 @@ namespace TMPro
         Center
     }
 
-    public class TMP_Text : MaskableGraphic
+    public class TMP_Text : Graphic
     {
         [SerializeField] private string m_text = "";
         [SerializeField] private TextAlignmentOptions m_textAlignment = TextAlignmentOptions.MidlineLeft;

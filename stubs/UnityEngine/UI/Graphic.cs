@@ -1,10 +1,8 @@
-// Stand-in for Unity's uGUI graphics (UnityEngine.UI): Graphic, MaskableGraphic and the
-// legacy Text. They keep their values (colour, text); nothing is drawn.
-using UnityEngine.EventSystems;
-
+// Stand-in for Unity's uGUI graphics (UnityEngine.UI): Graphic and the legacy Text. They keep
+// their values (colour, text); nothing is drawn.
 namespace UnityEngine.UI
 {
-    public abstract class Graphic : UIBehaviour
+    public abstract class Graphic : MonoBehaviour
     {
         [SerializeField] private Color m_Color = Color.white;
 
@@ -15,11 +13,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public abstract class MaskableGraphic : Graphic
-    {
-    }
-
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         [SerializeField] private string m_Text = "";
 

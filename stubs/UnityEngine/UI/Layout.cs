@@ -1,33 +1,19 @@
-// Stand-in for Unity's uGUI layout (UnityEngine.UI): the layout groups keep their padding and
-// spacing. There is no layout pass here, so a forced rebuild has nothing to do.
-using UnityEngine.EventSystems;
-
+// Stand-in for Unity's uGUI layout (UnityEngine.UI): the vertical layout group keeps its padding
+// and spacing. There is no layout pass here, so a forced rebuild has nothing to do.
 namespace UnityEngine.UI
 {
-    public abstract class LayoutGroup : UIBehaviour
+    public class VerticalLayoutGroup : MonoBehaviour
     {
-        [SerializeField] protected RectOffset m_Padding = new RectOffset();
+        [SerializeField] private RectOffset m_Padding = new RectOffset();
+        [SerializeField] private float m_Spacing;
 
-        public RectOffset padding
-        {
-            get => m_Padding ??= new RectOffset();
-            set => m_Padding = value;
-        }
-    }
-
-    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
-    {
-        [SerializeField] protected float m_Spacing;
+        public RectOffset padding => m_Padding ??= new RectOffset();
 
         public float spacing
         {
             get => m_Spacing;
             set => m_Spacing = value;
         }
-    }
-
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
-    {
     }
 
     public static class LayoutRebuilder

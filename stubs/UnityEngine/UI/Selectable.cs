@@ -3,7 +3,6 @@
 // and raise their UnityEvents when a value changes; a user's click is onClick.Invoke().
 using System.Collections.Generic;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
@@ -23,7 +22,7 @@ namespace UnityEngine.UI
         public Color disabledColor { get => m_DisabledColor; set => m_DisabledColor = value; }
     }
 
-    public class Selectable : UIBehaviour
+    public class Selectable : MonoBehaviour
     {
         [SerializeField] private bool m_Interactable = true;
         [SerializeField] private ColorBlock m_Colors;
@@ -103,7 +102,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class ToggleGroup : UIBehaviour
+    public class ToggleGroup : MonoBehaviour
     {
         internal void TurnOthersOff(Toggle toggle)
         {
@@ -163,7 +162,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class ScrollRect : UIBehaviour
+    public class ScrollRect : MonoBehaviour
     {
         [System.Serializable]
         public class ScrollRectEvent : UnityEvent<Vector2>
@@ -192,18 +191,6 @@ namespace UnityEngine.UI
                 m_NormalizedPosition = value;
                 onValueChanged.Invoke(value);
             }
-        }
-
-        public float horizontalNormalizedPosition
-        {
-            get => m_NormalizedPosition.x;
-            set => normalizedPosition = new Vector2(value, m_NormalizedPosition.y);
-        }
-
-        public float verticalNormalizedPosition
-        {
-            get => m_NormalizedPosition.y;
-            set => normalizedPosition = new Vector2(m_NormalizedPosition.x, value);
         }
     }
 

@@ -1,5 +1,4 @@
 using System;
-using Classes;
 using Misc;
 using Networking.Commands;
 using Networking.Responses;
@@ -13,13 +12,8 @@ namespace Networking.Clients
     /// </summary>
     public class LocalClient : IGameServer
     {
-        private readonly GameClock _clock;
-        private readonly SubscriptionsHandler _subscriptions = new();
-
         public LocalClient(GameClock clock)
         {
-            AssertsManager.AssertByNull(clock);
-            _clock = clock;
         }
 
         public void SendCommand(ICommand command)
@@ -28,12 +22,10 @@ namespace Networking.Clients
 
         public void SubscribeToResponse<T>(Action<T> method) where T : IResponse
         {
-            _subscriptions.Add(method);
         }
 
         public void UnsubscribeFromResponse<T>(Action<T> method) where T : IResponse
         {
-            _subscriptions.Remove(method);
         }
     }
 }

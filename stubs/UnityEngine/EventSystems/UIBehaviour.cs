@@ -1,7 +1,0 @@
-// Stand-in for Unity's UnityEngine.EventSystems.UIBehaviour: the base of the uGUI components.
-namespace UnityEngine.EventSystems
-{
-    public abstract class UIBehaviour : MonoBehaviour
-    {
-    }
-}
