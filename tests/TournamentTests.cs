@@ -178,10 +178,10 @@ namespace Tests
                 $"shown {Time.time - signedOnAt} s after the sign-on");
         }
 
-        // One tour of two players, starting 5 s after the server, its first tour 2 s later, the end
-        // 3 s after the tour's.
+        // One tour, starting 2 s after the server, its first tour 2 s later, the end 3 s after the
+        // tour's.
         private const string LiveSeed = @"{ ""Tournaments"": [
-            { ""Id"": ""live"", ""Name"": ""Live Swiss"", ""System"": 0, ""StartInSeconds"": 5,
+            { ""Id"": ""live"", ""Name"": ""Live Swiss"", ""System"": 0, ""StartInSeconds"": 2,
               ""WaitForPlayersTime"": 2, ""ToursCount"": 1, ""MainTime"": 300, ""AdditionalTime"": 0, ""BreakDuration"": 3 } ] }";
 
         private static PopUpView PopUp(string title) => FindAll<PopUpView>().SingleOrDefault(p => Text(p, "title") == title);
@@ -282,7 +282,7 @@ namespace Tests
         [Fact]
         public void ATournamentStartWithoutTheTournamentServerEndsInTheErrorPopUp()
         {
-            using var menu = new MenuHarness(seedJson: LiveSeed.Replace(@"""StartInSeconds"": 5", @"""StartInSeconds"": 3"));
+            using var menu = new MenuHarness(seedJson: LiveSeed);
             menu.Net.SignUp("eve");
             Example.MenuScene.TournamentPort = (ushort)new Uri(NetHarness.DeadUrl()).Port;
             OpenSwissList(menu, "eve", 1);
