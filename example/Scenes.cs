@@ -13,11 +13,8 @@ namespace Example
     {
         public const string SplashName = "Splash";
 
-        private static bool _hooked;
-
         /// <summary>
-        /// Registers every scene this build has and makes a request for a scene it lacks end the
-        /// program (with the reason in the log).
+        /// Registers every scene this build has.
         /// </summary>
         public static void RegisterAll(Options options)
         {
@@ -26,17 +23,6 @@ namespace Example
             MenuScene.Register(options);
             AuthorizationScene.Register(options);
             GameScene.Register(options);
-            if (!_hooked)
-            {
-                _hooked = true;
-                Host.SceneLoadFailed += OnSceneLoadFailed;
-            }
-        }
-
-        private static void OnSceneLoadFailed(string scene)
-        {
-            Debug.Log($"Scene '{scene}' is not in this build yet: the program ends here.");
-            Application.Quit();
         }
 
         /// <summary>

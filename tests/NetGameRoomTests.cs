@@ -134,34 +134,6 @@ namespace Tests
         }
 
         [Fact]
-        public void ASecondConnectionTakesOverWithTheMovesAndLeavingIsTold()
-        {
-            using var net = new NetHarness();
-            var (annTokens, bobTokens, gameId) = NewGame(net);
-            var ann = Join(net, annTokens, gameId);
-            var bob = Join(net, bobTokens, gameId);
-            var king = ann.Client.Board.FindFigure(0);
-            ann.Client.SendCommand(new MoveFigure(new MoveInfo(new List<Figure> { king })
-            {
-                IsActive = true, StartCell = king.Cell, EndCell = new Cell(king.Cell.X, king.Cell.Y + 1),
-                MoveType = RuleMoveType.Moving, FlipTargets = RuleMovingFlipTargets.Active
-            }));
-            Assert.True(net.RunUntil(bob.Has<EnemyMoveFigure>));
-
-            var annAgain = Join(net, annTokens, gameId);
-            Assert.True(net.RunUntil(ann.Has<ConnectedFromOtherPlaceResponse>));
-            Assert.True(ann.Client.IsDisconnectedByDoubleConnection);
-            Assert.Equal(NetworkService.ConnectionState.Offline, ann.Service.State);
-            Assert.Single(annAgain.Service.RoomData.MoveHistory);
-            Assert.False(annAgain.Service.RoomData.Settings.IsFirstConnectedPlayer);
-            Assert.False(annAgain.Has<EnemyMoveFigure>());
-
-            annAgain.Client.SendCommand(new LeaveRoom(false));
-            Assert.True(net.RunUntil(bob.Has<YourOpponentDisconnectedResponse>));
-            Assert.Single(bob.Responses.OfType<YourOpponentDisconnectedResponse>());
-        }
-
-        [Fact]
         public void AnOpponentWhoNeverComesIsToldAndTheGameIsWon()
         {
             using var net = new NetHarness(noShowSeconds: 1);

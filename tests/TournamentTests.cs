@@ -146,16 +146,17 @@ namespace Tests
         }
 
         // A card opens its lobby: title, tours, time and the participants with their rating and
-        // points, refreshed by the lobby poll: a player who signs on shows on the next round.
+        // points, refreshed by the lobby poll: a player who signs on shows on the next round. The
+        // lobby's own buttons sign on and off as the card's do; signed on, the player's own row
+        // is pinned below the table.
         [Fact]
-        public void TheLobbyShowsItsParticipantsAndTheNextPollRefreshesThem()
+        public void TheLobbyShowsItsParticipantsSignsOnAndOffAndTheNextPollRefreshesThem()
         {
             using var menu = new MenuHarness(seedJson: ListSeed);
             var (_, bob) = menu.Net.SignUp("bob");
             SignOn(menu.Net, "rapid", bob.AccessToken);
             var (_, dan) = menu.Net.SignUp("dan");
-            var (_, ann) = menu.Net.SignUp("ann");
-            SignOn(menu.Net, "rapid", ann.AccessToken);
+            menu.Net.SignUp("ann");
             OpenSwissList(menu, "ann", 2);
 
             Press(Card("Rapid Swiss"), "item");
@@ -163,12 +164,22 @@ namespace Tests
             Assert.True(Shown(lobby));
             Assert.False(Shown(Find<TournamentSelectionView>()));
             SwissTable table = Field<SwissTable>(lobby, "_swissTable");
-            Assert.True(menu.RunUntil(() => Text(table, "rangeParticipants") == "1-2/2"));
+            Assert.True(menu.RunUntil(() => Text(table, "rangeParticipants") == "1-1/1"));
             TableWindow window = Field<TableWindow>(lobby, "_tableWindow");
             Assert.Equal(("Rapid Swiss", "Туров: 0/3", "Время: 10+5"), (Text(window, "title"), Plain(window, "tours"), Plain(window, "time")));
+            Assert.Equal((true, false), (Child(table, "subscribe").gameObject.activeSelf, Child(table, "unsubscribe").gameObject.activeSelf));
+            Assert.Equal("", Text(table, "mainPlayerItem/name"));
+
+            Press(table, "subscribe/button");
+            Assert.True(menu.RunUntil(() => Child(table, "unsubscribe").gameObject.activeSelf));
+            Assert.False(Child(table, "subscribe").gameObject.activeSelf);
+            Assert.Equal(new[] { "bob", "ann" }, Participants(menu, "rapid"));
+            Assert.True(menu.RunUntil(() => Text(table, "rangeParticipants") == "1-2/2"));
             var rows = Field<System.Collections.Generic.List<SwissPlayerItem>>(table, "_swissPlayerItems");
             Assert.Equal(new[] { "bob", "ann" }.OrderBy(n => n), rows.Take(2).Select(r => Text(r, "name")).OrderBy(n => n));
             Assert.Equal(("1200", "0"), (Text(rows[0], "rating"), Text(rows[0], "points")));
+            string annNumber = (rows.FindIndex(r => Text(r, "name") == "ann") + 1).ToString();
+            Assert.Equal(("ann", annNumber), (Text(table, "mainPlayerItem/name"), Text(table, "mainPlayerItem/number")));
 
             // Just after a round: the next one comes a period later and must bring the new player.
             float signedOnAt = Time.time;
@@ -176,13 +187,19 @@ namespace Tests
             Assert.True(menu.RunUntil(() => Text(table, "rangeParticipants") == "1-3/3"));
             Assert.True(Time.time - signedOnAt < Consts.API_UPDATE_TOURNAMENT_LOBBY_PERIOD * 1.5f,
                 $"shown {Time.time - signedOnAt} s after the sign-on");
+
+            Press(table, "unsubscribe/button");
+            Assert.True(menu.RunUntil(() => Child(table, "subscribe").gameObject.activeSelf));
+            Assert.Equal(new[] { "bob", "dan" }, Participants(menu, "rapid"));
+            Assert.True(menu.RunUntil(() => Text(table, "rangeParticipants") == "1-2/2"));
+            Assert.Equal("", Text(table, "mainPlayerItem/name"));
         }
 
-        // One tour, starting 2 s after the server, its first tour 2 s later, the end 3 s after the
+        // One tour, starting 2 s after the server, its first tour 2 s later, the end 8 s after the
         // tour's.
         private const string LiveSeed = @"{ ""Tournaments"": [
             { ""Id"": ""live"", ""Name"": ""Live Swiss"", ""System"": 0, ""StartInSeconds"": 2,
-              ""WaitForPlayersTime"": 2, ""ToursCount"": 1, ""MainTime"": 300, ""AdditionalTime"": 0, ""BreakDuration"": 3 } ] }";
+              ""WaitForPlayersTime"": 2, ""ToursCount"": 1, ""MainTime"": 300, ""AdditionalTime"": 0, ""BreakDuration"": 8 } ] }";
 
         private static PopUpView PopUp(string title) => FindAll<PopUpView>().SingleOrDefault(p => Text(p, "title") == title);
 
@@ -264,7 +281,7 @@ namespace Tests
             var rows = Field<System.Collections.Generic.List<SwissPlayerItem>>(Field<SwissTable>(lobby, "_swissTable"), "_swissPlayerItems");
             Assert.Equal(("bob", "1", "ann", "0"), (Text(rows[0], "name"), Text(rows[0], "points"), Text(rows[1], "name"), Text(rows[1], "points")));
             Assert.Equal("Туров: 1/1", Plain(window, "tours"));
-            Assert.True(menu.RunUntil(() => Regex.IsMatch(Plain(window, "break"), "^Перерыв: 00:0[1-3]$"), tick: Bob));
+            Assert.True(menu.RunUntil(() => Regex.IsMatch(Plain(window, "break"), "^Перерыв: 00:0[1-8]$"), tick: Bob));
 
             // The end: the podium, and Ann is in no tournament any more.
             GameObject finished = Field<GameObject>(lobby, "_contentFinishedTournament");

@@ -97,7 +97,7 @@ public class CameraController : MonoBehaviour
     {
         Debug.Log($"Camera {nameof(SetBasePosition)}()");
 
-        if (System.Enum.IsDefined(team))
+        if (team != GameTeam.None)
         {
             // The z component is zeroed so the move stays parallel to the board; the camera
             // travels twice the planar offset, ending mirrored across the pivot.

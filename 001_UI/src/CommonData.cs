@@ -10,19 +10,13 @@ public static class CommonData
     public static PackCore PackCore { get; set; }
 
     /// <summary>
-    /// Finds the folder objects by their configured names, creating any that the scene lacks.
+    /// Finds the scene's folder objects by their configured names.
     /// </summary>
     public static void Initialize()
     {
         var names = DataHandler.GP_PARAMS.Board.Folders;
-        Folders.Figures = FindOrCreate(names.FiguresName);
-        Folders.Highlighted = FindOrCreate(names.HighlightedName);
-    }
-
-    private static GameObject FindOrCreate(string name)
-    {
-        GameObject folder = GameObject.Find(name);
-        return folder != null ? folder : new GameObject(name);
+        Folders.Figures = GameObject.Find(names.FiguresName);
+        Folders.Highlighted = GameObject.Find(names.HighlightedName);
     }
 
     public static class Folders

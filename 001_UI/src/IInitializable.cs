@@ -3,5 +3,4 @@
 /// </summary>
 public interface IInitializable
 {
-    void Initialize();
 }

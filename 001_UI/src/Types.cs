@@ -495,7 +495,8 @@ public abstract class Types
     public enum GameTeam
     {
         White,
-        Black
+        Black,
+        None
     }
 
     public enum AuthorContextType

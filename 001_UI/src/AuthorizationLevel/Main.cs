@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Collections.Generic;
 using Handlers;
 using Interfaces;
@@ -33,7 +32,7 @@ namespace AuthorizationLevel
 
             _signInModel = new SignInModel();
             _signUpModel = new SignUpModel();
-            var utilitiesModel = new UtilitiesModel() { IsOnline = true };
+            var utilitiesModel = new UtilitiesModel();
 
             _signInModel.OnSignInClick += OnSignInClick;
             _signUpModel.OnSignUpClick += OnSignUpClick;
@@ -45,7 +44,7 @@ namespace AuthorizationLevel
         private void Update()
         {
             // Delivers the queued API answers on the main thread.
-            _authService?.UpdateTick();
+            _authService.UpdateTick();
         }
 
         private void OnDestroy()
@@ -69,16 +68,6 @@ namespace AuthorizationLevel
         {
             SecretsHandler.UpdateAuth(tokens.AccessToken, tokens.RefreshToken);
             SceneManager.LoadScene(Consts.SCENES_MAIN_MENU_NAME);
-        }
-
-        Coroutine ICoroutineRunner.StartCoroutine(IEnumerator routineMethod)
-        {
-            return StartCoroutine(routineMethod);
-        }
-
-        void ICoroutineRunner.StopCoroutine(Coroutine routineObject)
-        {
-            StopCoroutine(routineObject);
         }
     }
 }

@@ -34,7 +34,8 @@ namespace Classes
 
     public static class LogColor
     {
-        public const int Default = 2;
+        // Default is passed to LogWarning only.
+        public const int Default = 1;
         public const int Game = 2;
     }
 

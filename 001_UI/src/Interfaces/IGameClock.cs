@@ -22,6 +22,5 @@ namespace Interfaces
         void ChangeTeam(GameTeam team);
         void SyncTeamTime(GameTeam team, float time);
         float GetTeamTime(GameTeam team);
-        float GetTeamMaxTime(GameTeam team);
     }
 }

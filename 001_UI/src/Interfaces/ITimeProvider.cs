@@ -6,6 +6,5 @@ namespace Interfaces
     public interface ITimeProvider
     {
         float DeltaTime { get; }
-        float Time { get; }
     }
 }

@@ -45,7 +45,6 @@ namespace Networking
             {
                 using var httpClient = new HttpClient { Timeout = TimeSpan.FromSeconds(_timeoutSeconds) };
                 using var content = new ByteArrayContent(fileData);
-                content.Headers.Add("X-Application-Guid", ApplicationGuidHandler.Guid.ToString());
                 using HttpResponseMessage response = await httpClient.PostAsync(uri, content);
                 isSent = response.IsSuccessStatusCode;
                 if (!isSent)

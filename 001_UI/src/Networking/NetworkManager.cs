@@ -39,8 +39,8 @@ namespace Networking
             GameNetworkService?.Tick();
         }
 
-        // The services read the access token that AuthService keeps (SecretsHandler) when they
-        // connect.
+        // The services read the stored access token (SecretsHandler, where AuthService reads it
+        // too) when they connect; AuthService gives no token of its own.
         public void InitMatchmakingNetworkService(AuthService authService)
         {
             MatchmakingNetworkService = new NetworkService();

@@ -24,8 +24,6 @@ namespace UnityEngine
 
         public static bool runInBackground { get; set; }
 
-        public static bool isPlaying => true;
-
         public static void Quit() => Quit(0);
 
         public static void Quit(int exitCode)

@@ -1,24 +1,7 @@
-// Stand-in for Unity's asset types Sprite, Texture2D, Material and Mesh: blank placeholders
-// (nothing is drawn).
+// Stand-in for Unity's asset type Sprite: a blank placeholder (nothing is drawn).
 namespace UnityEngine
 {
-    public partial class Texture : Object
-    {
-    }
-
-    public partial class Texture2D : Texture
-    {
-    }
-
     public sealed partial class Sprite : Object
-    {
-    }
-
-    public partial class Material : Object
-    {
-    }
-
-    public sealed partial class Mesh : Object
     {
     }
 }

@@ -4,10 +4,7 @@ namespace UnityEngine
 {
     public sealed partial class AudioClip : Object
     {
-        public float length { get; private set; }
-
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-            => new AudioClip { name = name, length = frequency > 0 ? (float) lengthSamples / frequency : 0f };
+        public float length { get; }
     }
 
     public partial class AudioSource : Behaviour
@@ -26,21 +23,6 @@ namespace UnityEngine
         {
             float length = clip == null ? 0f : clip.length;
             _playingUntil = loop && length > 0f ? float.PositiveInfinity : Time.time + length;
-        }
-
-        public void PlayOneShot(AudioClip oneShot) => PlayOneShot(oneShot, 1f);
-
-        public void PlayOneShot(AudioClip oneShot, float volumeScale)
-        {
-            if (oneShot != null)
-            {
-                _playingUntil = System.Math.Max(_playingUntil, Time.time + oneShot.length);
-            }
-        }
-
-        public void Stop()
-        {
-            _playingUntil = float.NegativeInfinity;
         }
     }
 }

@@ -14,40 +14,18 @@ namespace UnityEngine
 
         public Transform transform => _gameObject?.transform;
 
-        public string tag
-        {
-            get => _gameObject.tag;
-            set => _gameObject.tag = value;
-        }
-
         internal void AttachTo(GameObject go)
         {
             _gameObject = go;
         }
 
-        public bool CompareTag(string t) => _gameObject.CompareTag(t);
-
         public T GetComponent<T>() => _gameObject.GetComponent<T>();
 
-        public Component GetComponent(Type type) => _gameObject.GetComponent(type);
-
-        public bool TryGetComponent<T>(out T component) => _gameObject.TryGetComponent(out component);
-
-        public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
-
-        public void GetComponents<T>(List<T> results) => _gameObject.GetComponents(results);
-
         public T GetComponentInChildren<T>() => _gameObject.GetComponentInChildren<T>();
-
-        public T GetComponentInChildren<T>(bool includeInactive) => _gameObject.GetComponentInChildren<T>(includeInactive);
 
         public T[] GetComponentsInChildren<T>() => _gameObject.GetComponentsInChildren<T>();
 
         public T[] GetComponentsInChildren<T>(bool includeInactive) => _gameObject.GetComponentsInChildren<T>(includeInactive);
-
-        public T GetComponentInParent<T>() => _gameObject.GetComponentInParent<T>();
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => _gameObject.GetComponentsInParent<T>(includeInactive);
     }
 
     public partial class Behaviour : Component
@@ -107,17 +85,6 @@ namespace UnityEngine
             Coroutines.Remove(routine);
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in Coroutines.ToArray())
-            {
-                if (c.Root == routine)
-                {
-                    StopCoroutine(c);
-                }
-            }
-        }
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine c in Coroutines.ToArray())
@@ -125,7 +92,5 @@ namespace UnityEngine
                 StopCoroutine(c);
             }
         }
-
-        public static void print(object message) => Debug.Log(message);
     }
 }

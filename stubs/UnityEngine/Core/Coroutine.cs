@@ -1,5 +1,5 @@
 // Stand-in for Unity's coroutine types: Coroutine handles, YieldInstruction, WaitForSeconds,
-// WaitForFixedUpdate, WaitForEndOfFrame, CustomYieldInstruction, WaitUntil and WaitWhile.
+// WaitForFixedUpdate, WaitForEndOfFrame, CustomYieldInstruction and WaitUntil.
 // Nested IEnumerators run inside the same coroutine.
 using System;
 using System.Collections;
@@ -27,13 +27,11 @@ namespace UnityEngine
         private Coroutine _waitFor;
 
         internal readonly MonoBehaviour Owner;
-        internal readonly IEnumerator Root;
         internal bool IsDone { get; private set; }
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             Owner = owner;
-            Root = routine;
             _stack.Push(routine);
         }
 
@@ -165,17 +163,5 @@ namespace UnityEngine
         }
 
         public override bool keepWaiting => !_predicate();
-    }
-
-    public sealed partial class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            _predicate = predicate;
-        }
-
-        public override bool keepWaiting => _predicate();
     }
 }

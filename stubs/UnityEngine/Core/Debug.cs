@@ -17,17 +17,9 @@ namespace UnityEngine
     {
         public static void Log(object message) => Write(LogType.Log, message, null);
 
-        public static void Log(object message, Object context) => Write(LogType.Log, message, null);
-
         public static void LogWarning(object message) => Write(LogType.Warning, message, null);
 
-        public static void LogWarning(object message, Object context) => Write(LogType.Warning, message, null);
-
         public static void LogError(object message) => Write(LogType.Error, message, null);
-
-        public static void LogError(object message, Object context) => Write(LogType.Error, message, null);
-
-        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args), null);
 
         public static void LogException(Exception exception) => LogException(exception, null);
 
@@ -58,14 +50,6 @@ namespace UnityEngine
         }
 
         // Drawing is not simulated: there is no scene view.
-        public static void DrawRay(Vector3 start, Vector3 dir)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color)
-        {
-        }
-
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration)
         {
         }

@@ -14,10 +14,6 @@ namespace UnityEngine
         private Transform _transform;
         internal Scene OwnScene;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(name, Array.Empty<Type>())
         {
         }
@@ -54,8 +50,6 @@ namespace UnityEngine
 
         public bool activeInHierarchy
             => _activeSelf && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
-
-        public bool CompareTag(string t) => tag == t;
 
         public void SetActive(bool value)
         {
@@ -156,12 +150,6 @@ namespace UnityEngine
         public T[] GetComponents<T>()
             => ComponentList.Where(c => !c.IsDestroyed).OfType<T>().ToArray();
 
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
-            results.AddRange(GetComponents<T>());
-        }
-
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 
         public T GetComponentInChildren<T>(bool includeInactive)
@@ -190,38 +178,6 @@ namespace UnityEngine
             {
                 CollectInChildren(child.gameObject, includeInactive, result);
             }
-        }
-
-        public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
-
-        public T GetComponentInParent<T>(bool includeInactive)
-        {
-            for (Transform t = transform; t is not null; t = t.parent)
-            {
-                if (!includeInactive && !t.gameObject.activeInHierarchy)
-                {
-                    continue;
-                }
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null)
-                {
-                    return c;
-                }
-            }
-            return default;
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var result = new List<T>();
-            for (Transform t = transform; t is not null; t = t.parent)
-            {
-                if (includeInactive || t.gameObject.activeInHierarchy)
-                {
-                    result.AddRange(t.gameObject.GetComponents<T>());
-                }
-            }
-            return result.ToArray();
         }
 
         public static GameObject Find(string name)

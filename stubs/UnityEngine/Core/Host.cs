@@ -24,23 +24,17 @@ namespace UnityEngine
 
         public static bool IsQuitRequested => Engine.QuitRequested;
 
-        /// <summary>Sets the screen size (and, when given, the display modes Screen.resolutions lists).</summary>
-        public static void SetScreen(int width, int height, Resolution[] modes = null) => Screen.SetHost(width, height, modes);
-
         public static int ExitCode => Engine.ExitCode;
 
         /// <summary>Raised on every SceneManager.LoadScene call with the index or name asked for.</summary>
         public static event Action<string> SceneRequested;
-
-        /// <summary>Raised when SceneManager.LoadScene asks for a scene no builder was registered for.</summary>
-        public static event Action<string> SceneLoadFailed;
 
         /// <summary>Registers the code that builds a scene: it creates the scene's objects and
         /// sets their serialized values. Awake/OnEnable run after it returns.</summary>
         public static void RegisterScene(int buildIndex, string name, Action build)
             => SceneManager.Register(buildIndex, name, build);
 
-        public static bool IsSceneRegistered(string indexOrName) => SceneManager.TryFind(indexOrName, out _, out _);
+        public static bool IsSceneRegistered(string indexOrName) => SceneManager.IsRegistered(indexOrName);
 
         /// <summary>Loads a scene at once (by build index or name), as the player does at start.</summary>
         public static void LoadScene(string indexOrName)
@@ -127,7 +121,5 @@ namespace UnityEngine
         }
 
         internal static void OnSceneRequested(string asked) => SceneRequested?.Invoke(asked);
-
-        internal static void OnSceneLoadFailed(string asked) => SceneLoadFailed?.Invoke(asked);
     }
 }

@@ -8,19 +8,16 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
-        Escape = 27,
         Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-        RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
-        Mouse0 = 323, Mouse1, Mouse2, Mouse3, Mouse4, Mouse5, Mouse6
+        C = 99,
+        F = 102,
+        I = 105,
+        R = 114,
+        LeftShift = 304,
+        LeftControl = 306,
+        LeftAlt = 308,
+        Mouse0 = 323,
+        Mouse1 = 324
     }
 
     public static partial class Input
@@ -34,15 +31,11 @@ namespace UnityEngine
 
         public static Vector2 mouseScrollDelta { get; private set; }
 
-        public static bool anyKey => Held.Count > 0;
-
         public static bool anyKeyDown => Down.Count > 0;
 
         public static bool GetKey(KeyCode key) => Held.Contains(key);
 
         public static bool GetKeyDown(KeyCode key) => Down.Contains(key);
-
-        public static bool GetKeyUp(KeyCode key) => Up.Contains(key);
 
         public static bool GetMouseButton(int button) => Held.Contains(KeyCode.Mouse0 + button);
 
@@ -51,8 +44,6 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) => Up.Contains(KeyCode.Mouse0 + button);
 
         public static float GetAxis(string axisName) => Axes.TryGetValue(axisName, out float v) ? v : 0f;
-
-        public static float GetAxisRaw(string axisName) => GetAxis(axisName);
 
         // Called by the frame loop at the start of every frame.
         internal static void BeginFrame()

@@ -33,8 +33,6 @@ namespace UnityEngine
             }
         }
 
-        public int GetInstanceID() => _instanceId;
-
         public override string ToString() => $"{name} ({GetType().FullName})";
 
         public override int GetHashCode() => _instanceId;
@@ -62,29 +60,15 @@ namespace UnityEngine
 
         public static bool operator !=(Object a, Object b) => !(a == b);
 
-        public static implicit operator bool(Object o) => o is not null && !o.IsDestroyed;
-
         // ---- Instantiate ----
 
         public static T Instantiate<T>(T original) where T : Object
-            => (T) CloneObject(original, null, false, null, null);
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-            => (T) CloneObject(original, parent, false, null, null);
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-            => (T) CloneObject(original, parent, worldPositionStays, null, null);
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-            => (T) CloneObject(original, null, false, position, rotation);
+            => (T) CloneObject(original, null, null, null);
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-            => (T) CloneObject(original, parent, false, position, rotation);
+            => (T) CloneObject(original, parent, position, rotation);
 
-        public static Object Instantiate(Object original) => CloneObject(original, null, false, null, null);
-
-        private static Object CloneObject(Object original, Transform parent, bool worldPositionStays,
-            Vector3? position, Quaternion? rotation)
+        private static Object CloneObject(Object original, Transform parent, Vector3? position, Quaternion? rotation)
         {
             if (original == null)
             {
@@ -105,7 +89,7 @@ namespace UnityEngine
                 copyGo.name = sourceGo.name + "(Clone)";
                 if (parent != null)
                 {
-                    copyGo.transform.SetParent(parent, worldPositionStays);
+                    copyGo.transform.SetParent(parent, false);
                 }
                 if (position.HasValue)
                 {
@@ -134,24 +118,6 @@ namespace UnityEngine
             Engine.ScheduleDestroy(obj, 0f);
         }
 
-        public static void Destroy(Object obj, float t)
-        {
-            if (obj == null)
-            {
-                return;
-            }
-            Engine.ScheduleDestroy(obj, t);
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            if (obj == null)
-            {
-                return;
-            }
-            Engine.DestroyNow(obj);
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -165,9 +131,6 @@ namespace UnityEngine
         // ---- Find ----
 
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
-
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object
-            => FindObjectsOfType<T>(includeInactive).FirstOrDefault();
 
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType<T>(false);
 

@@ -1,7 +1,6 @@
 // Stand-in for Unity's PlayerPrefs: keys kept in memory and written to a JSON file
 // (PlayerPrefs.json under Application.persistentDataPath) on Save and at quit.
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using Newtonsoft.Json;
 
@@ -55,24 +54,6 @@ namespace UnityEngine
             lock (Sync)
             {
                 Values[key] = value;
-            }
-        }
-
-        public static int GetInt(string key, int defaultValue = 0)
-            => int.TryParse(GetString(key, null), NumberStyles.Integer, CultureInfo.InvariantCulture, out int v) ? v : defaultValue;
-
-        public static void SetInt(string key, int value) => SetString(key, value.ToString(CultureInfo.InvariantCulture));
-
-        public static float GetFloat(string key, float defaultValue = 0f)
-            => float.TryParse(GetString(key, null), NumberStyles.Float, CultureInfo.InvariantCulture, out float v) ? v : defaultValue;
-
-        public static void SetFloat(string key, float value) => SetString(key, value.ToString("R", CultureInfo.InvariantCulture));
-
-        public static void DeleteKey(string key)
-        {
-            lock (Sync)
-            {
-                Values.Remove(key);
             }
         }
 

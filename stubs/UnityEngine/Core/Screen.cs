@@ -1,5 +1,5 @@
-// Stand-in for Unity's Screen, Resolution and FullScreenMode: a resolution the host sets
-// (Host.SetScreen); SetResolution records the new one.
+// Stand-in for Unity's Screen, Resolution and FullScreenMode: a 1920 x 1080 screen with four display
+// modes; SetResolution records the new resolution.
 using System;
 
 namespace UnityEngine
@@ -7,8 +7,6 @@ namespace UnityEngine
     public enum FullScreenMode
     {
         ExclusiveFullScreen = 0,
-        FullScreenWindow = 1,
-        MaximizedWindow = 2,
         Windowed = 3
     }
 
@@ -27,7 +25,7 @@ namespace UnityEngine
 
     public sealed partial class Screen
     {
-        private static Resolution[] _resolutions =
+        private static readonly Resolution[] _resolutions =
         {
             new() { width = 1280, height = 720, refreshRate = 60 },
             new() { width = 1366, height = 768, refreshRate = 60 },
@@ -39,40 +37,12 @@ namespace UnityEngine
 
         public static int height { get; private set; } = 1080;
 
-        public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.Windowed;
-
-        public static bool fullScreen
-        {
-            get => fullScreenMode != FullScreenMode.Windowed;
-            set => fullScreenMode = value ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed;
-        }
-
         public static Resolution[] resolutions => (Resolution[]) _resolutions.Clone();
-
-        public static Resolution currentResolution => new() { width = width, height = height, refreshRate = 60 };
 
         public static void SetResolution(int width, int height, FullScreenMode fullscreenMode, int preferredRefreshRate)
         {
             Screen.width = width;
             Screen.height = height;
-            fullScreenMode = fullscreenMode;
-        }
-
-        public static void SetResolution(int width, int height, FullScreenMode fullscreenMode)
-            => SetResolution(width, height, fullscreenMode, 0);
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-            => SetResolution(width, height, fullscreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed, 0);
-
-        // Stand-in only, through Host.SetScreen.
-        internal static void SetHost(int w, int h, Resolution[] modes)
-        {
-            width = w;
-            height = h;
-            if (modes != null)
-            {
-                _resolutions = modes;
-            }
         }
     }
 }

@@ -8,23 +8,16 @@ namespace UnityEngine
         private static float _deltaTime;
         private static float _fixedTime;
         private static bool _inFixedStep;
-        private static readonly System.Diagnostics.Stopwatch RealTime = System.Diagnostics.Stopwatch.StartNew();
 
         public static float time => _inFixedStep ? _fixedTime : _time;
 
         public static float deltaTime => _inFixedStep ? fixedDeltaTime : _deltaTime;
-
-        public static float unscaledDeltaTime => _deltaTime;
-
-        public static float unscaledTime => _time;
 
         public static float fixedTime => _fixedTime;
 
         public static float fixedDeltaTime { get; set; } = 0.02f;
 
         public static int frameCount { get; private set; }
-
-        public static float realtimeSinceStartup => (float) RealTime.Elapsed.TotalSeconds;
 
         internal static void AdvanceFrame(float step)
         {

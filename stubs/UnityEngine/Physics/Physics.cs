@@ -1,5 +1,5 @@
 // Stand-in for Unity's physics queries: LayerMask (names from one table: Unity's built-in layers
-// plus the project's), Ray, RaycastHit, Collider/BoxCollider, Bounds and Physics.Raycast against
+// plus the project's), Ray, RaycastHit, Collider/BoxCollider and Physics.Raycast against
 // the boxes of active BoxColliders, filtered by layer mask.
 using System;
 using System.Linq;
@@ -22,21 +22,7 @@ namespace UnityEngine
             Names[7] = "Board";
         }
 
-        private int _mask;
-
-        public int value
-        {
-            get => _mask;
-            set => _mask = value;
-        }
-
-        public static implicit operator int(LayerMask mask) => mask._mask;
-
-        public static implicit operator LayerMask(int intVal) => new() { _mask = intVal };
-
         public static int NameToLayer(string layerName) => Array.IndexOf(Names, layerName);
-
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? Names[layer] ?? "" : "";
 
         public static int GetMask(params string[] layerNames)
         {
@@ -77,40 +63,18 @@ namespace UnityEngine
     public partial struct RaycastHit
     {
         public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
         public float distance { get; set; }
         public Collider collider { get; set; }
         public Transform transform => collider != null ? collider.transform : null;
-    }
-
-    public partial struct Bounds
-    {
-        public Bounds(Vector3 center, Vector3 size)
-        {
-            this.center = center;
-            this.size = size;
-        }
-
-        public Vector3 center { get; set; }
-        public Vector3 size { get; set; }
-        public Vector3 extents => size * 0.5f;
-        public Vector3 min => center - extents;
-        public Vector3 max => center + extents;
-
-        public bool Contains(Vector3 p)
-            => p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
     }
 
     public partial class Collider : Component
     {
         public bool enabled { get; set; } = true;
 
-        public virtual Bounds bounds => new(transform.position, Vector3.zero);
-
         // Distance along the ray to the collider, or null when it is missed.
-        internal virtual float? Intersect(Ray ray, float maxDistance, out Vector3 normal)
+        internal virtual float? Intersect(Ray ray, float maxDistance)
         {
-            normal = Vector3.zero;
             return null;
         }
     }
@@ -121,27 +85,15 @@ namespace UnityEngine
 
         public Vector3 size { get; set; } = Vector3.one;
 
-        public override Bounds bounds
-        {
-            get
-            {
-                Vector3 s = transform.lossyScale;
-                return new Bounds(transform.TransformPoint(center),
-                    new Vector3(Math.Abs(size.x * s.x), Math.Abs(size.y * s.y), Math.Abs(size.z * s.z)));
-            }
-        }
-
         // Slab test in the box's local space (rotation and scale of its transform).
-        internal override float? Intersect(Ray ray, float maxDistance, out Vector3 normal)
+        internal override float? Intersect(Ray ray, float maxDistance)
         {
-            normal = Vector3.zero;
             Vector3 o = transform.InverseTransformPoint(ray.origin);
             Vector3 p2 = transform.InverseTransformPoint(ray.origin + ray.direction);
             Vector3 d = p2 - o;
             Vector3 min = center - size * 0.5f;
             Vector3 max = center + size * 0.5f;
             float tMin = float.NegativeInfinity, tMax = float.PositiveInfinity;
-            int hitAxis = -1;
             for (int axis = 0; axis < 3; axis++)
             {
                 if (Math.Abs(d[axis]) < 1e-9f)
@@ -158,11 +110,7 @@ namespace UnityEngine
                 {
                     (t1, t2) = (t2, t1);
                 }
-                if (t1 > tMin)
-                {
-                    tMin = t1;
-                    hitAxis = axis;
-                }
+                tMin = Math.Max(tMin, t1);
                 tMax = Math.Min(tMax, t2);
                 if (tMin > tMax)
                 {
@@ -179,26 +127,12 @@ namespace UnityEngine
             {
                 return null;
             }
-            if (hitAxis >= 0)
-            {
-                Vector3 n = Vector3.zero;
-                n[hitAxis] = d[hitAxis] > 0 ? -1f : 1f;
-                normal = transform.TransformDirection(n);
-            }
             return t;
         }
     }
 
     public static partial class Physics
     {
-        public const int DefaultRaycastLayers = ~(1 << 2);
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo)
-            => Raycast(ray, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers);
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-            => Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers);
-
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             hitInfo = default;
@@ -209,18 +143,15 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                float? t = c.Intersect(ray, maxDistance, out Vector3 normal);
+                float? t = c.Intersect(ray, maxDistance);
                 if (t.HasValue && t.Value < best)
                 {
                     best = t.Value;
-                    hitInfo = new RaycastHit { point = ray.GetPoint(t.Value), normal = normal, distance = t.Value, collider = c };
+                    hitInfo = new RaycastHit { point = ray.GetPoint(t.Value), distance = t.Value, collider = c };
                 }
             }
             return best < float.PositiveInfinity;
         }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask)
-            => Raycast(new Ray(origin, direction), out _, maxDistance, layerMask);
     }
 
     public partial class Camera : Behaviour
@@ -229,16 +160,11 @@ namespace UnityEngine
 
         public float nearClipPlane { get; set; } = 0.3f;
 
-        public float farClipPlane { get; set; } = 1000f;
-
         public float aspect => Screen.height == 0 ? 1f : (float) Screen.width / Screen.height;
 
         public int pixelWidth => Screen.width;
 
         public int pixelHeight => Screen.height;
-
-        /// <summary>The first enabled camera tagged "MainCamera".</summary>
-        public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
 
         public Ray ScreenPointToRay(Vector3 pos)
         {

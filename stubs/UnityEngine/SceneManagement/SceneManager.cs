@@ -8,26 +8,20 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
-        Single = 0,
-        Additive = 1
+        Single = 0
     }
 
     public partial struct Scene : IEquatable<Scene>
     {
         internal readonly int Handle;
 
-        internal Scene(int handle, string name, int buildIndex)
+        internal Scene(int handle, string name)
         {
             Handle = handle;
             this.name = name;
-            this.buildIndex = buildIndex;
         }
 
         public string name { get; }
-
-        public int buildIndex { get; }
-
-        public bool isLoaded => Handle != 0;
 
         public bool IsValid() => Handle != 0;
 
@@ -56,15 +50,13 @@ namespace UnityEngine.SceneManagement
         private static Entry _pending;
         private static int _nextHandle = 2;
 
-        internal static readonly Scene DontDestroyOnLoadScene = new Scene(1, "DontDestroyOnLoad", -1);
+        internal static readonly Scene DontDestroyOnLoadScene = new Scene(1, "DontDestroyOnLoad");
 
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
         public static event Action<Scene> sceneUnloaded;
 
         public static event Action<Scene, Scene> activeSceneChanged;
-
-        public static int sceneCountInBuildSettings => Registered.Count;
 
         public static Scene GetActiveScene() => _active;
 
@@ -75,10 +67,6 @@ namespace UnityEngine.SceneManagement
             Registered.Find(e => string.Equals(e.Name, sceneName, StringComparison.OrdinalIgnoreCase)),
             $"Scene '{sceneName}'", sceneName);
 
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => LoadScene(sceneBuildIndex);
-
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadScene(sceneName);
-
         private static void Request(Entry entry, string what, string asked)
         {
             Host.OnSceneRequested(asked);
@@ -87,7 +75,6 @@ namespace UnityEngine.SceneManagement
                 // Unity's answer to a scene that is not in the build.
                 Debug.LogError($"{what} couldn't be loaded because it has not been added to the build settings " +
                                "or the AssetBundle has not been loaded.");
-                Host.OnSceneLoadFailed(asked);
                 return;
             }
             _pending = entry;
@@ -100,15 +87,11 @@ namespace UnityEngine.SceneManagement
             Registered.Add(new Entry { BuildIndex = buildIndex, Name = name, Build = build });
         }
 
-        internal static bool TryFind(string indexOrName, out int buildIndex, out string name)
-        {
-            Entry entry = int.TryParse(indexOrName, out int i)
-                ? Registered.Find(e => e.BuildIndex == i)
-                : Registered.Find(e => string.Equals(e.Name, indexOrName, StringComparison.OrdinalIgnoreCase));
-            buildIndex = entry?.BuildIndex ?? -1;
-            name = entry?.Name;
-            return entry != null;
-        }
+        internal static bool IsRegistered(string indexOrName) => Find(indexOrName) != null;
+
+        private static Entry Find(string indexOrName) => int.TryParse(indexOrName, out int i)
+            ? Registered.Find(e => e.BuildIndex == i)
+            : Registered.Find(e => string.Equals(e.Name, indexOrName, StringComparison.OrdinalIgnoreCase));
 
         internal static void ProcessPendingLoad()
         {
@@ -123,9 +106,7 @@ namespace UnityEngine.SceneManagement
 
         internal static void LoadNow(string indexOrName)
         {
-            Entry entry = int.TryParse(indexOrName, out int i)
-                ? Registered.Find(e => e.BuildIndex == i)
-                : Registered.Find(e => string.Equals(e.Name, indexOrName, StringComparison.OrdinalIgnoreCase));
+            Entry entry = Find(indexOrName);
             if (entry == null)
             {
                 throw new ArgumentException($"No scene builder registered for '{indexOrName}'.");
@@ -142,7 +123,7 @@ namespace UnityEngine.SceneManagement
                 Engine.DestroyScene(old);
                 sceneUnloaded?.Invoke(old);
             }
-            _active = new Scene(_nextHandle++, entry.Name, entry.BuildIndex);
+            _active = new Scene(_nextHandle++, entry.Name);
             activeSceneChanged?.Invoke(old, _active);
             Engine.RunInLoadingMode(entry.Build);
             sceneLoaded?.Invoke(_active, LoadSceneMode.Single);

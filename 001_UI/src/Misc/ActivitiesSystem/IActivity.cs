@@ -30,8 +30,6 @@ namespace Misc.ActivitiesSystem
     /// </summary>
     public interface IAppendable
     {
-        void AppendAfterLast(IActivity activity);
-        void AppendAfterActive(IActivity activity);
     }
 
     /// <summary>
@@ -43,7 +41,6 @@ namespace Misc.ActivitiesSystem
         void Tick();
         void Terminate(IActivity activity);
         void Complete(IActivity activity);
-        void AppendAfterActive(ref IActivity handle, IActivity activity);
         void AppendAfterLast(ref IActivity handle, IActivity activity);
     }
 }

@@ -144,7 +144,7 @@ namespace UI.Views
             // SetMainPlayerItem is skipped.
             if (_tournamentHeaderModel.ParticipantStatus.Value == ParticipantStatus.Guest)
             {
-                _subscribe.gameObject.SetActive(false);
+                _subscribe.gameObject.SetActive(true);
                 _unsubscribe.gameObject.SetActive(false);
                 _play.gameObject.SetActive(false);
                 _mainPlayerItem.Disable();
@@ -152,7 +152,7 @@ namespace UI.Views
             }
 
             _subscribe.gameObject.SetActive(false);
-            _unsubscribe.gameObject.SetActive(false);
+            _unsubscribe.gameObject.SetActive(true);
             _play.gameObject.SetActive(false);
 
             SetMainPlayerItem();
@@ -361,7 +361,7 @@ namespace UI.Views
         {
             if (current == ParticipantStatus.Guest)
             {
-                _subscribe.gameObject.SetActive(false);
+                _subscribe.gameObject.SetActive(true);
                 _unsubscribe.gameObject.SetActive(false);
                 _play.gameObject.SetActive(false);
                 _matchResultsTable.ClearMainPlayerResults();
@@ -369,7 +369,7 @@ namespace UI.Views
             else
             {
                 _subscribe.gameObject.SetActive(false);
-                _unsubscribe.gameObject.SetActive(false);
+                _unsubscribe.gameObject.SetActive(true);
                 _play.gameObject.SetActive(false);
             }
         }
@@ -383,7 +383,7 @@ namespace UI.Views
             if (_tournamentHeaderModel == null 
                 || _tournamentHeaderModel.ParticipantStatus == null 
                 || _tournamentHeaderModel.ParticipantStatus.Value != ParticipantStatus.SignedOn
-                || _swissTournamentLobby.Participants.Count == 0)
+                || _participantModels.Count == 0)
             {
                 _mainPlayerItem.Disable();
                 _matchResultsTable.ClearMainPlayerResults();

@@ -74,13 +74,18 @@ namespace UI.Views
 
         public void Unsubscribe()
         {
+            Unsubscribe(_swissTournamentModelWrapper.SwissTournamentLobby.Value);
+        }
+
+        private void Unsubscribe(SwissTournamentLobby lobby)
+        {
             _swissTournamentView.OnBackClick -= BackClick;
             // The handlers are removed before the null check below, so a null wrapper or lobby
             // throws here before the check is reached.
-            _swissTournamentView.OnSubscribeClick -= _swissTournamentModelWrapper.SwissTournamentLobby.Value.SubscribeClick;
-            _swissTournamentView.OnUnsubscribeClick -= _swissTournamentModelWrapper.SwissTournamentLobby.Value.UnsubscribeClick;
-            _swissTournamentView.OnPlayClick -= _swissTournamentModelWrapper.SwissTournamentLobby.Value.PlayClick;
-            _swissTournamentView.OnPauseClick -=  _swissTournamentModelWrapper.SwissTournamentLobby.Value.PauseClick;
+            _swissTournamentView.OnSubscribeClick -= lobby.SubscribeClick;
+            _swissTournamentView.OnUnsubscribeClick -= lobby.UnsubscribeClick;
+            _swissTournamentView.OnPlayClick -= lobby.PlayClick;
+            _swissTournamentView.OnPauseClick -=  lobby.PauseClick;
 
             if (_swissTournamentModelWrapper == null || _swissTournamentModelWrapper.SwissTournamentLobby == null)
             {
@@ -89,11 +94,10 @@ namespace UI.Views
                 return;
             }
 
-            // This must detach from the same lobby header that Subscribe attached to. It runs in
-            // SetSwissTournamentLobby after Value has already changed, so the check relies on
-            // that.
+            // This must detach from the same lobby header that Subscribe attached to: in
+            // SetSwissTournamentLobby, where Value has already changed, that is the previous one.
             _swissTournamentModelWrapper.SwissTournamentLobby.ValueChanged -= SetSwissTournamentLobby;
-            _swissTournamentModelWrapper.SwissTournamentLobby.Value.TournamentHeaderModel.ParticipantStatus.ValueChanged -=
+            lobby.TournamentHeaderModel.ParticipantStatus.ValueChanged -=
                 SetParticipantStatus;
         }
         
@@ -123,7 +127,7 @@ namespace UI.Views
         /// </summary>
         private void SetSwissTournamentLobby(SwissTournamentLobby current, SwissTournamentLobby previous)
         {
-            Unsubscribe();
+            Unsubscribe(previous);
             Subscribe();
             
             _swissTournamentView.UpdateSwissTournamentModel(current);

@@ -117,6 +117,7 @@ namespace UI.Views
             _swissTournamentLobby = swissTournamentLobby;
             Subscribe();
             _tableWindow.SetData(in _swissTournamentLobby);
+            _swissTable.SetTournamentHeaderModel(swissTournamentLobby.TournamentHeaderModel);
             _swissTable.SetData(swissTournamentLobby.Participants.ToList());
             _swissTable.SetOwnerUserID(swissTournamentLobby.OwnerUserID);
             // A replaced lobby always resets the screen to the ongoing layout, even if the

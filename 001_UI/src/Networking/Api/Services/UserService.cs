@@ -42,11 +42,6 @@ namespace Networking.Api.Services
             _httpClient = new System.Net.Http.HttpClient();
         }
 
-        public void CloseLink()
-        {
-            _httpClient?.Dispose();
-        }
-
         public void UpdateTick()
         {
             _executionPipe.Execute();
