@@ -40,12 +40,13 @@ namespace Tests
 
         public TransportTests()
         {
-            _port = FreePort();
             _server = new TelepathyServerBuilder(_serverLog).Build();
             _server.DataReceived += (id, message) => _serverReceived.Enqueue((id, message));
             _server.ClientConnected += id => _serverConnected.Enqueue(id);
             _server.ClientDisconnected += id => _serverDisconnected.Enqueue(id);
-            _server.Start(_port);
+            // A free port can be taken by another socket before the server listens on it.
+            for (int attempt = 0; attempt < 10 && !_server.IsStarted(); attempt++)
+                _server.Start(_port = FreePort());
             Assert.True(_server.IsStarted());
         }
 

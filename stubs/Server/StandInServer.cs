@@ -77,17 +77,12 @@ namespace Stubs.Server
         /// </summary>
         public static StandInServer Start(ServerOptions options)
         {
-            if (options.ApiPort == 0) options.ApiPort = FreePort();
-            if (options.MatchmakingPort == 0) options.MatchmakingPort = FreePort();
-            if (options.GamePort == 0) options.GamePort = FreePort();
-            if (options.TournamentPort == 0) options.TournamentPort = FreePort();
-
             var server = new StandInServer(options);
             server.LoadSeed(DateTime.UtcNow);
-            server._api.Start(options.ApiPort);
-            server._matchmaking.Start(options.MatchmakingPort);
-            server._games.Start(options.GamePort);
-            server._tournaments.Start(options.TournamentPort);
+            options.ApiPort = Listen(options.ApiPort, server._api.Start);
+            options.MatchmakingPort = Listen(options.MatchmakingPort, server._matchmaking.Start);
+            options.GamePort = Listen(options.GamePort, server._games.Start);
+            options.TournamentPort = Listen(options.TournamentPort, server._tournaments.Start);
             server._clock = new Timer(_ => server.Tick(), null, 0, 100);
             return server;
         }
@@ -127,6 +122,26 @@ namespace Stubs.Server
             _matchmaking.Stop();
             _games.Stop();
             _tournaments.Stop();
+        }
+
+        /// <summary>
+        /// Starts on the port, or on a free one for 0: another socket may take a free port before it
+        /// is listened on, so then another is tried.
+        /// </summary>
+        private static ushort Listen(ushort port, Action<ushort> start)
+        {
+            for (int attempt = 1; ; attempt++)
+            {
+                ushort chosen = port != 0 ? port : FreePort();
+                try
+                {
+                    start(chosen);
+                    return chosen;
+                }
+                catch (Exception) when (port == 0 && attempt < 10)
+                {
+                }
+            }
         }
 
         private static ushort FreePort()
