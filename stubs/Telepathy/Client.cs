@@ -29,11 +29,10 @@ namespace Telepathy
         }
 
         public bool Connected => _connection != null && !_connection.Closed;
-        public bool Connecting => _connecting;
 
         public void Connect(string ip, int port)
         {
-            if (Connecting || Connected) return;
+            if (_connecting || Connected) return;
             _connecting = true;
             new Thread(() =>
             {
@@ -78,6 +77,6 @@ namespace Telepathy
             _connection?.Close();
         }
 
-        public int Tick(int processLimit) => _events.Tick(processLimit);
+        public void Tick(int processLimit) => _events.Tick(processLimit);
     }
 }

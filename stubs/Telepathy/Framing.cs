@@ -105,7 +105,7 @@ namespace Telepathy
 
         public int Count => _events.Count;
 
-        public int Tick(int processLimit)
+        public void Tick(int processLimit)
         {
             int processed = 0;
             while (processed < processLimit && _events.TryDequeue(out var raise))
@@ -113,7 +113,6 @@ namespace Telepathy
                 raise();
                 processed++;
             }
-            return _events.Count;
         }
     }
 }

@@ -87,7 +87,7 @@ namespace Telepathy
             }
         }
 
-        public int Tick(int processLimit) => _events.Tick(processLimit);
+        public void Tick(int processLimit) => _events.Tick(processLimit);
 
         public void Stop()
         {

@@ -1,5 +1,3 @@
-using System;
-
 namespace Networking
 {
     /// <summary>
@@ -8,10 +6,5 @@ namespace Networking
     /// </summary>
     public interface IClient
     {
-        void Init();
-        void Deinit();
-        void SendCommand(Commands.ICommand command);
-        void SubscribeToResponse<T>(Action<T> method) where T : Responses.IResponse;
-        void UnsubscribeFromResponse<T>(Action<T> method) where T : Responses.IResponse;
     }
 }

@@ -71,7 +71,6 @@ namespace Networking
 
             var client = _client;
             _client = null;
-            client.Disconnect();
             client.Dispose();
             State = ConnectionState.Offline;
         }

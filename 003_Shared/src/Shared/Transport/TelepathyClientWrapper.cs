@@ -106,8 +106,6 @@ namespace Shared.Transport
             if (_client != null)
             {
                 _client.Disconnect();
-                // The queued disconnect event is raised on the next tick.
-                this.Tick();
 
                 _client.OnConnected -= OnConnected;
                 _client.OnDisconnected -= OnDisconnected;
