@@ -53,7 +53,7 @@ namespace DG.Tweening
         public static Tween DOScale(this Transform target, float endValue, float duration)
         {
             return To(target, () => target.localScale, scale => target.localScale = scale,
-                new Vector3(endValue, endValue, endValue), duration, LerpVector3);
+                new Vector3(endValue, endValue, endValue), duration, Vector3.LerpUnclamped);
         }
 
         public static Tween DOAnchorPos(this RectTransform target, Vector2 endValue, float duration)
@@ -124,11 +124,6 @@ namespace DG.Tweening
             var tween = new TweenerCore<T>(target, getter, setter, endValue, duration, lerp);
             DOTween.Add(tween);
             return tween;
-        }
-
-        private static Vector3 LerpVector3(Vector3 a, Vector3 b, float t)
-        {
-            return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
         }
     }
 }

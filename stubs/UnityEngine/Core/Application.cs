@@ -16,7 +16,7 @@ namespace UnityEngine
         public static event LogCallback logMessageReceivedThreaded;
 
         public static string version
-            => Host.Version ?? Assembly.GetEntryAssembly()?.GetName().Version?.ToString(3) ?? "0.0.0";
+            => Assembly.GetEntryAssembly()?.GetName().Version?.ToString(3) ?? "0.0.0";
 
         public static string dataPath => Folder("Data");
 

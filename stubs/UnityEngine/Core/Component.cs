@@ -45,8 +45,6 @@ namespace UnityEngine
                 Engine.OnBehaviourEnabledChanged(this);
             }
         }
-
-        public bool isActiveAndEnabled => _enabled && gameObject is not null && gameObject.activeInHierarchy;
     }
 
     public partial class MonoBehaviour : Behaviour
@@ -63,7 +61,7 @@ namespace UnityEngine
             {
                 throw new NullReferenceException("routine is null");
             }
-            if (!isActiveAndEnabled && gameObject is not null && !gameObject.activeInHierarchy)
+            if (gameObject is not null && !gameObject.activeInHierarchy)
             {
                 Debug.LogError($"Coroutine couldn't be started because the the game object '{name}' is inactive!");
                 return null;

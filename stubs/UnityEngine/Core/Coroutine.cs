@@ -1,5 +1,5 @@
 // Stand-in for Unity's coroutine types: Coroutine handles, YieldInstruction, WaitForSeconds,
-// WaitForFixedUpdate, WaitForEndOfFrame, CustomYieldInstruction and WaitUntil.
+// WaitForFixedUpdate, CustomYieldInstruction and WaitUntil.
 // Nested IEnumerators run inside the same coroutine.
 using System;
 using System.Collections;
@@ -16,8 +16,7 @@ namespace UnityEngine
         internal enum WaitKind
         {
             Frame,
-            FixedUpdate,
-            EndOfFrame
+            FixedUpdate
         }
 
         private readonly Stack<IEnumerator> _stack = new();
@@ -96,9 +95,6 @@ namespace UnityEngine
                     case WaitForFixedUpdate:
                         _kind = WaitKind.FixedUpdate;
                         return;
-                    case WaitForEndOfFrame:
-                        _kind = WaitKind.EndOfFrame;
-                        return;
                     case Coroutine c:
                         if (c.IsDone)
                         {
@@ -131,10 +127,6 @@ namespace UnityEngine
     }
 
     public sealed partial class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
-    public sealed partial class WaitForEndOfFrame : YieldInstruction
     {
     }
 

@@ -2,7 +2,6 @@
 // reflection in Unity's order, runs coroutines, delayed destruction and scene switches. The
 // host drives it through Host (Host.cs).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -300,52 +299,11 @@ namespace UnityEngine
             {
                 // Called through a delegate, so the call stack holds only the script's own frames
                 // (no reflection stubs), as Unity's native calls do.
-                if (method.ReturnType == typeof(IEnumerator))
-                {
-                    IEnumerator routine = ((Func<IEnumerator>) method.CreateDelegate(typeof(Func<IEnumerator>), mb))();
-                    if (message == "Start" && routine != null)
-                    {
-                        mb.StartCoroutine(routine);
-                    }
-                }
-                else if (method.ReturnType == typeof(void))
-                {
-                    ((Action) method.CreateDelegate(typeof(Action), mb))();
-                }
-                else
-                {
-                    method.Invoke(mb, null);
-                }
-            }
-            catch (TargetInvocationException e)
-            {
-                Debug.LogException(e.InnerException ?? e, mb);
+                ((Action) method.CreateDelegate(typeof(Action), mb))();
             }
             catch (Exception e)
             {
                 Debug.LogException(e, mb);
-            }
-        }
-
-        internal static void SendToObject(object target, string message)
-        {
-            MethodInfo method = null;
-            for (Type t = target.GetType(); t != null && method == null; t = t.BaseType)
-            {
-                method = t.GetMethod(message,
-                    BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly,
-                    null, Type.EmptyTypes, null);
-            }
-            try
-            {
-                if (method != null && method.ReturnType == typeof(void))
-                {
-                    ((Action) method.CreateDelegate(typeof(Action), target))();
-                }
-            }
-            catch (Exception e)
-            {
-                Debug.LogException(e);
             }
         }
 
@@ -418,18 +376,19 @@ namespace UnityEngine
             ResumeCoroutines(Coroutine.WaitKind.Frame);
             SynchronizationContextBridge.RunPosted();
             Broadcast("LateUpdate");
-            ResumeCoroutines(Coroutine.WaitKind.EndOfFrame);
 
             ProcessDestroys();
             SceneManager.ProcessPendingLoad();
             if (QuitRequested && !QuitProcessed)
             {
                 SendQuit();
+                // Unity saves PlayerPrefs when the player quits.
+                PlayerPrefs.Save();
                 QuitProcessed = true;
             }
         }
 
-        // Unity sends OnApplicationQuit to every object and saves PlayerPrefs when the player quits.
+        // Unity sends OnApplicationQuit to every object when the player quits.
         internal static void SendQuit()
         {
             foreach (MonoBehaviour mb in Behaviours.ToArray())
@@ -439,7 +398,6 @@ namespace UnityEngine
                     Send(mb, "OnApplicationQuit");
                 }
             }
-            PlayerPrefs.Save();
         }
 
         // Destroys every object of the given scene (or of every scene when null), at once.
@@ -474,16 +432,10 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            if (!QuitProcessed && Behaviours.Count > 0)
+            // Like leaving play mode: the objects hear OnApplicationQuit before they go.
+            if (!QuitProcessed)
             {
-                // Like leaving play mode: the objects hear OnApplicationQuit before they go.
-                foreach (MonoBehaviour mb in Behaviours.ToArray())
-                {
-                    if (!mb.IsDestroyed && mb.AwakeCalled)
-                    {
-                        Send(mb, "OnApplicationQuit");
-                    }
-                }
+                SendQuit();
             }
             DestroyScene(null);
             LiveGameObjects.Clear();

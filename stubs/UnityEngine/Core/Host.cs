@@ -19,9 +19,6 @@ namespace UnityEngine
         /// UNITY_STANDIN_DATA environment variable when set).</summary>
         public static string DataRoot { get; set; }
 
-        /// <summary>Application.version; when null, the entry assembly's version.</summary>
-        public static string Version { get; set; }
-
         public static bool IsQuitRequested => Engine.QuitRequested;
 
         public static int ExitCode => Engine.ExitCode;

@@ -113,38 +113,8 @@ namespace UnityEngine
             foreach (FieldInfo f in FieldsToCopy(src.GetType()))
             {
                 object value = f.GetValue(src);
-                if (f.IsInitOnly && f.FieldType.IsClass && value != null && f.GetValue(dst) is { } existing
-                    && value is not Object && value is not string && !typeof(Delegate).IsAssignableFrom(f.FieldType))
-                {
-                    // A readonly container of the stand-in: fill the copy's own instance.
-                    CopyInto(value, existing, map, visited);
-                    continue;
-                }
                 f.SetValue(dst, CopyValue(value, map, visited));
             }
-        }
-
-        private static void CopyInto(object src, object dst, Dictionary<Object, Object> map,
-            Dictionary<object, object> visited)
-        {
-            if (src is IList srcList && dst is IList dstList)
-            {
-                dstList.Clear();
-                foreach (object item in srcList)
-                {
-                    if (item is Delegate)
-                    {
-                        continue;
-                    }
-                    dstList.Add(CopyValue(item, map, visited));
-                }
-                return;
-            }
-            if (src is IDictionary || src is Delegate)
-            {
-                return;
-            }
-            CopyFields(src, dst, map, visited);
         }
 
         private static object CopyValue(object value, Dictionary<Object, Object> map,

@@ -1,5 +1,4 @@
-// Stand-in for Unity's ScriptableObject: a data asset made with CreateInstance (Awake and
-// OnEnable are sent, as Unity does).
+// Stand-in for Unity's ScriptableObject: a data asset made with CreateInstance.
 using System;
 
 namespace UnityEngine
@@ -12,8 +11,6 @@ namespace UnityEngine
         {
             var so = (ScriptableObject) Activator.CreateInstance(type, true);
             so.name = "";
-            Engine.SendToObject(so, "Awake");
-            Engine.SendToObject(so, "OnEnable");
             return so;
         }
     }

@@ -179,22 +179,8 @@ namespace UnityEngine
 
         // ---- movement ----
 
-        public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
-
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            Quaternion q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self)
-            {
-                _localRotation = _localRotation * q;
-            }
-            else
-            {
-                rotation = q * rotation;
-            }
-        }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle) => Rotate(new Vector3(xAngle, yAngle, zAngle));
+        public void Rotate(float xAngle, float yAngle, float zAngle)
+            => _localRotation *= Quaternion.Euler(xAngle, yAngle, zAngle);
 
         public void Rotate(Vector3 axis, float angle, Space relativeTo)
         {

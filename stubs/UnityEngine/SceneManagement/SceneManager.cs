@@ -6,11 +6,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode
-    {
-        Single = 0
-    }
-
     public partial struct Scene : IEquatable<Scene>
     {
         internal readonly int Handle;
@@ -51,12 +46,6 @@ namespace UnityEngine.SceneManagement
         private static int _nextHandle = 2;
 
         internal static readonly Scene DontDestroyOnLoadScene = new Scene(1, "DontDestroyOnLoad");
-
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
-
-        public static event Action<Scene> sceneUnloaded;
-
-        public static event Action<Scene, Scene> activeSceneChanged;
 
         public static Scene GetActiveScene() => _active;
 
@@ -121,12 +110,9 @@ namespace UnityEngine.SceneManagement
             if (old.IsValid())
             {
                 Engine.DestroyScene(old);
-                sceneUnloaded?.Invoke(old);
             }
             _active = new Scene(_nextHandle++, entry.Name);
-            activeSceneChanged?.Invoke(old, _active);
             Engine.RunInLoadingMode(entry.Build);
-            sceneLoaded?.Invoke(_active, LoadSceneMode.Single);
         }
 
         internal static void Reset()

@@ -11,7 +11,7 @@ namespace UnityEngine
         public float alpha
         {
             get => m_Alpha;
-            set => m_Alpha = value < 0f ? 0f : value > 1f ? 1f : value;
+            set => m_Alpha = Mathf.Clamp01(value);
         }
 
         public bool interactable

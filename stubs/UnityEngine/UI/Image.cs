@@ -17,7 +17,7 @@ namespace UnityEngine.UI
         public float fillAmount
         {
             get => m_FillAmount;
-            set => m_FillAmount = value < 0f ? 0f : value > 1f ? 1f : value;
+            set => m_FillAmount = Mathf.Clamp01(value);
         }
     }
 }

@@ -151,7 +151,7 @@ namespace UnityEngine.UI
             get => m_Value;
             set
             {
-                float clamped = value < m_MinValue ? m_MinValue : value > m_MaxValue ? m_MaxValue : value;
+                float clamped = Mathf.Clamp(value, m_MinValue, m_MaxValue);
                 if (clamped == m_Value)
                 {
                     return;

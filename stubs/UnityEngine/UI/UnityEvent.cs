@@ -25,11 +25,7 @@ namespace UnityEngine.Events
 
         protected void Remove(Delegate listener)
         {
-            int index = Listeners.FindIndex(l => Equals(l, listener));
-            if (index >= 0)
-            {
-                Listeners.RemoveAt(index);
-            }
+            Listeners.Remove(listener);
         }
 
         public void RemoveAllListeners()
