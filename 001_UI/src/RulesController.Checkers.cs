@@ -161,9 +161,8 @@ public partial class RulesController //Правила игры
                         tmpBoard.MoveTowerToTop(tmpBaseFigure, moveInfo.EndCell);
                         if(moveInfo.FlipTargets.HasFlag(RuleMovingFlipTargets.UnderActive))
                         {
-                            Figure tmpFlipPawn = null;
                             //Может отсутствовать, т.к. выбранная фигура мжет быть нижней
-                            tmpFlipPawn = tmpBoard.GetTopFigure(moveInfo.StartCell);
+                            Figure tmpFlipPawn = tmpBoard.GetTopFigure(moveInfo.StartCell);
 
                             if (tmpFlipPawn != null)
                             {

@@ -341,13 +341,6 @@ namespace InGameLevel
             
             _input.Initialize(_view);
             _core.StartCore();
-
-            // Отдаем стартовую доску клиенту для выполнения рокировок
-            if (_client is Client gameClient)
-            {
-                // The same board as handed over in InitNetworkLayerState.
-                gameClient.Board = _core.Board;
-            }
             
             SetState(SyncMovesState);
             yield return null;

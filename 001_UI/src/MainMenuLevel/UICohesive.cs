@@ -567,10 +567,6 @@ namespace MainMenuLevel
                     ValravioLogger.LogWarning(
                         1,
                         $"The parsed lobby data contains errors ({accumulator.ErrorsCount})!");
-                    
-                    // Reset here so the next round starts with no errors. Otherwise a single
-                    // failure would make every later round end at once.
-                    accumulator.ErrorsCount = 0;
 
                     _apiHeadersParseErrorCounter++;
 
@@ -799,9 +795,6 @@ namespace MainMenuLevel
                     ValravioLogger.LogWarning(
                         1,
                         $"The parsed lobby data contains errors ({accumulator.ErrorsCount})!");
-                    
-                    // Cleared so one failed request does not end every later round straight away.
-                    accumulator.ErrorsCount = 0;
 
                     _apiHeadersParseErrorCounter++;
 
