@@ -19,7 +19,7 @@ namespace Example
             MenuScene.AddPersistentObjects(options);
 
             var main = new GameObject("Main").AddComponent<AuthorizationLevel.Main>();
-            Set(main, "_apiConnectionData", MenuScene.ApiConnection());
+            Set(main, "_apiConnectionData", MenuScene.ApiConnection(options));
             Set(main, "_bootstrap",
                 MenuScenePrefabs.Bootstrap<AuthorizationBootstrap>("Authorization", MenuScenePrefabs.AuthorizationViews));
         }

@@ -8,7 +8,6 @@
 // makes them as the menu does.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using InGame.Input;
 using InGameLevel;
 using Packs.ModelsPack;
@@ -63,7 +62,7 @@ namespace Example
             mainObject.AddComponent<TrivialViewModule>();
             mainObject.AddComponent<PCInput>();
             SerializedFieldFiller.Fill(mainObject.AddComponent<SoundController>());
-            Set(main, "_apiConnectionData", MenuScene.ApiConnection());
+            Set(main, "_apiConnectionData", MenuScene.ApiConnection(options));
             Set(main, "_bootstrap", MenuScenePrefabs.Bootstrap<GameBootstrap>("Game", GameScenePrefabs.GameViews));
             Set(main, "_modelsPacks", new List<PackCore> { CreatePack() });
             Set(main, "_selectedPackIndex", 0);
@@ -76,10 +75,10 @@ namespace Example
         /// </summary>
         private static PackCore CreatePack()
         {
-            var pack = LoadAsset<PackCore>(PackCoreFile);
-            var board = LoadAsset<Packs.ModelsPack.Board>(PackBoardFile);
+            var pack = MenuScenePrefabs.LoadAsset<PackCore>(PackCoreFile);
+            var board = MenuScenePrefabs.LoadAsset<Packs.ModelsPack.Board>(PackBoardFile);
             Set(pack, "_board", board);
-            Set(pack, "_animation", LoadAsset<Packs.ModelsPack.Animation>(PackAnimationFile));
+            Set(pack, "_animation", MenuScenePrefabs.LoadAsset<Packs.ModelsPack.Animation>(PackAnimationFile));
 
             var root = new GameObject("PackPrefabs");
             root.SetActive(false);
@@ -115,13 +114,6 @@ namespace Example
             var prefab = new GameObject(name) { layer = LayerMask.NameToLayer(layer) };
             prefab.transform.SetParent(root.transform, false);
             return prefab;
-        }
-
-        private static T LoadAsset<T>(string fileName) where T : ScriptableObject
-        {
-            var asset = ScriptableObject.CreateInstance<T>();
-            JsonUtility.FromJsonOverwrite(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", fileName)), asset);
-            return asset;
         }
     }
 }

@@ -10,6 +10,7 @@ using UI;
 using UI.Bootstrap;
 using UI.Components;
 using UI.Data;
+using UI.Game;
 using UI.Views;
 using UI.Views.CreateGame;
 using UnityEngine;
@@ -78,14 +79,14 @@ namespace Example
             return bootstrap;
         }
 
-        private static T LoadAsset<T>(string fileName) where T : ScriptableObject
+        internal static T LoadAsset<T>(string fileName) where T : ScriptableObject
         {
             var asset = ScriptableObject.CreateInstance<T>();
             JsonUtility.FromJsonOverwrite(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", fileName)), asset);
             return asset;
         }
 
-        // The fields holding templates that the menu's views copy at run time.
+        // The fields holding templates that the menu's and the game's views copy at run time.
         private static readonly (Type owner, string field)[] Templates =
         {
             (typeof(PopUpView), "_accentButton"), (typeof(PopUpView), "_alternativeButton"), (typeof(PopUpView), "_loader"),
@@ -93,7 +94,7 @@ namespace Example
             (typeof(PlayersPanel), "_playerItem"), (typeof(MatchResultsItem), "_resultItem"),
             (typeof(MatchResultsTable), "_matchResultsItem"), (typeof(SwissTable), "_swissPlayerItem"),
             (typeof(PlayerDataTable), "_matchInfoItem"), (typeof(KnockoutTable), "_tourItem"),
-            (typeof(TourItem), "_pairItem"),
+            (typeof(TourItem), "_pairItem"), (typeof(HistoryMoves), "_moveItem"),
         };
 
         /// <summary>Templates go to the prefab root, where a prefab asset would keep them.</summary>
@@ -112,7 +113,7 @@ namespace Example
             }
         }
 
-        private static T View<T>(Transform prefabs, bool isOverlay = false) where T : View
+        internal static T View<T>(Transform prefabs, bool isOverlay = false) where T : View
         {
             var view = Create<T>(typeof(T).Name, prefabs);
             Set(view, "_isOverlay", isOverlay);

@@ -19,7 +19,7 @@ namespace Example
         public static void RegisterAll(Options options)
         {
             Host.RegisterScene(0, SplashName, () => BuildSplash(options));
-            UiTestScene.Register();
+            UiTestScene.Register(options);
             MenuScene.Register(options);
             AuthorizationScene.Register(options);
             GameScene.Register(options);
@@ -36,14 +36,19 @@ namespace Example
             SerializedFieldFiller.Fill(canvas.AddComponent<MainSceneLoader>());
             SerializedFieldFiller.Fill(canvas.AddComponent<VersionWriter>());
 
-            var diagnosticsObject = new GameObject("Diagnostics");
-            Diagnostics diagnostics = SerializedFieldFiller.Fill(diagnosticsObject.AddComponent<Diagnostics>());
-            diagnosticsObject.AddComponent<DebugCrashOnRequest>();
+            AddDiagnostics(options).gameObject.AddComponent<DebugCrashOnRequest>();
+        }
 
-            var crash = (DiagnosticsComponentsData.CrashHandlerComponents)SerializedFieldFiller.Get(
-                SerializedFieldFiller.Get(diagnostics, "_componentsData"), "_crashHandler");
-            // The dialog and the sending window are overlays shown on demand; the buttons sit in
-            // the dialog.
+        /// <summary>
+        /// The Diagnostics object (the logger needs it), filled: the crash dialog and the sending
+        /// window are overlays shown on demand, the buttons sit in the dialog; the logs go to the
+        /// log receiver of the options.
+        /// </summary>
+        public static Diagnostics AddDiagnostics(Options options)
+        {
+            Diagnostics diagnostics = SerializedFieldFiller.Fill(new GameObject("Diagnostics").AddComponent<Diagnostics>());
+
+            var crash = ((DiagnosticsComponentsData)SerializedFieldFiller.Get(diagnostics, "_componentsData")).CrashHandler;
             crash.SendLogsButton.transform.SetParent(crash.CrashDialogWindow.transform, false);
             crash.CloseGameButton.transform.SetParent(crash.CrashDialogWindow.transform, false);
             crash.CrashDialogWindow.SetActive(false);
@@ -52,6 +57,7 @@ namespace Example
             var logSenderParams = (LogSenderParamsClass)SerializedFieldFiller.Get(diagnostics, "_logSenderParams");
             SerializedFieldFiller.Set(logSenderParams, "_logServerAddress", options.ServerAddress);
             SerializedFieldFiller.Set(logSenderParams, "_logServerPort", options.LogServerPort);
+            return diagnostics;
         }
     }
 }

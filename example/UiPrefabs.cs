@@ -57,17 +57,12 @@ namespace Example
         {
             foreach (MonoBehaviour behaviour in root.GetComponentsInChildren<MonoBehaviour>(true))
             {
-                for (Type t = behaviour.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (FieldInfo field in SerializedFieldFiller.SerializedFields(behaviour.GetType()))
                 {
-                    foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public |
-                                                            BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (field.FieldType.IsGenericType && typeof(IList).IsAssignableFrom(field.FieldType)
+                        && field.GetValue(behaviour) == null)
                     {
-                        if (field.FieldType.IsGenericType && typeof(IList).IsAssignableFrom(field.FieldType)
-                            && (field.IsPublic || field.IsDefined(typeof(SerializeField)))
-                            && field.GetValue(behaviour) == null)
-                        {
-                            field.SetValue(behaviour, Activator.CreateInstance(field.FieldType));
-                        }
+                        field.SetValue(behaviour, Activator.CreateInstance(field.FieldType));
                     }
                 }
             }

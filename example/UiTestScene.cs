@@ -3,7 +3,6 @@
 // view instantiators and view prefabs (the scenes' own, from MenuScenePrefabs and
 // GameScenePrefabs). The scene type (Authorization, Menu or Game) and the game layout come from the
 // command line: --scene UITests --ui-scene <type> [--ui-style Classic|Modern].
-using System;
 using Classes;
 using UI;
 using UI.Bootstrap;
@@ -19,49 +18,27 @@ namespace Example
     {
         public const string Name = "UITests";
 
-        /// <summary>The scene the loader runs (TemporaryModelLoader._sceneType).</summary>
-        public static SceneType SceneType { get; set; } = SceneType.Authorization;
-
-        /// <summary>The game layout (TemporaryModelLoader._interfaceStyle).</summary>
-        public static InterfaceStyle InterfaceStyle { get; set; } = InterfaceStyle.Classic;
-
         /// <summary>
-        /// Registers the scene (loaded by name) and takes the scene type and layout from the
-        /// command line, when given there.
+        /// Registers the scene (loaded by name); the scene type and layout are the options'.
         /// </summary>
-        public static void Register()
+        public static void Register(Options options)
         {
-            string[] args = Environment.GetCommandLineArgs();
-            for (int i = 0; i + 1 < args.Length; i++)
-            {
-                if (args[i] == "--ui-scene")
-                {
-                    SceneType = Enum.Parse<SceneType>(args[i + 1], true);
-                }
-                else if (args[i] == "--ui-style")
-                {
-                    InterfaceStyle = Enum.Parse<InterfaceStyle>(args[i + 1], true);
-                }
-            }
-            Host.RegisterScene(-1, Name, Build);
+            Host.RegisterScene(-1, Name, () => Build(options));
         }
 
-        private static void Build()
+        private static void Build(Options options)
         {
             // The scripts log through ValravioLogger, which needs Diagnostics; run on its own (not
             // after the splash), the scene brings one.
             if (Object.FindObjectOfType<Diagnostics>() == null)
             {
-                var diagnostics = SerializedFieldFiller.Fill(new GameObject("Diagnostics").AddComponent<Diagnostics>());
-                var data = Get<DiagnosticsComponentsData>(diagnostics, "_componentsData");
-                data.CrashHandler.CrashDialogWindow.SetActive(false);
-                data.CrashHandler.LogTransmittingProcessWindow.SetActive(false);
+                Scenes.AddDiagnostics(options);
             }
 
             var loaderObject = new GameObject("TemporaryModelLoader");
             var loader = loaderObject.AddComponent<TemporaryModelLoader>();
-            Set(loader, "_sceneType", SceneType);
-            Set(loader, "_interfaceStyle", InterfaceStyle);
+            Set(loader, "_sceneType", options.UiScene);
+            Set(loader, "_interfaceStyle", options.UiStyle);
             Set(loader, "_isOnline", true);
             Set(loader, "_testPopUp", loaderObject.AddComponent<TestPopUp>());
             Set(loader, "_testSwissTournament", loaderObject.AddComponent<TestSwissTournament>());

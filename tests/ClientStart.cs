@@ -15,11 +15,18 @@ namespace Tests
         // One folder for the whole run: the logger keeps the log path it saw first.
         public static readonly string DataRoot = Path.Combine(Path.GetTempPath(), "client-tests-" + Environment.ProcessId);
 
-        public static void Splash(Options options = null)
+        /// <summary>A fresh stand-in engine on the run's data folder with example/'s scenes
+        /// registered; no scene loaded yet.</summary>
+        public static void Boot(Options options)
         {
             Host.Reset();
             Host.DataRoot = DataRoot;
-            Scenes.RegisterAll(options ?? new Options());
+            Scenes.RegisterAll(options);
+        }
+
+        public static void Splash(Options options = null)
+        {
+            Boot(options ?? new Options());
             Host.LoadScene(0);
         }
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Example;
 using Handlers;
 using InGameLevel;
 using UI.Views;
@@ -143,7 +142,7 @@ namespace Tests
                 UiScene.Press(settings, "apply/button");
                 Assert.Equal((1600, 900), (Screen.width, Screen.height));
                 var sounds = Object.FindObjectOfType<SoundController>();
-                Assert.Equal(0.3f, ((AudioSource)SerializedFieldFiller.Get(sounds, "_moveSound")).volume);
+                Assert.Equal(0.3f, UiScene.Field<AudioSource>(sounds, "_moveSound").volume);
                 UiScene.Press(settings, "default/button");
                 Drag("e2", "e4");
                 Assert.Single(History());

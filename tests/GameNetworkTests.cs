@@ -36,7 +36,7 @@ namespace Tests
             /// <summary>A move of Bob's, as his rules give it, sent and made on his board.</summary>
             public void Move(string from, string to)
             {
-                Cell end = C(to);
+                Cell end = ChessBoard.C(to);
                 MoveInfo move = new RulesController(Board).ComputeAvailableMoves(Board.Top(from))
                     .Single(m => m.IsActive && m.EndCell.Value.Equals(end));
                 Client.SendCommand(new MoveFigure(move));
@@ -52,8 +52,7 @@ namespace Tests
 
             public Game()
             {
-                Scenes.RegisterAll(new Options());
-                MenuScene.ApiUrl = Net.ApiUrl;
+                Scenes.RegisterAll(new Options { ApiUrl = Net.ApiUrl });
                 var (bobId, bob) = Net.SignUp("bob");
                 var (annId, ann) = Net.SignUp("ann");
                 (Ann, Bob) = (ann, bob);
@@ -104,8 +103,6 @@ namespace Tests
                 return bob;
             }
 
-            public bool RunUntil(Func<bool> condition) => Net.RunUntil(condition);
-
             public void Dispose() => Net.Dispose();
         }
 
@@ -120,26 +117,26 @@ namespace Tests
             Assert.NotNull(TopFigure("e2"));
 
             Opponent bob = game.JoinBob();
-            Assert.True(game.RunUntil(() => TopFigure("e7") != null));
+            Assert.True(game.Net.RunUntil(() => TopFigure("e7") != null));
             Settle();
             GameObject pawn = TopFigure("e2");
             Drag("e2", "e4");
             Assert.True(IsOn(pawn, "e4"));
-            Assert.True(game.RunUntil(bob.Has<EnemyMoveFigure>));
+            Assert.True(game.Net.RunUntil(bob.Has<EnemyMoveFigure>));
             MoveInfo annMove = bob.Responses.OfType<EnemyMoveFigure>().Single().MoveInfo;
             Assert.Equal(0, annMove.MovingTowerFigures.Single().Id);
-            Assert.True(annMove.EndCell.Value.Equals(C("e4")));
+            Assert.True(annMove.EndCell.Value.Equals(ChessBoard.C("e4")));
 
             GameObject blackPawn = TopFigure("e7");
             bob.Move("e7", "e5");
-            Assert.True(game.RunUntil(() => IsOn(blackPawn, "e5")));
+            Assert.True(game.Net.RunUntil(() => IsOn(blackPawn, "e5")));
             Assert.Equal(new List<string> { "E2-E4|E7-E5" }, History());
 
             bob.Client.SendCommand(new OfferDrawCommand());
-            Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectOfType<UI.PopUpView>() != null));
+            Assert.True(game.Net.RunUntil(() => UnityEngine.Object.FindObjectOfType<UI.PopUpView>() != null));
             ClickPopUp("Принять");
-            Assert.True(game.RunUntil(bob.Has<DrawAcceptedResponse>));
-            Assert.True(game.RunUntil(() => EndTitle() != null));
+            Assert.True(game.Net.RunUntil(bob.Has<DrawAcceptedResponse>));
+            Assert.True(game.Net.RunUntil(() => EndTitle() != null));
             Assert.Equal("НИЧЬЯ", EndTitle());
             Assert.Equal("Стороны выбрали ничью", EndReason());
         }
@@ -154,10 +151,10 @@ namespace Tests
             ClickControl("_giveUp");
             ClickPopUp("Сдаться");
 
-            Assert.True(game.RunUntil(bob.Has<SurrenderResponse>));
-            Assert.True(game.RunUntil(() => EndTitle() != null));
+            Assert.True(game.Net.RunUntil(bob.Has<SurrenderResponse>));
+            Assert.True(game.Net.RunUntil(() => EndTitle() != null));
             Assert.Equal(("ПОРАЖЕНИЕ", "Вы сдались"), (EndTitle(), EndReason()));
-            Assert.True(game.RunUntil(() => Ratings() == ("1184", "1216")));
+            Assert.True(game.Net.RunUntil(() => Ratings() == ("1184", "1216")));
         }
 
         [Fact]
@@ -169,7 +166,7 @@ namespace Tests
 
             bob.Client.SendCommand(new LeaveRoom(false));
 
-            Assert.True(game.RunUntil(() => EndTitle() != null));
+            Assert.True(game.Net.RunUntil(() => EndTitle() != null));
             Assert.Equal(("ПОБЕДА", "Соперник покинул матч"), (EndTitle(), EndReason()));
         }
 
@@ -180,9 +177,9 @@ namespace Tests
             Opponent bob = game.JoinBob();
             game.StartScene();
             Drag("e2", "e4");
-            Assert.True(game.RunUntil(bob.Has<EnemyMoveFigure>));
+            Assert.True(game.Net.RunUntil(bob.Has<EnemyMoveFigure>));
             bob.Move("e7", "e5");
-            Assert.True(game.RunUntil(() => TopFigure("e5") != null));
+            Assert.True(game.Net.RunUntil(() => TopFigure("e5") != null));
 
             // Ann comes back to the game: a new scene, a new connection.
             game.StartScene();
@@ -194,7 +191,7 @@ namespace Tests
             GameObject knight = TopFigure("g1");
             Drag("g1", "f3");
             Assert.True(IsOn(knight, "f3"));
-            Assert.True(game.RunUntil(() => bob.Responses.OfType<EnemyMoveFigure>().Count() == 2));
+            Assert.True(game.Net.RunUntil(() => bob.Responses.OfType<EnemyMoveFigure>().Count() == 2));
         }
 
         [Fact]
@@ -206,7 +203,7 @@ namespace Tests
             // Ann opens the game elsewhere.
             var elsewhere = new GameNetworkService();
             elsewhere.Connect(System.Net.IPAddress.Loopback, game.Net.Server.Options.GamePort);
-            Assert.True(game.RunUntil(() =>
+            Assert.True(game.Net.RunUntil(() =>
             {
                 elsewhere.Tick();
                 return UnityEngine.Object.FindObjectOfType<UI.PopUpView>() != null;
@@ -221,8 +218,7 @@ namespace Tests
         private static (string Main, string Opponent) Ratings()
         {
             var view = UnityEngine.Object.FindObjectOfType<UI.Game.EndGameView>();
-            string Rating(string player) => ((TMPro.TMP_Text)SerializedFieldFiller.Get(
-                SerializedFieldFiller.Get(view, player), "_newRating")).text;
+            string Rating(string player) => UiScene.Field<TMPro.TMP_Text>(UiScene.Field<object>(view, player), "_newRating").text;
             return (Rating("_mainPlayerResult"), Rating("_opponentPlayerResult"));
         }
     }

@@ -24,9 +24,7 @@ namespace Tests
 
         public static void StartLocal(int mainTime, int additionalTime)
         {
-            Host.Reset();
-            Host.DataRoot = ClientStart.DataRoot;
-            Scenes.RegisterAll(new Options());
+            ClientStart.Boot(new Options());
             SessionContext.SceneMode = SceneMode.Local;
             SessionContext.MainTime = mainTime;
             SessionContext.AdditionalTime = additionalTime;
@@ -37,20 +35,18 @@ namespace Tests
 
         public static void Settle() => Host.RunFrames((int)(SettleSeconds / Host.FrameStep));
 
-        public static Cell C(string name) => ChessBoard.C(name);
-
         /// <summary>The figure object on top of the cell (the one nearest the camera).</summary>
         public static GameObject TopFigure(string cell)
         {
-            Vector3 position = C(cell).ToPosition();
+            Vector3 position = ChessBoard.C(cell).ToPosition();
             return GameObject.Find("Figures").transform.Cast<Transform>()
                 .Where(t => t.gameObject.activeSelf && Mathf.Abs(t.position.x - position.x) < 0.01f
                                                      && Mathf.Abs(t.position.y - position.y) < 0.01f)
                 .OrderBy(t => t.position.z).Select(t => t.gameObject).FirstOrDefault();
         }
 
-        public static bool IsOn(GameObject figure, string cell, int index = 0)
-            => (figure.transform.position - C(cell).ToPosition(index)).magnitude < 0.01f;
+        public static bool IsOn(GameObject figure, string cell)
+            => (figure.transform.position - ChessBoard.C(cell).ToPosition()).magnitude < 0.01f;
 
         /// <summary>
         /// Button down on the top figure of one cell, drag, button up over the other cell's
@@ -59,7 +55,7 @@ namespace Tests
         public static void Drag(string from, string to)
         {
             Camera camera = DataHandler.MainCamera;
-            Vector3 target = C(to).ToPosition();
+            Vector3 target = ChessBoard.C(to).ToPosition();
             target.z = 0f;
             InputDevice.SetMousePosition(camera.WorldToScreenPoint(TopFigure(from).transform.position));
             InputDevice.PressMouseButton(0);
@@ -93,7 +89,7 @@ namespace Tests
             Component button = popUp.GetComponentsInChildren<AccentButton>().Cast<Component>()
                 .Concat(popUp.GetComponentsInChildren<AlternativeButton>())
                 .First(b => b.GetComponentsInChildren<TMP_Text>(true).Any(t => t.text == label));
-            ((Button)SerializedFieldFiller.Get(button, "_button")).onClick.Invoke();
+            UiScene.Field<Button>(button, "_button").onClick.Invoke();
             Host.RunFrame();
         }
 
@@ -101,11 +97,11 @@ namespace Tests
         public static void ClickControl(string field)
         {
             var panel = Object.FindObjectOfType<GameControlPanel>();
-            var control = (ControlButton)SerializedFieldFiller.Get(panel, field);
-            ((Button)SerializedFieldFiller.Get(control, "_button")).onClick.Invoke();
+            var control = UiScene.Field<ControlButton>(panel, field);
+            UiScene.Field<Button>(control, "_button").onClick.Invoke();
             Host.RunFrame();
         }
 
-        private static string Text(object owner, string field) => ((TMP_Text)SerializedFieldFiller.Get(owner, field)).text;
+        private static string Text(object owner, string field) => UiScene.Field<TMP_Text>(owner, field).text;
     }
 }

@@ -15,6 +15,21 @@ namespace Tests
     {
         private static string LogText() => File.ReadAllText(ValravioLogger.Instance.LogFilePath);
 
+        /// <summary>Frames paced to the wall clock (the upload is real) until the program quits,
+        /// at most 5 s.</summary>
+        private static bool RunUntilQuitOnWallClock()
+        {
+            Host.PaceToWallClock = true;
+            try
+            {
+                return Host.RunUntilQuit(5f);
+            }
+            finally
+            {
+                Host.PaceToWallClock = false;
+            }
+        }
+
         [Fact]
         public void UnityLogsReachTheLogFileAtTheDefaultLevel()
         {
@@ -77,15 +92,7 @@ namespace Tests
 
             crash.SendLogsButton.onClick.Invoke();
             Assert.True(crash.LogTransmittingProcessWindow.activeSelf);
-            Host.PaceToWallClock = true;
-            try
-            {
-                Assert.True(Host.RunUntilQuit(5f));
-            }
-            finally
-            {
-                Host.PaceToWallClock = false;
-            }
+            Assert.True(RunUntilQuitOnWallClock());
             Assert.Equal(0, Host.ExitCode);
             string stored = File.ReadAllText(Directory.GetFiles(logs).Single());
             Assert.Contains("Объект типа Object был null! Комментарий: test", stored);
@@ -95,23 +102,10 @@ namespace Tests
         public void SendingToNoReceiverQuitsWithMinusOneAndCloseJustQuits()
         {
             // A port nobody listens on.
-            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            listener.Start();
-            ushort port = (ushort)((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-
-            ClientStart.Splash(new Options { LogServerPort = port });
+            ClientStart.Splash(new Options { LogServerPort = NetHarness.FreePort() });
             CrashHandler.Report("test");
             ClientStart.CrashDialog().SendLogsButton.onClick.Invoke();
-            Host.PaceToWallClock = true;
-            try
-            {
-                Assert.True(Host.RunUntilQuit(5f));
-            }
-            finally
-            {
-                Host.PaceToWallClock = false;
-            }
+            Assert.True(RunUntilQuitOnWallClock());
             Assert.Equal(-1, Host.ExitCode);
 
             // The debug key combination crashes on request.

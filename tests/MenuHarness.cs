@@ -1,7 +1,5 @@
 using System;
-using System.Diagnostics;
 using System.Reflection;
-using System.Threading;
 using Example;
 using Handlers;
 using UnityEngine;
@@ -17,14 +15,14 @@ namespace Tests
     internal sealed class MenuHarness : IDisposable
     {
         public readonly NetHarness Net;
+        /// <summary>The options the scenes are registered with (read when a scene is built).</summary>
+        public Options Options { get; private set; }
         private readonly string _apiUrl;
 
         public MenuHarness(string apiUrl = null, string seedJson = null, TimeSpan? accessTokenLifetime = null)
         {
             Net = new NetHarness(seedJson, accessTokenLifetime: accessTokenLifetime);
-            // The run's one data folder (the logger keeps the first log path it sees), with
             // PlayerPrefs emptied: a first start.
-            Host.DataRoot = ClientStart.DataRoot;
             PlayerPrefs.DeleteAll();
             PlayerPrefs.Save();
             _apiUrl = apiUrl ?? Net.ApiUrl;
@@ -55,30 +53,18 @@ namespace Tests
             SessionContext.TournamentID = null;
             SessionContext.EndTourTime = null;
 
-            MenuScene.ApiUrl = _apiUrl;
-            MenuScene.MatchmakingPort = Net.Server.Options.MatchmakingPort;
-            MenuScene.GamePort = Net.Server.Options.GamePort;
-            MenuScene.TournamentPort = Net.Server.Options.TournamentPort;
-            Scenes.RegisterAll(new Options { LogServerPort = Net.Server.Options.ApiPort });
+            Options = new Options
+            {
+                ApiUrl = _apiUrl, MatchmakingPort = Net.Server.Options.MatchmakingPort, GamePort = Net.Server.Options.GamePort,
+                TournamentPort = Net.Server.Options.TournamentPort, LogServerPort = Net.Server.Options.ApiPort,
+            };
+            Scenes.RegisterAll(Options);
         }
 
         /// <summary>Runs frames (and tick after each) until the condition holds; false after
         /// wallSeconds.</summary>
         public bool RunUntil(Func<bool> condition, double wallSeconds = 10, Action tick = null)
-        {
-            var clock = Stopwatch.StartNew();
-            while (!condition())
-            {
-                if (clock.Elapsed.TotalSeconds > wallSeconds)
-                {
-                    return false;
-                }
-                Host.RunFrame();
-                tick?.Invoke();
-                Thread.Sleep(1);
-            }
-            return true;
-        }
+            => Net.RunUntil(condition, wallSeconds, tick, sleepMs: 1);
 
         public void Dispose() => Net.Dispose();
     }

@@ -27,12 +27,7 @@ namespace Tests
     /// </summary>
     public class MenuTests
     {
-        private static bool ShowsNickname(string nickname) =>
-            Find<ProfileWidget>() is ProfileWidget profile && Text(profile, "name") == nickname;
-
         private static bool IsShown<T>() where T : View => Find<T>() is T view && Shown(view);
-
-        private static PopUpView PopUp(string title) => FindAll<PopUpView>().SingleOrDefault(p => Text(p, "title") == title);
 
         // The pop-up's buttons in the model's order; a new button takes a frame to start.
         private static void PressPopUpButton(PopUpView popUp, int index)
@@ -168,7 +163,7 @@ namespace Tests
         {
             using var menu = new MenuHarness();
             menu.Net.SignUp("fay");
-            MenuScene.MatchmakingPort = (ushort)new System.Uri(NetHarness.DeadUrl()).Port;
+            menu.Options.MatchmakingPort = NetHarness.FreePort();
             menu.StartMenu();
             Assert.True(menu.RunUntil(() => ShowsNickname("fay")));
 

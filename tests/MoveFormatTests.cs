@@ -23,7 +23,7 @@ namespace Tests
             return unpacked;
         }
 
-        private static string Name(MoveInfo m) => $"{(char)('a' + m.EndCell.Value.X - 1)}{m.EndCell.Value.Y}";
+        private static string Name(MoveInfo m) => m.EndCell.Value.ToString().ToLowerInvariant();
 
         private static void AssertSameMove(MoveInfo sent, MoveInfo received)
         {

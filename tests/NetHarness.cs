@@ -4,8 +4,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Threading;
+using Example;
 using Handlers;
 using Misc;
 using Networking;
@@ -58,10 +58,10 @@ namespace Tests
         }
 
         /// <summary>
-        /// Runs frames (the services' UpdateTick each frame, as the scenes do) until the condition
-        /// holds or the wall-clock limit passes.
+        /// Runs frames (the services' UpdateTick each frame, as the scenes do, then tick) until the
+        /// condition holds or the wall-clock limit passes, sleeping sleepMs after each frame.
         /// </summary>
-        public bool RunUntil(Func<bool> condition, double seconds = 10)
+        public bool RunUntil(Func<bool> condition, double seconds = 10, Action tick = null, int sleepMs = 2)
         {
             var clock = Stopwatch.StartNew();
             while (!condition())
@@ -70,7 +70,8 @@ namespace Tests
                     return false;
                 Host.RunFrame();
                 Auth.UpdateTick();
-                Thread.Sleep(2);
+                tick?.Invoke();
+                Thread.Sleep(sleepMs);
             }
             return true;
         }
@@ -87,16 +88,8 @@ namespace Tests
                 answer = result;
                 done = true;
             });
-            var clock = Stopwatch.StartNew();
-            while (!done)
-            {
-                if (clock.Elapsed.TotalSeconds > 10)
-                    throw new TimeoutException("No answer from the service");
-                Host.RunFrame();
-                Auth.UpdateTick();
-                tick?.Invoke();
-                Thread.Sleep(2);
-            }
+            if (!RunUntil(() => done, 10, tick))
+                throw new TimeoutException("No answer from the service");
             return answer;
         }
 
@@ -117,28 +110,28 @@ namespace Tests
         public NetworkManager CreateNetworkManager()
         {
             var manager = new GameObject("NetworkManager").AddComponent<NetworkManager>();
-            SetField(manager, "_ipAddress", "127.0.0.1");
-            SetField(manager, "_matchmakingPort", Server.Options.MatchmakingPort);
-            SetField(manager, "_gamePort", Server.Options.GamePort);
-            SetField(manager, "_tournamentPort", Server.Options.TournamentPort);
+            SerializedFieldFiller.Set(manager, "_ipAddress", "127.0.0.1");
+            SerializedFieldFiller.Set(manager, "_matchmakingPort", Server.Options.MatchmakingPort);
+            SerializedFieldFiller.Set(manager, "_gamePort", Server.Options.GamePort);
+            SerializedFieldFiller.Set(manager, "_tournamentPort", Server.Options.TournamentPort);
             return manager;
         }
 
-        public static void SetField(object target, string name, object value)
-        {
-            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-        }
-
         /// <summary>
-        /// An API address where nothing listens.
+        /// A loopback port where nothing listens (until someone takes it).
         /// </summary>
-        public static string DeadUrl()
+        public static ushort FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-            return $"http://127.0.0.1:{port}/";
+            return (ushort)port;
         }
+
+        /// <summary>
+        /// An API address where nothing listens.
+        /// </summary>
+        public static string DeadUrl() => $"http://127.0.0.1:{FreePort()}/";
     }
 }

@@ -42,9 +42,6 @@ namespace Tests
         private static TournamentItem Card(string title) =>
             FindAll<TournamentItem>().SingleOrDefault(item => Text(item, "title") == title);
 
-        private static bool ShowsNickname(string nickname) =>
-            Find<UI.ProfileWidget>() is UI.ProfileWidget profile && Text(profile, "name") == nickname;
-
         private static string[] Participants(MenuHarness menu, string tournamentId)
         {
             lock (menu.Net.Server.Store.Sync)
@@ -201,8 +198,6 @@ namespace Tests
             { ""Id"": ""live"", ""Name"": ""Live Swiss"", ""System"": 0, ""StartInSeconds"": 2,
               ""WaitForPlayersTime"": 2, ""ToursCount"": 1, ""MainTime"": 300, ""AdditionalTime"": 0, ""BreakDuration"": 8 } ] }";
 
-        private static PopUpView PopUp(string title) => FindAll<PopUpView>().SingleOrDefault(p => Text(p, "title") == title);
-
         // Ann in the menu and Bob (the project's TournamentClient and GameClient) are signed on;
         // Ann waits in the lobby. The start connects her menu to the tournament server; the tour's
         // start clears the break, her game shows the 3-2-1 pop-up and loads the game scene in
@@ -301,7 +296,7 @@ namespace Tests
         {
             using var menu = new MenuHarness(seedJson: LiveSeed);
             menu.Net.SignUp("eve");
-            Example.MenuScene.TournamentPort = (ushort)new Uri(NetHarness.DeadUrl()).Port;
+            menu.Options.TournamentPort = NetHarness.FreePort();
             OpenSwissList(menu, "eve", 1);
             TournamentItem card = Card("Live Swiss");
             Press(card, "subscribe/button");

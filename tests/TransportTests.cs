@@ -2,7 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using System.Threading;
 using Shared.Messaging;
@@ -46,20 +45,11 @@ namespace Tests
             _server.ClientDisconnected += id => _serverDisconnected.Enqueue(id);
             // A free port can be taken by another socket before the server listens on it.
             for (int attempt = 0; attempt < 10 && !_server.IsStarted(); attempt++)
-                _server.Start(_port = FreePort());
+                _server.Start(_port = NetHarness.FreePort());
             Assert.True(_server.IsStarted());
         }
 
         public void Dispose() => _server.Dispose();
-
-        internal static ushort FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return (ushort)port;
-        }
 
         internal static void WaitFor(Func<bool> condition, int milliseconds = 5000)
         {

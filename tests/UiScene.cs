@@ -20,11 +20,7 @@ namespace Tests
     {
         public static TemporaryModelLoader Load(SceneType sceneType, InterfaceStyle style = InterfaceStyle.Classic)
         {
-            Host.Reset();
-            Host.DataRoot = ClientStart.DataRoot;
-            Scenes.RegisterAll(new Options());
-            UiTestScene.SceneType = sceneType;
-            UiTestScene.InterfaceStyle = style;
+            ClientStart.Boot(new Options { UiScene = sceneType, UiStyle = style });
             Host.LoadScene(UiTestScene.Name);
             // Start loads the models into the bootstrap; the views' own Start runs a frame later
             // and the first fade ends after 0.3 s.
@@ -68,8 +64,11 @@ namespace Tests
 
         public static bool Shown(View view) => Alpha(view) == 1f;
 
-        /// <summary>The screens of type T in the scene (instances made from the prefab).</summary>
-        public static T[] Screens<T>() where T : View => FindAll<T>().ToArray();
+        public static bool ShowsNickname(string nickname) =>
+            Find<ProfileWidget>() is ProfileWidget profile && Text(profile, "name") == nickname;
+
+        /// <summary>The pop-up with the title, null if there is none.</summary>
+        public static PopUpView PopUp(string title) => FindAll<PopUpView>().SingleOrDefault(p => Text(p, "title") == title);
 
         /// <summary>A value the inspector shows (a serialized or private field).</summary>
         public static T Field<T>(object target, string name) => (T)SerializedFieldFiller.Get(target, name);

@@ -22,7 +22,7 @@ namespace Tests
             TemporaryModelLoader loader = Load(SceneType.Authorization);
             var signIn = Find<SignInView>();
             Assert.True(Shown(signIn));
-            Assert.Empty(Screens<SignUpView>());
+            Assert.Empty(FindAll<SignUpView>());
 
             Press(signIn, "signUp");
             var signUp = Find<SignUpView>();

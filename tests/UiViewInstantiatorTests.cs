@@ -19,10 +19,10 @@ namespace Tests
             TemporaryModelLoader loader = Load(SceneType.Menu);
             var topBar = Find<TopBarView>();
             var createGame = Find<CreateGameView>();
-            Assert.Empty(Screens<NewsView>());
+            Assert.Empty(FindAll<NewsView>());
 
             Child(topBar, "tabs2/button").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-            NewsView news = Assert.Single(Screens<NewsView>());
+            NewsView news = Assert.Single(FindAll<NewsView>());
             // A 0.3 s fade from transparent; the screen before it is hidden at once.
             Host.RunFrames(6);
             Assert.InRange(Alpha(news), 0.1f, 0.9f);
@@ -35,8 +35,8 @@ namespace Tests
             // Back and forth: the same two instances.
             Press(topBar, "tabs0/button");
             Press(topBar, "tabs2/button");
-            Assert.Same(news, Assert.Single(Screens<NewsView>()));
-            Assert.Same(createGame, Assert.Single(Screens<CreateGameView>()));
+            Assert.Same(news, Assert.Single(FindAll<NewsView>()));
+            Assert.Same(createGame, Assert.Single(FindAll<CreateGameView>()));
             Assert.True(Shown(news));
             Assert.False(Shown(createGame));
 

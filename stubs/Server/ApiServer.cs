@@ -44,7 +44,8 @@ namespace Stubs.Server
 
         #endregion
 
-        private static readonly JsonSerializerOptions Json = new JsonSerializerOptions { IncludeFields = true };
+        /// <summary>The JSON settings of every body, token and seed file (fields, as JsonUtility's).</summary>
+        internal static readonly JsonSerializerOptions Json = new JsonSerializerOptions { IncludeFields = true };
 
         private readonly Store _store;
         private readonly Tokens _tokens;
@@ -196,7 +197,7 @@ namespace Stubs.Server
                     var user = Bearer(request);
                     if (user == null)
                         return (401, "Wrong access token");
-                    return (200, new UserData { Id = user.Id, UserName = user.UserName, Rating = user.Rating });
+                    return (200, ToData(user));
                 }
             }
             return (404, "Not found");
@@ -221,7 +222,7 @@ namespace Stubs.Server
         {
             if (!_store.Users.TryGetValue(id, out var user))
                 return (404, "No such user");
-            return (200, new UserData { Id = user.Id, UserName = user.UserName, Rating = user.Rating });
+            return (200, ToData(user));
         }
 
         private (int, object) GameById(string id)
@@ -309,9 +310,10 @@ namespace Stubs.Server
             Id = t.Id, Name = t.Name, ToursCount = t.ToursCount, MainTime = t.MainTime, AdditionalTime = t.AdditionalTime,
             StartTime = new DateTimeOffset(t.StartDate).ToUnixTimeSeconds(), WaitForPlayersTime = t.WaitForPlayersTime,
             BreakDuration = t.BreakDuration, Status = (int)t.Status,
-            Participants = t.Participants.Select(id => _store.Users[id])
-                .Select(u => new UserData { Id = u.Id, UserName = u.UserName, Rating = u.Rating }).ToList()
+            Participants = t.Participants.Select(id => ToData(_store.Users[id])).ToList()
         };
+
+        private static UserData ToData(User user) => new UserData { Id = user.Id, UserName = user.UserName, Rating = user.Rating };
 
         #endregion
 

@@ -71,7 +71,6 @@ namespace Stubs.Server
 
         public void Stop()
         {
-            _server?.Stop();
             _server?.Dispose();
         }
 

@@ -91,8 +91,7 @@ namespace Stubs.Server
         {
             if (Options.SeedFile == null)
                 return;
-            var seed = JsonSerializer.Deserialize<Seed>(File.ReadAllText(Options.SeedFile),
-                new JsonSerializerOptions { IncludeFields = true });
+            var seed = JsonSerializer.Deserialize<Seed>(File.ReadAllText(Options.SeedFile), ApiServer.Json);
             foreach (var t in seed.Tournaments)
             {
                 Store.Tournaments.Add(new Tournament

@@ -30,8 +30,6 @@ namespace Stubs.Server
             public string jti;
         }
 
-        private static readonly JsonSerializerOptions Json = new JsonSerializerOptions { IncludeFields = true };
-
         public string Issue(string userId, string type)
         {
             var lifetime = type == Access ? _accessLifetime : _refreshLifetime;
@@ -41,7 +39,7 @@ namespace Stubs.Server
                 jti = Guid.NewGuid().ToString("N")
             };
             string head = Encode(Encoding.UTF8.GetBytes("{\"alg\":\"HS256\",\"typ\":\"JWT\"}"));
-            string body = Encode(JsonSerializer.SerializeToUtf8Bytes(payload, Json));
+            string body = Encode(JsonSerializer.SerializeToUtf8Bytes(payload, ApiServer.Json));
             return head + "." + body + "." + Encode(Sign(head + "." + body));
         }
 
@@ -57,7 +55,7 @@ namespace Stubs.Server
                     return null;
                 if (!CryptographicOperations.FixedTimeEquals(Decode(parts[2]), Sign(parts[0] + "." + parts[1])))
                     return null;
-                var payload = JsonSerializer.Deserialize<Payload>(Decode(parts[1]), Json);
+                var payload = JsonSerializer.Deserialize<Payload>(Decode(parts[1]), ApiServer.Json);
                 if (payload.typ != type || payload.exp <= DateTimeOffset.UtcNow.ToUnixTimeSeconds())
                     return null;
                 return payload.Id;
