@@ -242,7 +242,7 @@ namespace Example
 
         private static View GameConfigurationView(Transform prefabs)
         {
-            var view = View<GameConfigurationView>(prefabs);
+            var view = View<GameConfigurationView>(prefabs, isOverlay: true);
             AddItems<TimeButton>(view, "_timeButtons", LocalGamePresets.Length, (button, i) =>
             {
                 Set(button, "_mainTime", LocalGamePresets[i].Main);
@@ -258,7 +258,7 @@ namespace Example
 
         private static View QuickGameView(Transform prefabs)
         {
-            var view = View<QuickGameView>(prefabs);
+            var view = View<QuickGameView>(prefabs, isOverlay: true);
             AddItems<Image>(Get<Sonar>(view, "_sonar"), "_objects", 3);
             return view;
         }

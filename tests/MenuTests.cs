@@ -107,7 +107,7 @@ namespace Tests
         }
 
         // A preset connects to matchmaking and shows the search; Cancel leaves the queue (the
-        // other player's search meets nobody); a new search meets the other player's and the game
+        // other player's search meets nobody) and the Game screen; a new search meets the other player's and the game
         // scene is loaded in Network mode with the game the server made.
         [Fact]
         public void AQuickGameOfTwoPlayersLoadsTheGameSceneWithTheirGame()
@@ -137,6 +137,7 @@ namespace Tests
 
                 Press(Find<QuickGameView>(), "cancel/button");
                 Assert.False(Shown(Find<QuickGameView>()));
+                Assert.True(Shown(Find<CreateGameView>()));
                 erin.SendCommand(new QuickGameCommand(300, 0));
                 Assert.False(menu.RunUntil(() => room != null, 1, service.Tick));
 
@@ -177,8 +178,9 @@ namespace Tests
             Assert.Null(Find<QuickGameView>());
         }
 
-        // Single player opens the configuration; a preset sets both times, typed minutes are
-        // clamped to 30 (0 is no clock); Create loads the game scene in Local mode with them.
+        // Single player opens the configuration over the Game screen, which Cancel shows again; a
+        // preset sets both times, typed minutes are clamped to 30 (0 is no clock); Create loads
+        // the game scene in Local mode with them.
         [Fact]
         public void TheLocalGameConfigurationLoadsTheGameSceneWithItsTimes()
         {
@@ -190,9 +192,14 @@ namespace Tests
                 menu.StartMenu();
                 Assert.True(menu.RunUntil(IsShown<CreateGameView>));
                 var modes = Items<ModeButton>(Field<GameModes>(Find<CreateGameView>(), "_gameModes"), "_modes");
-                Press(modes.Single(m => m.GameMode == GameMode.SinglePlayerGame), "button");
+                var singlePlayer = modes.Single(m => m.GameMode == GameMode.SinglePlayerGame);
+                Press(singlePlayer, "button");
                 var configuration = Find<GameConfigurationView>();
                 Assert.True(Shown(configuration));
+                Press(configuration, "cancel/button");
+                Assert.False(Shown(configuration));
+                Assert.True(Shown(Find<CreateGameView>()));
+                Press(singlePlayer, "button");
 
                 Press(Items<TimeButton>(configuration, "_timeButtons")[1], "button");
                 Type(configuration, "mainTime/time/inputField", "0");
