@@ -46,12 +46,13 @@ namespace Tests
 
         private sealed class Game : IDisposable
         {
-            public readonly NetHarness Net = new NetHarness();
+            public readonly NetHarness Net;
             public AuthTokens Ann, Bob;
             public string GameId;
 
-            public Game()
+            public Game(double noShowSeconds = 60)
             {
+                Net = new NetHarness(noShowSeconds: noShowSeconds);
                 Scenes.RegisterAll(new Options { ApiUrl = Net.ApiUrl });
                 var (bobId, bob) = Net.SignUp("bob");
                 var (annId, ann) = Net.SignUp("ann");
@@ -168,6 +169,17 @@ namespace Tests
 
             Assert.True(game.Net.RunUntil(() => EndTitle() != null));
             Assert.Equal(("ПОБЕДА", "Соперник покинул матч"), (EndTitle(), EndReason()));
+        }
+
+        [Fact]
+        public void AnOpponentWhoNeverComesLosesTheGameByAbandon()
+        {
+            using var game = new Game(noShowSeconds: 1);
+            game.StartScene();
+
+            Assert.True(game.Net.RunUntil(() => EndTitle() != null));
+            Assert.Equal(("ПОБЕДА", "Соперник покинул матч"), (EndTitle(), EndReason()));
+            Assert.True(game.Net.RunUntil(() => Ratings() == ("1216", "1184")));
         }
 
         [Fact]
