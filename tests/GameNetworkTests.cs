@@ -58,14 +58,14 @@ namespace Tests
                 var (annId, ann) = Net.SignUp("ann");
                 (Ann, Bob) = (ann, bob);
                 lock (Net.Server.Store.Sync)
-                    GameId = Net.Server.Store.CreateGame(annId, bobId, 300, 5, DateTime.UtcNow).Id;
+                    GameId = Net.Server.Store.CreateGame(annId, bobId, 300, 0, DateTime.UtcNow).Id;
 
                 // As the menu leaves it when matchmaking has found the game.
                 SessionContext.SceneMode = SceneMode.Network;
                 SessionContext.RoomID = GameId;
                 SessionContext.OwnerID = annId;
                 SessionContext.MainTime = 300;
-                SessionContext.AdditionalTime = 5;
+                SessionContext.AdditionalTime = 0;
                 SessionContext.IsInfinityMode = false;
                 Net.CreateNetworkManager();
             }
@@ -81,27 +81,30 @@ namespace Tests
                 Assert.False(ClientStart.CrashDialog().CrashDialogWindow.activeSelf);
             }
 
-            public Opponent JoinBob()
+            /// <summary>A player's connection of his own (Bob's, or Ann's first start).</summary>
+            public Opponent Join(AuthTokens tokens, GameTeam team = GameTeam.Black)
             {
-                SecretsHandler.UpdateAuth(Bob.AccessToken, Bob.RefreshToken);
-                var bob = new Opponent { Manager = Net.CreateNetworkManager() };
-                bob.Manager.InitGameNetworkService(Net.Auth);
-                bob.Client = new GameClient(bob.Manager.GameNetworkService);
-                void Record<T>() where T : IResponse => bob.Client.SubscribeToResponse<T>(r => bob.Responses.Add(r));
+                SecretsHandler.UpdateAuth(tokens.AccessToken, tokens.RefreshToken);
+                var player = new Opponent { Manager = Net.CreateNetworkManager() };
+                player.Manager.InitGameNetworkService(Net.Auth);
+                player.Client = new GameClient(player.Manager.GameNetworkService);
+                void Record<T>() where T : IResponse => player.Client.SubscribeToResponse<T>(r => player.Responses.Add(r));
                 Record<OnRoomSuccessfulConnectedResponse>();
                 Record<EnemyMoveFigure>();
                 Record<DrawAcceptedResponse>();
                 Record<SurrenderResponse>();
+                Record<YourOpponentDisconnectedResponse>();
+                Record<ConnectedFromOtherPlaceResponse>();
                 // As the scene does when the other player comes (InitializationForNetwork).
-                bob.Client.SubscribeToResponse<AnotherPlayerConnected>(_ => bob.Client.SendCommand(new SyncClientTime(300f, 300f)));
-                bob.Client.Init();
-                bob.Client.Board = bob.Board;
-                bob.Manager.GameNetworkService.Connect(bob.Manager.IPAddress, bob.Manager.GamePort);
-                bob.Manager.GameNetworkService.RoomData.Settings = new RoomSettings
-                    { MainTime = 300, AdditionalTime = 5, UserTeam = GameTeam.Black };
+                player.Client.SubscribeToResponse<AnotherPlayerConnected>(_ => player.Client.SendCommand(new SyncClientTime(300f, 300f)));
+                player.Client.Init();
+                player.Client.Board = player.Board;
+                player.Manager.GameNetworkService.Connect(player.Manager.IPAddress, player.Manager.GamePort);
+                player.Manager.GameNetworkService.RoomData.Settings = new RoomSettings
+                    { MainTime = 300, AdditionalTime = 0, UserTeam = team };
                 SecretsHandler.UpdateAuth(Ann.AccessToken, Ann.RefreshToken);
-                Assert.True(Net.RunUntil(bob.Has<OnRoomSuccessfulConnectedResponse>));
-                return bob;
+                Assert.True(Net.RunUntil(player.Has<OnRoomSuccessfulConnectedResponse>));
+                return player;
             }
 
             public void Dispose() => Net.Dispose();
@@ -117,7 +120,7 @@ namespace Tests
             Drag("e2", "e4");
             Assert.NotNull(TopFigure("e2"));
 
-            Opponent bob = game.JoinBob();
+            Opponent bob = game.Join(game.Bob);
             Assert.True(game.Net.RunUntil(() => TopFigure("e7") != null));
             Settle();
             GameObject pawn = TopFigure("e2");
@@ -146,7 +149,7 @@ namespace Tests
         public void ASurrenderEndsTheGameWithTheRatingsFromTheApi()
         {
             using var game = new Game();
-            Opponent bob = game.JoinBob();
+            Opponent bob = game.Join(game.Bob);
             game.StartScene();
 
             ClickControl("_giveUp");
@@ -162,7 +165,7 @@ namespace Tests
         public void TheOpponentLeavingEndsTheGameByAbandon()
         {
             using var game = new Game();
-            Opponent bob = game.JoinBob();
+            Opponent bob = game.Join(game.Bob);
             game.StartScene();
 
             bob.Client.SendCommand(new LeaveRoom(false));
@@ -183,27 +186,36 @@ namespace Tests
         }
 
         [Fact]
-        public void APlayerWhoComesBackGetsTheMovesReplayedAndPlaysOn()
+        public void APlayerWhoStartsAgainGetsBackIntoTheGameByAQuickGameWithTheMovesReplayed()
         {
             using var game = new Game();
-            Opponent bob = game.JoinBob();
-            game.StartScene();
-            Drag("e2", "e4");
+            Opponent firstAnn = game.Join(game.Ann, GameTeam.White);
+            Opponent bob = game.Join(game.Bob);
+            firstAnn.Move("e2", "e4");
             Assert.True(game.Net.RunUntil(bob.Has<EnemyMoveFigure>));
             bob.Move("e7", "e5");
-            Assert.True(game.Net.RunUntil(() => TopFigure("e5") != null));
-
-            // Ann comes back to the game: a new scene, a new connection.
-            game.StartScene();
-
-            Assert.NotNull(TopFigure("e4"));
-            Assert.NotNull(TopFigure("e5"));
-            Assert.Null(TopFigure("e2"));
-            Assert.Equal(new List<string> { "E2-E4|E7-E5" }, History());
-            GameObject knight = TopFigure("g1");
-            Drag("g1", "f3");
-            Assert.True(IsOn(knight, "f3"));
+            Assert.True(game.Net.RunUntil(firstAnn.Has<EnemyMoveFigure>));
+            firstAnn.Move("g1", "f3");
             Assert.True(game.Net.RunUntil(() => bob.Responses.OfType<EnemyMoveFigure>().Count() == 2));
+
+            // Ann starts again and asks for a quick game of the game's time control.
+            SessionContext.RoomID = null;
+            Host.LoadScene(Consts.SCENES_MAIN_MENU_NAME);
+            Assert.True(game.Net.RunUntil(() => UiScene.ShowsNickname("ann")));
+            var fastGame = UiScene.Field<UI.FastGame>(UiScene.Find<UI.Views.CreateGameView>(), "_fastGame");
+            UiScene.Press(UiScene.Field<List<UI.Views.CreateGame.TimeButton>>(fastGame, "_timeButtons")[2], "button");
+            Assert.True(game.Net.RunUntil(() => GameObject.Find("Figures") != null && TopFigure("f3") != null && TopFigure("e7") == null));
+            Settle();
+
+            Assert.Equal(game.GameId, SessionContext.RoomID);
+            Assert.Equal(32, GameObject.Find("Figures").transform.Cast<Transform>().Count(t => t.gameObject.activeSelf));
+            Assert.All(new[] { "e4", "e5", "f3" }, cell => Assert.NotNull(TopFigure(cell)));
+            Assert.All(new[] { "e2", "e7", "g1" }, cell => Assert.Null(TopFigure(cell)));
+            Assert.Equal(new List<string> { "E2-E4|E7-E5", "G1-F3|" }, History());
+            Assert.True(game.Net.RunUntil(firstAnn.Has<ConnectedFromOtherPlaceResponse>));
+            bob.Move("b8", "c6");
+            Assert.True(game.Net.RunUntil(() => TopFigure("c6") != null));
+            Assert.False(bob.Has<YourOpponentDisconnectedResponse>());
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 // Stand-in for the game's servers (stubs/Server): matchmaking. A QuickGameMessage enters the
 // queue; two players of the same time control get one new game, the one who waited longer as White.
+// A player with an unfinished game whose opponent is still connected is sent back to that game.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,6 +30,15 @@ namespace Stubs.Server
         {
             if (message is not QuickGameMessage quickGame)
                 return;
+
+            // A player whose game is not finished and whose opponent is still in its room goes back to it.
+            var unfinished = Store.Games.Values.FirstOrDefault(g =>
+                !g.Finished && g.TeamOf(userId) is int team && team >= 0 && g.Connections[1 - team] != null);
+            if (unfinished != null)
+            {
+                Send(connId, new YourGameStartedMessage { GameId = unfinished.Id });
+                return;
+            }
 
             _queue.RemoveAll(e => e.UserId == userId);
             Send(connId, new QuickGameQueueEnteredMessage());
