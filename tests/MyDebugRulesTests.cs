@@ -70,6 +70,10 @@ namespace Tests
 
             Assert.Equal(new[] { new Cell(4, 2), new Cell(4, 3) }, Available(results).OrderBy(c => c.Y));
             Assert.All(results, r => Assert.True(r.IsSuccess));
+
+            // Once moved, it steps one only.
+            MoveTo(results, 4, 3).Apply();
+            Assert.Equal(new[] { new Cell(4, 4) }, Available(generator.Generate(TopAt(board, 4, 3))));
         }
 
         [Fact]
@@ -94,6 +98,8 @@ namespace Tests
 
             Play(generator, history, knight, 4, 1);
             Assert.Equal(new[] { pawn, knight }, board.FindTower(new Cell(4, 1)).Figures);
+            // The pawn as base moves the tower by the knight's pattern.
+            Assert.Equal(Available(generator.Generate(knight)), Available(generator.Generate(pawn)));
 
             Play(generator, history, knight, 5, 3);
             Assert.Equal(new[] { pawn }, board.FindTower(new Cell(4, 1)).Figures);
@@ -131,8 +137,12 @@ namespace Tests
             IFigure blackPawn = TopAt(board, 3, 6);
 
             Play(generator, history, whitePawn, 4, 3);
-            Play(generator, history, TopAt(board, 0, 6), 0, 5);
+            Play(generator, history, TopAt(board, 5, 6), 5, 5);
             Play(generator, history, whitePawn, 4, 4);
+            // A one-square step beside it gives no en passant.
+            Play(generator, history, TopAt(board, 5, 5), 5, 4);
+            Assert.Equal(new[] { new Cell(4, 5) }, Available(generator.Generate(whitePawn)));
+            Play(generator, history, TopAt(board, 0, 1), 0, 2);
             Play(generator, history, blackPawn, 3, 4);
 
             IMove capture = MoveTo(generator.Generate(whitePawn), 3, 5);

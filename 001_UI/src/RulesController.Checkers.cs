@@ -136,9 +136,9 @@ public partial class RulesController //Правила игры
             bool isLoopNeed     = false;
             int figureIterator  = 0;
             
-            // Only king towers loop over every lower figure as a base; any other tower tries just
-            // its top-based moves.
-            if (gameFigure.Type == FigureTypes.King)
+            // Every tower loops over every lower figure as a base: a lower base of any own tower
+            // may move too and can be the only way out.
+            if (gameFigure.Index > 0)
                 isLoopNeed = true;
             
             //Перебираем все фигуры башни, начиная с верхней

@@ -728,6 +728,8 @@ public partial class RulesController //Правила игры
                 var tmpBoard = board.Clone() as Board;
                 Figure tmpTowerBaseFigure = tmpBoard.FindFigure(towerBaseFigure);
 
+                if (moveInfo.MoveType == RuleMoveType.CaptureEnPassant)
+                    tmpBoard.MoveFigureToTop(tmpBoard.FindFigure(moveInfo.MoveTypeParams[0] as Figure), moveInfo.EndCell);
                 tmpBoard.MoveTowerToTop(tmpTowerBaseFigure, moveInfo.EndCell);
                 // The uncovered pawn is flipped on the clone as it would be for real, since its
                 // new moves can change whether the own king is attacked.
@@ -847,6 +849,8 @@ public partial class RulesController //Правила игры
                 var tmpBoard = board.Clone() as Board;
                 Figure tmpTowerBaseFigure = tmpBoard.FindFigure(towerBaseFigure);
                 
+                if (moveInfo.MoveType == RuleMoveType.CaptureEnPassant)
+                    tmpBoard.MoveFigureToTop(tmpBoard.FindFigure(moveInfo.MoveTypeParams[0] as Figure), moveInfo.EndCell);
                 tmpBoard.MoveTowerToTop(tmpTowerBaseFigure, moveInfo.EndCell);
                 if(moveInfo.FlipTargets.HasFlag(RuleMovingFlipTargets.UnderActive))
                 {

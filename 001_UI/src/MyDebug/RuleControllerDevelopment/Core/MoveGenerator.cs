@@ -296,14 +296,15 @@ namespace MyDebug.RuleControllerDevelopment.Core
         private void CalcBaseMoves(List<IMove> allMoves, IFigure selectedFigure)
         {
             Cell figureCell = _board.GetCell(selectedFigure);
-            // The selected figure, not the top of its tower, picks the pattern here, which decides
-            // how a lower figure in a tower moves.
-            switch (selectedFigure)
+            // The top of the selected figure's tower picks the pattern, as in Generate; the
+            // selected figure only marks the base of the part that moves.
+            IFigure topFigure = _board.FindTower(selectedFigure).GetTopFigure();
+            switch (topFigure)
             {
                 case PawnFigure pawn when pawn.IsPawnNow: __PawnStandardMoves(); return;
                 default:
                 {
-                    switch (selectedFigure.Type)
+                    switch (topFigure.Type)
                     {
                         case FigureType.Castle: __LineStandardMoves(); return;
                         case FigureType.Bishop: __DiagonalStandardMoves(); return;
@@ -320,11 +321,11 @@ namespace MyDebug.RuleControllerDevelopment.Core
 
             void __PawnStandardMoves()
             {
-                int yDirection = (selectedFigure.Team == Team.White) ? 1 : -1;
+                int yDirection = (topFigure.Team == Team.White) ? 1 : -1;
                 __MoveYOn(yDirection, out bool hasStopCriteria);
                 // The double step is tried only when the single step hit neither the board edge
-                // nor a tower. It is not limited to the pawn's starting rank here.
-                if (!hasStopCriteria) __MoveYOn(yDirection * 2, out bool _);
+                // nor a tower, and only for a pawn that has not moved yet.
+                if (!hasStopCriteria && !_board.IsMoved(topFigure)) __MoveYOn(yDirection * 2, out bool _);
             }
 
             /// <summary> В случае остутсвия стоп-критерии возвращает false </summary>
@@ -341,7 +342,7 @@ namespace MyDebug.RuleControllerDevelopment.Core
                 Tower offsetCellTower = _board.FindTower(offsetCell);
                 if (offsetCellTower != null)
                 {
-                    if (offsetCellTower.Team() == selectedFigure.Team) allMoves.Add(new DefaultMove(_board, selectedFigure, offsetCell));
+                    if (offsetCellTower.Team() == topFigure.Team) allMoves.Add(new DefaultMove(_board, selectedFigure, offsetCell));
                     hasStopCriteria = true;
                 }
                 else {
@@ -442,7 +443,7 @@ namespace MyDebug.RuleControllerDevelopment.Core
         }
 
         /// <summary>
-        /// Offers en passant only against a pawn the history reports as last moved that is now
+        /// Offers en passant only against a pawn the history reports as just double-stepped, now
         /// standing right beside this pawn on the same row. The move lands behind that pawn: one
         /// row down from it for a white victim and one row up for a black one.
         /// </summary>
@@ -1028,7 +1029,7 @@ namespace MyDebug.RuleControllerDevelopment.Core
             }
 
             IFigure enemyTowerFigure = _board.FindTower(lastDefaultMove.TowerBaseFigure).GetTopFigure();
-            if (enemyTowerFigure is not PawnFigure pawnFigure || !pawnFigure.IsPawnNow)
+            if (enemyTowerFigure is not PawnFigure pawnFigure || !pawnFigure.IsPawnNow || Math.Abs(lastDefaultMove.To.Y - lastDefaultMove.From.Y) != 2)
             {
                 return false;
             }
