@@ -202,8 +202,7 @@ namespace Tests
             SessionContext.RoomID = null;
             Host.LoadScene(Consts.SCENES_MAIN_MENU_NAME);
             Assert.True(game.Net.RunUntil(() => UiScene.ShowsNickname("ann")));
-            var fastGame = UiScene.Field<UI.FastGame>(UiScene.Find<UI.Views.CreateGameView>(), "_fastGame");
-            UiScene.Press(UiScene.Field<List<UI.Views.CreateGame.TimeButton>>(fastGame, "_timeButtons")[2], "button");
+            UiScene.Press(UiScene.QuickGamePresets()[2], "button");
             Assert.True(game.Net.RunUntil(() => GameObject.Find("Figures") != null && TopFigure("f3") != null && TopFigure("e7") == null));
             Settle();
 

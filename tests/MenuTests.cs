@@ -97,7 +97,7 @@ namespace Tests
 
             Assert.True(menu.RunUntil(IsShown<CreateGameView>));
             Assert.True(ShowsNickname("Offline"));
-            var presets = Items<TimeButton>(Field<FastGame>(Find<CreateGameView>(), "_fastGame"), "_timeButtons");
+            var presets = QuickGamePresets();
             Button preset = Child(presets[0], "button").GetComponent<Button>();
             Assert.False(preset.interactable);
             preset.onClick.Invoke();
@@ -129,7 +129,7 @@ namespace Tests
             {
                 menu.StartMenu();
                 Assert.True(menu.RunUntil(() => ShowsNickname("dan"), tick: service.Tick));
-                var presets = Items<TimeButton>(Field<FastGame>(Find<CreateGameView>(), "_fastGame"), "_timeButtons");
+                var presets = QuickGamePresets();
                 Press(presets[2], "button");
                 Assert.True(menu.RunUntil(IsShown<QuickGameView>, tick: service.Tick));
                 Assert.Equal("5+0", Text(Find<QuickGameView>(), "gameMode"));
@@ -168,7 +168,7 @@ namespace Tests
             menu.StartMenu();
             Assert.True(menu.RunUntil(() => ShowsNickname("fay")));
 
-            var presets = Items<TimeButton>(Field<FastGame>(Find<CreateGameView>(), "_fastGame"), "_timeButtons");
+            var presets = QuickGamePresets();
             Child(presets[0], "button").GetComponent<Button>().onClick.Invoke();
             Assert.NotNull(PopUp("Подключение к серверу"));
             Assert.True(menu.RunUntil(() => PopUp("Ошибка подключения") != null));

@@ -1,9 +1,12 @@
+using System.Collections.Generic;
 using System.Linq;
 using Example;
 using TMPro;
 using UI;
 using UI.Data;
 using UI.Tests;
+using UI.Views;
+using UI.Views.CreateGame;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -66,6 +69,10 @@ namespace Tests
 
         public static bool ShowsNickname(string nickname) =>
             Find<ProfileWidget>() is ProfileWidget profile && Text(profile, "name") == nickname;
+
+        /// <summary>The Game screen's quick-game time buttons (1+0, 3+2, 5+0, 10+0).</summary>
+        public static List<TimeButton> QuickGamePresets() =>
+            Field<List<TimeButton>>(Field<FastGame>(Find<CreateGameView>(), "_fastGame"), "_timeButtons");
 
         /// <summary>The pop-up with the title, null if there is none.</summary>
         public static PopUpView PopUp(string title) => FindAll<PopUpView>().SingleOrDefault(p => Text(p, "title") == title);
