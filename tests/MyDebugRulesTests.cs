@@ -104,6 +104,24 @@ namespace Tests
             Play(generator, history, knight, 5, 3);
             Assert.Equal(new[] { pawn }, board.FindTower(new Cell(4, 1)).Figures);
             Assert.Same(knight, TopAt(board, 5, 3));
+
+            // A black pawn under the white pawn that took it en passant on d6 moves by the white top.
+            var towers = new Dictionary<Cell, Tower>
+            {
+                [new Cell(4, 0)] = new Tower(new DefaultFigure(FigureType.King, Team.White)),
+                [new Cell(4, 7)] = new Tower(new DefaultFigure(FigureType.King, Team.Black)),
+                [new Cell(3, 7)] = new Tower(new DefaultFigure(FigureType.Queen, Team.Black)),
+                [new Cell(4, 4)] = new Tower(new PawnFigure(FigureType.Helga, Team.White)),
+                [new Cell(3, 6)] = new Tower(new PawnFigure(FigureType.Queen, Team.Black)),
+            };
+            board = new Board(towers);
+            history = new History();
+            generator = new MoveGenerator(board, history);
+            IFigure blackPawn = TopAt(board, 3, 6);
+            Play(generator, history, blackPawn, 3, 4);
+            Play(generator, history, TopAt(board, 4, 4), 3, 5);
+            Assert.Equal(new[] { new Cell(3, 6) }, Available(generator.Generate(TopAt(board, 3, 5))));
+            Assert.Equal(new[] { new Cell(3, 6) }, Available(generator.Generate(blackPawn)));
         }
 
         [Fact]

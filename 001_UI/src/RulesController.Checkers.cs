@@ -206,9 +206,8 @@ public partial class RulesController //Правила игры
         //Иначе перебираем все фигуры команды, рассчитывая ходы для всех фигур 
         foreach (var gameFigure in board.Figures)
         {
-            if (!board.IsTopTowerFigure(gameFigure)) continue;
-
-            if (gameFigure.Team != kingTeam) continue;
+            // Every figure of an own tower is tried as its base: a lower base may move when the top alone cannot.
+            if (board.GetTopFigure(gameFigure).Team != kingTeam) continue;
 
             //Collection cloning is VERY EXPENSIVE operation
             var tmpBoard = board.Clone() as Board;

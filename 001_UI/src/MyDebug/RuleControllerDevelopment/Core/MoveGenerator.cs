@@ -64,7 +64,7 @@ namespace MyDebug.RuleControllerDevelopment.Core
             ExcludeOnKingPlaceMove(moves);
             // While in check, only moves that deal with the current attacker survive; otherwise
             // only moves that do not expose the king are removed.
-            if (IsKingUnderCheck(selectedFigure.Team)) ExcludeUnderCheckNotMoveRuleMoves(moves, selectedFigure);
+            if (IsKingUnderCheck(movingFigure.Team)) ExcludeUnderCheckNotMoveRuleMoves(moves, selectedFigure);
             else ExcludeCheckAfterMoveRuleMoves(moves, selectedFigure);
 
             // The exclusion passes may have shifted figures through _mover to test positions; they
