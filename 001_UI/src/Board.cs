@@ -438,10 +438,9 @@ public class Board : ICloneable
         }
 
         var destCellTopFigure = GetTopFigure(destCell);
-        // Here TopFigure and BaseFigure hold the destination's previous top figure, not the moved
-        // figure, and are null when the cell was empty.
-        _lastTowerMove.TopFigure = destCellTopFigure;
-        _lastTowerMove.BaseFigure = destCellTopFigure;
+        // Here TopFigure and BaseFigure both hold the moved figure.
+        _lastTowerMove.TopFigure = figure;
+        _lastTowerMove.BaseFigure = figure;
         _lastTowerMove.SrcCell = figure.Cell;
         _lastTowerMove.DstCell = destCell.Value;
         var targetIndex = destCellTopFigure == null ? 0 : destCellTopFigure.Index + 1;
