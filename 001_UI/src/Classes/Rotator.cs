@@ -13,7 +13,7 @@ namespace Classes
         {
             AssertsManager.AssertByNull(targetObject);
             AssertsManager.AssertByRange(angle, -360, 360, "angle был вне диапазона");
-            Vector3 rotationAxis = GetRotationAxis(axes, angle);
+            Vector3 rotationAxis = GetRotationAxis(axes, Mathf.Abs(angle));
             targetObject.transform.Rotate(rotationAxis, angle, relativeTo);
         }
 
