@@ -189,7 +189,7 @@ namespace InGameLevel.Animation
             #region [Фликинг на target фигуре]
 
             // The mover first hovers two flip offsets above the landing spot. This leaves room for
-            // the target's top figure, which is raised one offset higher than the mover, to turn
+            // the target's top figure, which is raised one offset less than the mover, to turn
             // over beneath it.
             if (flipTargets.HasFlag(RuleMovingFlipTargets.Target))
             {
@@ -206,9 +206,9 @@ namespace InGameLevel.Animation
                 var targetFlipActivities = new ActivitiesChainBuilder();
 
                 var fromPosition = GetCellPosition(targetTopModel.Cell, targetTopModel.Index);
-                var pullUpPosition = fromPosition + FlipPullUpPathOffset;
-                // The offset is added twice, so the flipped figure rises two offsets above its
-                // cell. This matches the height the mover hovers at.
+                var pullUpPosition = fromPosition;
+                // The offset is added once, so the flipped figure rises one offset above its
+                // cell. This keeps it below the height the mover hovers at.
                 pullUpPosition += FlipPullUpPathOffset;
 
                 targetFlipActivities.AddNode(new MoveToActivity
