@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Text;
 using Classes;
@@ -42,7 +43,7 @@ namespace Networking.Api
             }           
 
             if (value == null) return this;
-            // Values are appended as they are, without URL escaping.
+            // Values are URL-escaped when the address is built.
             return AddQueryPair(key, value.ToString());
         }
 
@@ -71,7 +72,7 @@ namespace Networking.Api
                 while (_queryArgs.Count > 0)
                 {
                     var (key, value) = _queryArgs.Dequeue();
-                    stringBuilder.Append($"{key}={value}&");
+                    stringBuilder.Append($"{key}={Uri.EscapeDataString(value ?? string.Empty)}&");
                 }
 
                 // Drops the last '&'; e.g. a=1&b=2& becomes a=1&b=2.
