@@ -956,7 +956,7 @@ public partial class RulesController //Правила игры
                 var tmpBoard = board.Clone() as Board;
                 // Last() is the tower base, so the whole moving stack is replayed, not just the
                 // top figure.
-                tmpBoard.MoveTowerToTop(moveInfo.MovingTowerFigures.Last(), moveInfo.EndCell);
+                tmpBoard.MoveTowerToTop(tmpBoard.FindFigure(moveInfo.MovingTowerFigures.Last()), moveInfo.EndCell);
                 // Here the moving pawn's own promotion flip matters, because a flipped pawn on the
                 // end cell may attack the enemy king.
                 if(moveInfo.FlipTargets.HasFlag(RuleMovingFlipTargets.Active))
