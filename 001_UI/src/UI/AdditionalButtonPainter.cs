@@ -44,11 +44,16 @@ namespace UI
         }
 
         /// <summary>
-        /// Release restores the default colours even when the button is disabled, which replaces
-        /// the disabled colours.
+        /// Release restores the default colours; a disabled button keeps its disabled
+        /// colours.
         /// </summary>
         public void OnPointerUp(PointerEventData eventData)
         {
+            if (!_isInteractable)
+            {
+                return;
+            }
+
             SetDefaultColors();
         }
 
