@@ -53,15 +53,18 @@ namespace UI.Components
 
         public void OnPointerEnter(PointerEventData eventData)
         {
+            if (!_button.interactable) return;
             SetHighlightedColors();
         }
 
         public void OnPointerExit(PointerEventData eventData)
         {
+            if (!_button.interactable) return;
             SetDefaultColors();
         }
         public void OnPointerDown(PointerEventData eventData)
         {
+            if (!_button.interactable) return;
             SetPressedColors();
         }
         /// <summary>
@@ -70,6 +73,7 @@ namespace UI.Components
         /// </summary>
         public void OnPointerUp(PointerEventData eventData)
         {
+            if (!_button.interactable) return;
             SetHighlightedColors();
         }
         
