@@ -35,7 +35,8 @@ namespace DG.Tweening
         internal int CompletedLoops;
 
         /// <summary>
-        /// Stops the tween for good where it is.
+        /// Stops the tween for good: where it is, or with complete at its end, running its
+        /// complete callback.
         /// </summary>
         public void Kill(bool complete = false)
         {
@@ -43,9 +44,18 @@ namespace DG.Tweening
             {
                 return;
             }
+            if (complete && !IsComplete)
+            {
+                ApplyAt(Duration);
+                IsComplete = true;
+                OnCompleteCallback?.Invoke();
+            }
             IsKilled = true;
             OnKilled();
         }
+
+        /// <summary>True until the tween is killed (a finished tween kills itself).</summary>
+        public bool IsActive() => !IsKilled;
 
         internal virtual void OnKilled()
         {

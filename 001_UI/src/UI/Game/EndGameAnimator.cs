@@ -57,10 +57,14 @@ namespace UI.Game
         /// </summary>
         public void StartAnimation()
         {
+            if (_sequence != null && _sequence.IsActive())
+            {
+                _sequence.Kill(true);
+            }
             _sequence = DOTween.Sequence();
             
-            // Saves the scene positions as targets before moving anything, so calling it again
-            // mid-animation saves a position partway through the move.
+            // Saves the scene positions as targets before moving anything; a running sequence is
+            // completed first, so the saved positions are its final ones.
             StartConfiguration();
 
             // Joins the zero-length setup tweens, so the window slide starts at time 0; the
