@@ -95,7 +95,8 @@ namespace UI
             
             if (popUpModel.ButtonsModels == null)
             {
-                Instantiate(_loader, Vector3.zero, Quaternion.identity, _buttonsContent);
+                Components.Loader loader = Instantiate(_loader, Vector3.zero, Quaternion.identity, _buttonsContent);
+                _buttons.Add(loader.gameObject);
                 
                 return;
             }
