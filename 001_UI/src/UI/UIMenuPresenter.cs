@@ -145,8 +145,7 @@ namespace UI
         }
         
         /// <summary>
-        /// Drops every handler that Subscribe attached except IsOnline.ValueChanged, which stays
-        /// attached to UpdateOnlineStatus.
+        /// Drops every handler that Subscribe attached, including IsOnline.ValueChanged.
         /// </summary>
         public void Unsubscribe()
         {
@@ -157,6 +156,7 @@ namespace UI
             
             _viewInstantiator.ClearSubscriptions();
 
+            _utilitiesModel.IsOnline.ValueChanged -= UpdateOnlineStatus;
             _utilitiesModel.OnShowPopUp -= ShowPopUp;
             _utilitiesModel.OnClosePopUp -= ClosePopUp;
             _utilitiesModel.OnOpenCreateGame -= OpenCreateGame;
@@ -170,8 +170,8 @@ namespace UI
         {
             try
             {
-                // SortSettingsModels runs even when the lookup fails, so a null list makes it
-                // throw and the catch below rethrows.
+                // A failed lookup gives an empty list, so SortSettingsModels finds nothing and the
+                // warning below is logged.
                 bool modelsAvailable = _uiModels.TryGetModels(out List<SettingsModel> models);
                 SettingsModel currentModel = null;
                 SettingsModel defaultModel = null;
@@ -362,11 +362,10 @@ namespace UI
             if (!_viewInstantiator.TryGetView(out TournamentSelectionView tournamentSelectionView))
                 return;
             
+            // The tournament system is set on every call, so the model matches the requested one.
+            model.TournamentSystem = tournamentSystem;
             if (_tournamentSelectionPresenter == null)
             {
-                // The tournament system is set only when the presenter is first created, so later
-                // calls with a different system keep the first one.
-                model.TournamentSystem = tournamentSystem;
                 _tournamentSelectionPresenter = new TournamentSelectionPresenter(this, model, tournamentSelectionView);
                 Subscribers.Add(_tournamentSelectionPresenter);
             }

@@ -56,6 +56,8 @@ namespace UI.Views
         public override void Show()
         {
             base.Show();
+            // The list can be opened for another system than the last time.
+            SetSystemIcons(_tournamentSelectionModel.TournamentSystem);
             // Each Show starts a new timer loop that is stopped by Hide.
             _coroutine = StartCoroutine(CheckTournamentStatus());
         }
