@@ -66,6 +66,16 @@ namespace UI.Views
             _createGameView.OnFastGameClick -= FastGame;
             _createGameView.OnSelectModeClick -= SelectMode;
 
+            if (_isOnline != null)
+            {
+                _isOnline.ValueChanged -= ChangeOnlineStatus;
+            }
+
+            if (_swissTournamentLobby != null)
+            {
+                _swissTournamentLobby.TournamentHeaderModel.ParticipantStatus.ValueChanged -= SetParticipantStatus;
+            }
+
             if (_createGameModel == null)
             {
                 ValravioLogger.Log(MessageType.Error, "Class: 'CreateGamePresenter', Method: 'Unsubscribe', Message: '_createGameModel == null'");
