@@ -41,8 +41,10 @@ namespace UI.Views
         private void SetRating(ObservableList<ParticipantModel> participantModels)
         {
             // Integer division truncates, e.g. ratings 1500 and 1601 give 1550; an empty list
-            // throws DivideByZeroException.
-            var rating = participantModels.Sum(participant => participant.Rating) / participantModels.Count;
+            // shows 0.
+            var rating = participantModels.Count == 0
+                ? 0
+                : participantModels.Sum(participant => participant.Rating) / participantModels.Count;
             _averageRating.SetValue(rating.ToString());
         }
 
