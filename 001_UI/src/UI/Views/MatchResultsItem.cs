@@ -111,9 +111,9 @@ namespace UI.Views
                 return;
             }
             
-            for (int i = 0; i < _participantModel.ParticipantTourResults.Count; i++)
+            for (int i = _results.Count - 1; i >= 0; i--)
             {
-                if (i >= _results.Count)
+                if (i >= _participantModel.ParticipantTourResults.Count)
                 {
                     Destroy(_results[i].gameObject);
                     indexsToRemove.Add(i);
