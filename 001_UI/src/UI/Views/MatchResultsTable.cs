@@ -104,7 +104,7 @@ namespace UI.Views
 
         public void SetColors()
         {
-            foreach (var result in _matchResultsItems)
+            foreach (var result in _matchResults)
             {
                 result.SetColors();
             }
