@@ -111,7 +111,7 @@ namespace UI.Views
         {
             // Clicking the article already loaded redisplays it directly, because setting the same
             // value again may not raise ValueChanged.
-            if (id == _newsModel.NewsContentModel.Value.Id)
+            if (_newsModel.NewsContentModel.Value != null && id == _newsModel.NewsContentModel.Value.Id)
             {
                 _newsView.ShowNewsContent(_newsModel.NewsContentModel.Value);
             }
