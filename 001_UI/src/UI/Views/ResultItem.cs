@@ -34,7 +34,13 @@ namespace UI.Views
                 return;
             }
             
+            if (_participantTourResult != null)
+            {
+                _participantTourResult.ValueChanged -= ChangeValue;
+            }
+
             _participantTourResult = participantTourResult;
+            _participantTourResult.ValueChanged += ChangeValue;
             SetColor();
             SetValue();
         }
@@ -56,7 +62,7 @@ namespace UI.Views
         }
 
         /// <summary>
-        /// Unsubscribing from ValueChanged is harmless here even though no subscription is made.
+        /// Unsubscribes from the theme and from the current result's ValueChanged.
         /// </summary>
         private void OnDestroy()
         {
