@@ -81,6 +81,9 @@ namespace UI.Views
 			if (newIndex < _index)
 				additionalPositionX = 150;
 
+			if (_tween != null)
+				_tween.Kill(true);
+
 			Vector3 position = _content[newIndex].transform.position;
 			position = new Vector3(position.x + additionalPositionX, position.y, position.z);
 			_content[newIndex].transform.position = position;
@@ -88,8 +91,7 @@ namespace UI.Views
 			// Hidden after the new item is shown; _index still holds the old value at this point.
 			_content[_index].gameObject.SetActive(false);
 
-			// The previous tween is not killed here, so a fast second click can leave two tweens
-			// on the screen.
+			// The previous tween was completed above, so only one tween runs at a time.
 			_tween = _content[newIndex].transform.DOMoveX(position.x - additionalPositionX, 0.1f);
 		}
 
