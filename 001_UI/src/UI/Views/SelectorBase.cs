@@ -88,6 +88,8 @@ namespace UI.Views
 			if (newIndex > _indexSelectedItem)
 				additionalPositionX = 150;
 			
+			if (_tween != null && _tween.IsActive())
+				_tween.Kill(true);
 			Vector3 position = _value.transform.position;
 			position = new Vector3(position.x + additionalPositionX, position.y, position.z);
 			_value.transform.position = position;
