@@ -104,6 +104,7 @@ namespace UI.Views
         {
             _login.ShowErrorState();
             _password.ShowErrorState();
+            _errorMessage.gameObject.SetActive(true);
         }
 
         public override void Show()
