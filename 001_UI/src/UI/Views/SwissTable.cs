@@ -355,6 +355,11 @@ namespace UI.Views
         private void OnDestroy()
         {
             Unsubscribe();
+
+            if (_tournamentHeaderModel != null && _tournamentHeaderModel.ParticipantStatus != null)
+            {
+                _tournamentHeaderModel.ParticipantStatus.ValueChanged -= SetParticipantStatus;
+            }
         }
  
         private void SetParticipantStatus(ParticipantStatus current, ParticipantStatus previous)
