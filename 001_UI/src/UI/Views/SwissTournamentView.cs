@@ -225,11 +225,11 @@ namespace UI.Views
         }
 
         /// <summary>
-        /// The play button raises the same event as subscribing, not OnPlayClick.
+        /// The play button raises OnPlayClick.
         /// </summary>
         private void PlayClick()
         {
-            OnSubscribeClick?.Invoke(_swissTournamentLobby.Id);
+            OnPlayClick?.Invoke(_swissTournamentLobby.Id);
         }
 
         private void PauseClick()
