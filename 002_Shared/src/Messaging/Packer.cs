@@ -57,7 +57,7 @@ namespace Shared.Messaging {
                 // If StructureToPtr or Copy throws, the catch returns false without reaching
                 // FreeHGlobal, so this block is skipped.
                 IntPtr dst = Marshal.AllocHGlobal(structSizeBytes);
-                Marshal.StructureToPtr(targetStruct, dst, true);
+                Marshal.StructureToPtr(targetStruct, dst, false);
                 Marshal.Copy(dst, packedData, typeIdByteSize, structSizeBytes);
                 Marshal.FreeHGlobal(dst);
 
