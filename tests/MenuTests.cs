@@ -73,6 +73,12 @@ namespace Tests
             Type(signUp, "password/inputField", "another");
             Press(signUp, "signUp");
             Assert.True(menu.RunUntil(() => taken.gameObject.activeSelf && taken.color == error));
+            // An edit hides the error message; the next refusal shows it again.
+            GameObject signUpError = Child(signUp, "errorMessage").gameObject;
+            Type(signUp, "password/inputField", "again");
+            Assert.False(signUpError.activeSelf);
+            Press(signUp, "signUp");
+            Assert.True(menu.RunUntil(() => signUpError.activeSelf));
             Press(signUp, "back");
 
             Image outline = Child(signIn, "password/narrowOutline").GetComponent<Image>();
@@ -81,6 +87,11 @@ namespace Tests
             Type(signIn, "password/inputField", "wrong");
             Press(signIn, "signIn");
             Assert.True(menu.RunUntil(() => outline.gameObject.activeSelf && outline.color == error));
+            GameObject signInError = Child(signIn, "errorMessage").gameObject;
+            Type(signIn, "password/inputField", "wrong again");
+            Assert.False(signInError.activeSelf);
+            Press(signIn, "signIn");
+            Assert.True(menu.RunUntil(() => signInError.activeSelf));
 
             Type(signIn, "password/inputField", "secret-bob");
             Press(signIn, "signIn");

@@ -1,6 +1,7 @@
 using UI;
 using UI.Tests;
 using UI.Views;
+using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using static Tests.UiScene;
@@ -61,6 +62,14 @@ namespace Tests
             Assert.Equal(0, saved.GraphicSettings.ResolutionModel.CurrentResolutionIndex.Value);
             Assert.Equal(0.5f, sensitivity.value);
             Assert.Equal("1920х1080", Text(settings, "graphic/resolutionSelector/value"));
+
+            // A second press while the value still slides: the label ends in its place.
+            Transform label = Child(settings, "graphic/resolutionSelector/value");
+            float x = label.position.x;
+            Child(settings, "graphic/resolutionSelector/next/button").GetComponent<Button>().onClick.Invoke();
+            Host.RunFrames(1);
+            Press(settings, "graphic/resolutionSelector/previous/button");
+            Assert.Equal(x, label.position.x);
         }
     }
 }

@@ -189,6 +189,11 @@ namespace Tests
             loader.ShowWin();
             Host.RunFrames(30);
             var end = Find<EndGameView>();
+            // Shown again while the title still slides in, the screen leaves it in its place.
+            var animator = Field<EndGameAnimator>(end, "_endGameAnimator");
+            Transform title = Field<TMP_Text>(animator, "_title").transform;
+            float y = title.position.y;
+            Field<Transform>(animator, "_titleStartPosition").position = new Vector3(0, y - 100, 0);
             Assert.True(Shown(end));
             Assert.False(Shown(hud));
             Assert.Equal("ПОБЕДА", Text(end, "title"));
@@ -199,6 +204,8 @@ namespace Tests
             loader.ShowNeutral();
             Host.RunFrames(30);
             Assert.Equal("НИЧЬЯ", Text(end, "title"));
+            Host.RunFrames(90);
+            Assert.Equal(y, title.position.y);
         }
     }
 }
