@@ -50,14 +50,14 @@ public class FigureMover
     {
         if (_animationModule.IsPlayingAnimation)
         {
-            ValravioLogger.LogWarning(LogCategories.animation, $"Некоторые фигуры еще анимируются!");
+            ValravioLogger.LogWarning(LogLevel.Warning, $"Некоторые фигуры еще анимируются!");
             return;
         }
 
         var viewFigure = _viewModule.GetFigureFromScreenPosition(screenPosition);
         if (viewFigure == null)
         {
-            ValravioLogger.LogWarning(LogCategories.figureMover, $"При нажатии под курсором не обнаружено фигур!");
+            ValravioLogger.LogWarning(LogLevel.Warning, $"При нажатии под курсором не обнаружено фигур!");
             return;
         }
     
@@ -65,7 +65,7 @@ public class FigureMover
         var topTowerFigure = _board.GetTopFigure(modelFigure);
         if (topTowerFigure.Team != _gameStateProvider.CurrentGameTeam)
         {
-            ValravioLogger.LogWarning(LogCategories.figureMover, $"Попытка походить фигурой неправильной команды!");
+            ValravioLogger.LogWarning(LogLevel.Warning, $"Попытка походить фигурой неправильной команды!");
             return;
         }
 

@@ -154,7 +154,7 @@ namespace InGameLevel
             // null-conditional calls skip them until then.
             if (_authService == null || _userService == null || _gamesService == null)
             {
-                ValravioLogger.LogWarning(LogColor.Default, "Some client service was null in Update!");
+                ValravioLogger.LogWarning(LogLevel.Warning, "Some client service was null in Update!");
             }
             _authService?.UpdateTick();
             _userService?.UpdateTick();
@@ -198,7 +198,7 @@ namespace InGameLevel
 
         private void InitTournamentClient()
         {
-            ValravioLogger.Log(LogColor.Game, "Tournament client init called");
+            ValravioLogger.Log(LogLevel.Info, "Tournament client init called");
             _tournamentClient = new TournamentClient(_networkManager.TournamentNetworkService);
             _tournamentClient.Init();
             _tournamentClient.SubscribeToResponse<TourFinishedResponse>(OnTourFinished);
@@ -206,7 +206,7 @@ namespace InGameLevel
 
         private void DeinitTournamentClient()
         {
-            ValravioLogger.Log(LogColor.Game, "Tournament client deinit called");
+            ValravioLogger.Log(LogLevel.Info, "Tournament client deinit called");
             _tournamentClient.Deinit();
             _tournamentClient.UnsubscribeFromResponse<TourFinishedResponse>(OnTourFinished);
         }
@@ -290,7 +290,7 @@ namespace InGameLevel
                         
                         SetState(InitializeCohesiveState);
                     },
-                    error => { ValravioLogger.LogWarning(LogColor.Default, "Не удалось получить данные партии"); }
+                    error => { ValravioLogger.LogWarning(LogLevel.Warning, "Не удалось получить данные партии"); }
                 );
             });
 

@@ -46,7 +46,7 @@ namespace UI
             
             if (popUpModel == null)
             {
-                Logger.Log(Classes.Generated.Screen.Error, $"Class: '{nameof(PopUpView)}', Method: '{nameof(Initialize)}', Message: 'model is not {nameof(PopUpModel)}'");
+                Logger.Log(Classes.LogLevel.Error, $"Class: '{nameof(PopUpView)}', Method: '{nameof(Initialize)}', Message: 'model is not {nameof(PopUpModel)}'");
                 
                 return;
             }

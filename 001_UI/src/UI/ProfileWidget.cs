@@ -72,7 +72,7 @@ namespace UI
             }
             else
             {
-                Logger.Log(Classes.Generated.Screen.Error,
+                Logger.Log(Classes.LogLevel.Error,
                     $"Class: '{nameof(ProfileWidget)}', Method: '{nameof(Initialize)}', Message: 'profileModel == null'");
             }
             
@@ -261,57 +261,57 @@ namespace UI
         {
             if (_button == null)
             {
-                Logger.Log(Classes.Generated.Screen.Error, $"Class: '{nameof(ProfileWidget)}', Method: '{nameof(CheckFields)}', Message: '{nameof(_button)} == null'");
+                Logger.Log(Classes.LogLevel.Error, $"Class: '{nameof(ProfileWidget)}', Method: '{nameof(CheckFields)}', Message: '{nameof(_button)} == null'");
             }
             
             if (_substrate == null)
             {
-                Logger.Log(Classes.Generated.Screen.Error, $"Class: '{nameof(ProfileWidget)}', Method: '{nameof(CheckFields)}', Message: '{nameof(_substrate)} == null'");
+                Logger.Log(Classes.LogLevel.Error, $"Class: '{nameof(ProfileWidget)}', Method: '{nameof(CheckFields)}', Message: '{nameof(_substrate)} == null'");
             }
             
             if (_avatar == null)
             {
-                Logger.Log(Classes.Generated.Screen.Error, $"Class: '{nameof(ProfileWidget)}', Method: '{nameof(CheckFields)}', Message: '{nameof(_avatar)} == null'");
+                Logger.Log(Classes.LogLevel.Error, $"Class: '{nameof(ProfileWidget)}', Method: '{nameof(CheckFields)}', Message: '{nameof(_avatar)} == null'");
             }
             
             if (_name == null)
             {
-                Logger.Log(Classes.Generated.Screen.Error, $"Class: '{nameof(ProfileWidget)}', Method: '{nameof(CheckFields)}', Message: '{nameof(_name)} == null'");
+                Logger.Log(Classes.LogLevel.Error, $"Class: '{nameof(ProfileWidget)}', Method: '{nameof(CheckFields)}', Message: '{nameof(_name)} == null'");
             }
             
             if (_rating == null)
             {
-                Logger.Log(Classes.Generated.Screen.Error, $"Class: '{nameof(ProfileWidget)}', Method: '{nameof(CheckFields)}', Message: '{nameof(_rating)} == null'");
+                Logger.Log(Classes.LogLevel.Error, $"Class: '{nameof(ProfileWidget)}', Method: '{nameof(CheckFields)}', Message: '{nameof(_rating)} == null'");
             }
             
             if (_notification == null)
             {
-                Logger.Log(Classes.Generated.Screen.Error, $"Class: '{nameof(ProfileWidget)}', Method: '{nameof(CheckFields)}', Message: '{nameof(_notification)} == null'");
+                Logger.Log(Classes.LogLevel.Error, $"Class: '{nameof(ProfileWidget)}', Method: '{nameof(CheckFields)}', Message: '{nameof(_notification)} == null'");
             }
             
             if (_notificationIcon == null)
             {
-                Logger.Log(Classes.Generated.Screen.Error, $"Class: '{nameof(ProfileWidget)}', Method: '{nameof(CheckFields)}', Message: '{nameof(_notificationIcon)} == null'");
+                Logger.Log(Classes.LogLevel.Error, $"Class: '{nameof(ProfileWidget)}', Method: '{nameof(CheckFields)}', Message: '{nameof(_notificationIcon)} == null'");
             }
             
             if (_notificationMark == null)
             {
-                Logger.Log(Classes.Generated.Screen.Error, $"Class: '{nameof(ProfileWidget)}', Method: '{nameof(CheckFields)}', Message: '{nameof(_notificationMark)} == null'");
+                Logger.Log(Classes.LogLevel.Error, $"Class: '{nameof(ProfileWidget)}', Method: '{nameof(CheckFields)}', Message: '{nameof(_notificationMark)} == null'");
             }
             
             if (_notificationMessagesArea == null)
             {
-                Logger.Log(Classes.Generated.Screen.Error, $"Class: '{nameof(ProfileWidget)}', Method: '{nameof(CheckFields)}', Message: '{nameof(_notificationMessagesArea)} == null'");
+                Logger.Log(Classes.LogLevel.Error, $"Class: '{nameof(ProfileWidget)}', Method: '{nameof(CheckFields)}', Message: '{nameof(_notificationMessagesArea)} == null'");
             }
             
             if (_notificationMessage == null)
             {
-                Logger.Log(Classes.Generated.Screen.Error, $"Class: '{nameof(ProfileWidget)}', Method: '{nameof(CheckFields)}', Message: '{nameof(_notificationMessage)} == null'");
+                Logger.Log(Classes.LogLevel.Error, $"Class: '{nameof(ProfileWidget)}', Method: '{nameof(CheckFields)}', Message: '{nameof(_notificationMessage)} == null'");
             }
             
             if (_notificationMessagesContent == null)
             {
-                Logger.Log(Classes.Generated.Screen.Error, $"Class: '{nameof(ProfileWidget)}', Method: '{nameof(CheckFields)}', Message: '{nameof(_notificationMessagesContent)} == null'");
+                Logger.Log(Classes.LogLevel.Error, $"Class: '{nameof(ProfileWidget)}', Method: '{nameof(CheckFields)}', Message: '{nameof(_notificationMessagesContent)} == null'");
             }
         }
     }

@@ -27,17 +27,17 @@ namespace UI.Components
             // The checks only log; a missing button still throws on the AddListener call below.
             if (_button == null)
             {
-                Classes.ValravioLogger.Log(Classes.ValravioLogType.Error, $"Class: '{nameof(CustomColorIconButton)}', Method: 'Initialize', Message: '_button == null'");
+                Classes.ValravioLogger.Log(Classes.LogLevel.Error, $"Class: '{nameof(CustomColorIconButton)}', Method: 'Initialize', Message: '_button == null'");
             }
             
             if (_substrate == null)
             {
-                Classes.ValravioLogger.Log(Classes.ValravioLogType.Error, $"Class: '{nameof(CustomColorIconButton)}', Method: 'Initialize', Message: '_substrate == null'");
+                Classes.ValravioLogger.Log(Classes.LogLevel.Error, $"Class: '{nameof(CustomColorIconButton)}', Method: 'Initialize', Message: '_substrate == null'");
             }
             
             if (_icon == null)
             {
-                Classes.ValravioLogger.Log(Classes.ValravioLogType.Error, $"Class: '{nameof(CustomColorIconButton)}', Method: 'Initialize', Message: '_icon == null'");
+                Classes.ValravioLogger.Log(Classes.LogLevel.Error, $"Class: '{nameof(CustomColorIconButton)}', Method: 'Initialize', Message: '_icon == null'");
             }
             
             _button.onClick.AddListener(() => OnButtonClick?.Invoke());

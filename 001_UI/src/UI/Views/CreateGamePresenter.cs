@@ -22,7 +22,7 @@ namespace UI.Views
             // calls on this instance will throw.
             if (presenter is UIMenuPresenter uiMenuPresenter == false)
             {
-                ValravioLogger.Log(MessageType.Error, "Class: 'CreateGamePresenter', Method: 'ctor', Message: 'presenter is not UIMenuPresenter'");
+                ValravioLogger.Log(LogLevel.Error, "Class: 'CreateGamePresenter', Method: 'ctor', Message: 'presenter is not UIMenuPresenter'");
                 return;
             }
 
@@ -78,7 +78,7 @@ namespace UI.Views
 
             if (_createGameModel == null)
             {
-                ValravioLogger.Log(MessageType.Error, "Class: 'CreateGamePresenter', Method: 'Unsubscribe', Message: '_createGameModel == null'");
+                ValravioLogger.Log(LogLevel.Error, "Class: 'CreateGamePresenter', Method: 'Unsubscribe', Message: '_createGameModel == null'");
                 return;
             }
 
@@ -93,7 +93,7 @@ namespace UI.Views
 
             if (_createGameModel == null)
             {
-                ValravioLogger.Log(MessageType.Error, "Class: 'CreateGamePresenter', Method: 'Subscribe', Message: '_createGameModel == null'");
+                ValravioLogger.Log(LogLevel.Error, "Class: 'CreateGamePresenter', Method: 'Subscribe', Message: '_createGameModel == null'");
                 return;
             }
 

@@ -59,7 +59,7 @@ namespace UI.Views
 
             if (model is CreateGameModel createGameModel == false)
             {
-                ValravioLogger.Log(MessageType.Error, "Class: 'CreateGameView', Method: 'Initialize', Message: 'model is not CreateGameModel createGameModel'");
+                ValravioLogger.Log(LogLevel.Error, "Class: 'CreateGameView', Method: 'Initialize', Message: 'model is not CreateGameModel createGameModel'");
                 return;
             }
 
@@ -131,27 +131,27 @@ namespace UI.Views
         {
             if (_fastGame == null)
             {
-                ValravioLogger.Log(MessageType.Error, "Class: 'ProfileWidget', Method: 'CheckFields', Message: 'profileModel == null'");
+                ValravioLogger.Log(LogLevel.Error, "Class: 'ProfileWidget', Method: 'CheckFields', Message: 'profileModel == null'");
             }
 
             if (_gameModes == null)
             {
-                ValravioLogger.Log(MessageType.Error, "Class: 'ProfileWidget', Method: 'Initialize', Message: '_gameModes == null'");
+                ValravioLogger.Log(LogLevel.Error, "Class: 'ProfileWidget', Method: 'Initialize', Message: '_gameModes == null'");
             }
 
             if (_chatPanel == null)
             {
-                ValravioLogger.Log(MessageType.Error, "Class: 'ProfileWidget', Method: 'Initialize', Message: '_chatPanel == null'");
+                ValravioLogger.Log(LogLevel.Error, "Class: 'ProfileWidget', Method: 'Initialize', Message: '_chatPanel == null'");
             }
 
             if (_chatWidget == null)
             {
-                ValravioLogger.Log(MessageType.Error, "Class: 'ProfileWidget', Method: 'Initialize', Message: '_chatWidget == null'");
+                ValravioLogger.Log(LogLevel.Error, "Class: 'ProfileWidget', Method: 'Initialize', Message: '_chatWidget == null'");
             }
 
             if (_playersPanel == null)
             {
-                ValravioLogger.Log(MessageType.Error, "Class: 'ProfileWidget', Method: 'Initialize', Message: '_playersPanel == null'");
+                ValravioLogger.Log(LogLevel.Error, "Class: 'ProfileWidget', Method: 'Initialize', Message: '_playersPanel == null'");
             }
         }
     }

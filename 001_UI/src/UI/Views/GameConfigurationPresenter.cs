@@ -16,7 +16,7 @@ namespace UI.Views
         {
             if (presenter is UIMenuPresenter uiMenuPresenter == false)
             {
-                ValravioLogger.Log(MessageType.Error, "Class: 'GameConfigurationPresenter', Method: 'ctor', Message: 'presenter is not UIMenuPresenter'");
+                ValravioLogger.Log(LogLevel.Error, "Class: 'GameConfigurationPresenter', Method: 'ctor', Message: 'presenter is not UIMenuPresenter'");
                 return;
             }
 

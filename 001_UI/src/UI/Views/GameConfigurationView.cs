@@ -48,7 +48,7 @@ namespace UI.Views
             
             if (model is GameConfigurationModel == false)
             {
-                Classes.ValravioLogger.Log(Classes.MessageType.Error, "Class: 'TournamentSelectionView', Method: 'Initialize', Message: 'model is not GameConfigurationModel'");
+                Classes.ValravioLogger.Log(Classes.LogLevel.Error, "Class: 'TournamentSelectionView', Method: 'Initialize', Message: 'model is not GameConfigurationModel'");
             }
         }
 

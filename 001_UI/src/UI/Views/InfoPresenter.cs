@@ -15,7 +15,7 @@ namespace UI.Views
         {
             if (presenter is UIMenuPresenter uiMenuPresenter == false)
             {
-                ValravioLogger.Log(MessageType.Error, "Class: 'InfoPresenter', Method: 'ctor', Message: 'presenter is not UIMenuPresenter'");
+                ValravioLogger.Log(LogLevel.Error, "Class: 'InfoPresenter', Method: 'ctor', Message: 'presenter is not UIMenuPresenter'");
                 return;
             }
 

@@ -35,7 +35,7 @@ namespace UI.Views
 
             if (model is InfoModel == false)
             {
-                ValravioLogger.Log(MessageType.Error, "Class: 'InfoView', Method: 'Initialize', Message: 'model is not InfoModel infoModel'");
+                ValravioLogger.Log(LogLevel.Error, "Class: 'InfoView', Method: 'Initialize', Message: 'model is not InfoModel infoModel'");
             }
         }
 

@@ -22,7 +22,7 @@ namespace UI.Views
             // and nothing subscribed.
             if (presenter is not UIMenuPresenter uiMenuPresenter)
             {
-                ValravioLogger.Log(LogMessageType.Error,
+                ValravioLogger.Log(LogLevel.Error,
                     "Class: 'NewsPresenter', Method: 'ctor', Message: 'presenter is not UIMenuPresenter'");
                 return;
             }
@@ -48,7 +48,7 @@ namespace UI.Views
                 || _newsModel.PreviewNewsModels == null
                 || _newsModel.NewsContentModel == null)
             {
-                ValravioLogger.Log(LogMessageType.Error,
+                ValravioLogger.Log(LogLevel.Error,
                     "Class: 'NewsPresenter', Method: 'Subscribe', Message: '_newsModel == null || _newsModel.PreviewNewsModels == null || _newsModel.NewsContentModel == null'");
                 return;
             }
@@ -67,7 +67,7 @@ namespace UI.Views
                 || _newsModel.PreviewNewsModels == null
                 || _newsModel.NewsContentModel == null)
             {
-                ValravioLogger.Log(LogMessageType.Error,
+                ValravioLogger.Log(LogLevel.Error,
                     "Class: 'NewsPresenter', Method: 'Subscribe', Message: '_newsModel == null || _newsModel.PreviewNewsModels == null || _newsModel.NewsContentModel == null'");
                 return;
             }

@@ -39,7 +39,7 @@ namespace UI.Views
 
             if (model is not NewsModel newsModel)
             {
-                ValravioLogger.Log(LogMessageType.Error,
+                ValravioLogger.Log(LogLevel.Error,
                     "Class: 'NewsView', Method: 'Initialize', Message: 'model is not NewsModel'");
                 return;
             }

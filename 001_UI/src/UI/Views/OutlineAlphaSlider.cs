@@ -45,7 +45,7 @@ namespace UI.Views
         {
             if (_outlineAlpha == null)
             {
-                ValravioLogger.Log(LogMessageType.Error,
+                ValravioLogger.Log(LogLevel.Error,
                     "Class: 'OutlineAlphaSlider', Method: 'SetColor', Message: '_outlineAlpha == null'");
                 return;
             }

@@ -36,7 +36,7 @@ namespace UI.Views
                 || _popUpModel.Message == null)
             {
                 string firstMessage = "_popUpModel == null ||  _popUpModel.Title == null || _popUpModel.Message == null";
-                ValravioLogger.Log(LogMessageType.Error,
+                ValravioLogger.Log(LogLevel.Error,
                     $"Class: '{nameof(PopUpPresenter)}', Method: '{nameof(Unsubscribe)}', Message: '{firstMessage}'");
                 return;
             }
@@ -54,7 +54,7 @@ namespace UI.Views
                 || _popUpModel.Message == null)
             {
                 string firstMessage = "_popUpModel == null ||  _popUpModel.Title == null || _popUpModel.Message == null";
-                ValravioLogger.Log(LogMessageType.Error,
+                ValravioLogger.Log(LogLevel.Error,
                     $"Class: '{nameof(PopUpPresenter)}', Method: '{nameof(Subscribe)}', Message: '{firstMessage}'");
                 return;
             }

@@ -15,7 +15,7 @@ namespace UI.Views
         {
             if (presenter is not UIMenuPresenter uiMenuPresenter)
             {
-                ValravioLogger.Log(LogMessageType.Error,
+                ValravioLogger.Log(LogLevel.Error,
                     "Class: 'QuickGamePresenter', Method: 'ctor', Message: 'presenter is not UIMenuPresenter'");
                 return;
             }

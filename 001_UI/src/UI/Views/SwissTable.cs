@@ -72,7 +72,7 @@ namespace UI.Views
                 var message = "swissTournamentLobby == null || swissTournamentLobby.TournamentHeaderModel == null || " +
                               "swissTournamentLobby.Participants == null";
              
-                ValravioLogger.Log(LogLevel.ERROR, $"Class: 'SwissTable', Method: 'Initialize', Message: '{message}'");
+                ValravioLogger.Log(LogLevel.Error, $"Class: 'SwissTable', Method: 'Initialize', Message: '{message}'");
             }
 
             _firstPage.Initialize();
@@ -99,7 +99,7 @@ namespace UI.Views
             
             if (participantModels == null)
             {
-                ValravioLogger.Log(LogLevel.ERROR, "Class: 'SwissTable', Method: 'SetData', Message: 'participantModels == null'");
+                ValravioLogger.Log(LogLevel.Error, "Class: 'SwissTable', Method: 'SetData', Message: 'participantModels == null'");
                 return;
             }
 
@@ -126,7 +126,7 @@ namespace UI.Views
             if (tournamentHeaderModel == null || tournamentHeaderModel.ParticipantStatus == null)
             {
                 var message = "tournamentHeaderModel == null || tournamentHeaderModel.ParticipantStatus == null";
-                ValravioLogger.Log(LogLevel.ERROR, $"Class: 'SwissTable', Method: 'SetTournamentHeaderModel', Message: '{message}'");
+                ValravioLogger.Log(LogLevel.Error, $"Class: 'SwissTable', Method: 'SetTournamentHeaderModel', Message: '{message}'");
                 return;
             }
             
@@ -194,7 +194,7 @@ namespace UI.Views
             }
             catch (Exception e)
             {
-                ValravioLogger.Log(LogLevel.ERROR, "Class: 'SwissTable', Method: 'ShowGroupPlayers', Message: 'catch SetButtonInteractableStatus'");
+                ValravioLogger.Log(LogLevel.Error, "Class: 'SwissTable', Method: 'ShowGroupPlayers', Message: 'catch SetButtonInteractableStatus'");
                 Console.WriteLine(e);
                 throw;
             }
@@ -219,7 +219,7 @@ namespace UI.Views
             }
             catch (Exception e)
             {
-                ValravioLogger.Log(LogLevel.ERROR, "Class: 'SwissTable', Method: 'ShowGroupPlayers', Message: 'catch i = indexFirstElementGroup; i <= indexLastElement'");
+                ValravioLogger.Log(LogLevel.Error, "Class: 'SwissTable', Method: 'ShowGroupPlayers', Message: 'catch i = indexFirstElementGroup; i <= indexLastElement'");
                 Console.WriteLine(e);
                 throw;
             }
@@ -236,7 +236,7 @@ namespace UI.Views
             }
             catch (Exception e)
             {
-                ValravioLogger.Log(LogLevel.ERROR, "Class: 'SwissTable', Method: 'ShowGroupPlayers', Message: 'catch Instantiate'");
+                ValravioLogger.Log(LogLevel.Error, "Class: 'SwissTable', Method: 'ShowGroupPlayers', Message: 'catch Instantiate'");
                 Console.WriteLine(e);
                 throw;
             }
@@ -285,7 +285,7 @@ namespace UI.Views
             }
             catch (Exception e)
             {
-                ValravioLogger.Log(LogLevel.ERROR, "Class: 'SwissTable', Method: 'InstantiatePlayerList', Message: 'catch'");
+                ValravioLogger.Log(LogLevel.Error, "Class: 'SwissTable', Method: 'InstantiatePlayerList', Message: 'catch'");
                 Console.WriteLine(e);
                 throw;
             }
@@ -420,7 +420,7 @@ namespace UI.Views
             }
             catch (Exception e)
             {
-                ValravioLogger.Log(LogLevel.ERROR, "Class: 'SwissTable', Method: 'SetMainPlayerItem', Message: 'catch'");
+                ValravioLogger.Log(LogLevel.Error, "Class: 'SwissTable', Method: 'SetMainPlayerItem', Message: 'catch'");
                 Console.WriteLine(e);
                 throw;
             }

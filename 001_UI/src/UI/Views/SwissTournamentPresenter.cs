@@ -24,7 +24,7 @@ namespace UI.Views
             var        tempPresenter = presenter as UIMenuPresenter; 
             if (tempPresenter == null)
             {
-                ValravioLogger.Log(LogLevel.ERROR,
+                ValravioLogger.Log(LogLevel.Error,
                     "Class: 'SwissTournamentPresenter', Method: 'ctor', Message: 'presenter is not UIMenuPresenter'");
                 return;
             }
@@ -45,7 +45,7 @@ namespace UI.Views
             }
             catch (Exception e)
             {
-                ValravioLogger.Log(LogLevel.ERROR, "Class: 'SwissTournamentPresenter', Method: 'ctor', Message: 'catch'");
+                ValravioLogger.Log(LogLevel.Error, "Class: 'SwissTournamentPresenter', Method: 'ctor', Message: 'catch'");
                 Console.WriteLine(e);
                 throw;
             }
@@ -66,7 +66,7 @@ namespace UI.Views
             }
             catch (Exception e)
             {
-                ValravioLogger.Log(LogLevel.ERROR, "Class: 'SwissTournamentPresenter', Method: 'RefreshDisplayedData', Message: 'catch'");
+                ValravioLogger.Log(LogLevel.Error, "Class: 'SwissTournamentPresenter', Method: 'RefreshDisplayedData', Message: 'catch'");
                 Console.WriteLine(e);
                 throw;
             }
@@ -90,7 +90,7 @@ namespace UI.Views
             if (_swissTournamentModelWrapper == null || _swissTournamentModelWrapper.SwissTournamentLobby == null)
             {
                 var message = "_swissTournamentModelWrapper == null ||  _swissTournamentModelWrapper.SwissTournamentLobby == null";
-                ValravioLogger.Log(LogLevel.ERROR, $"Class: 'SwissTournamentPresenter', Method: 'Unsubscribe', Message: '{message}'");
+                ValravioLogger.Log(LogLevel.Error, $"Class: 'SwissTournamentPresenter', Method: 'Unsubscribe', Message: '{message}'");
                 return;
             }
 
@@ -112,7 +112,7 @@ namespace UI.Views
             if (_swissTournamentModelWrapper == null || _swissTournamentModelWrapper.SwissTournamentLobby == null)
             {
                 var message = "_swissTournamentModelWrapper == null ||  _swissTournamentModelWrapper.SwissTournamentLobby == null";
-                ValravioLogger.Log(LogLevel.ERROR, $"Class: 'SwissTournamentPresenter', Method: 'Subscribe', Message: '{message}'");
+                ValravioLogger.Log(LogLevel.Error, $"Class: 'SwissTournamentPresenter', Method: 'Subscribe', Message: '{message}'");
                 return;
             }
                 

@@ -25,7 +25,7 @@ namespace UI.Views
             // and the view is neither initialized nor subscribed.
             if (presenter is not UIMenuPresenter uiMenuPresenter)
             {
-                ValravioLogger.Log(LogTypes.Error, "Class: 'TournamentSelectionPresenter', Method: 'ctor', Message: 'presenter is not UIMenuPresenter'");
+                ValravioLogger.Log(LogLevel.Error, "Class: 'TournamentSelectionPresenter', Method: 'ctor', Message: 'presenter is not UIMenuPresenter'");
                 return;
             }
             
@@ -53,7 +53,7 @@ namespace UI.Views
             if (_tournamentSelectionModel == null || _tournamentSelectionModel.TournamentHeaderModels == null)
             {
                 var loggerText = "_tournamentSelectionModel == null || _tournamentSelectionModel.TournamentHeaderModels == null";
-                ValravioLogger.Log(LogTypes.Error, $"Class: 'TournamentSelectionPresenter', Method: 'Unsubscribe', Message: '{loggerText}'");
+                ValravioLogger.Log(LogLevel.Error, $"Class: 'TournamentSelectionPresenter', Method: 'Unsubscribe', Message: '{loggerText}'");
                 return;
             }
             
@@ -71,7 +71,7 @@ namespace UI.Views
             if (_tournamentSelectionModel == null || _tournamentSelectionModel.TournamentHeaderModels == null)
             {
                 var loggerText = "_tournamentSelectionModel == null || _tournamentSelectionModel.TournamentHeaderModels == null";
-                ValravioLogger.Log(LogTypes.Error, $"Class: 'TournamentSelectionPresenter', Method: 'Subscribe', Message: '{loggerText}'");
+                ValravioLogger.Log(LogLevel.Error, $"Class: 'TournamentSelectionPresenter', Method: 'Subscribe', Message: '{loggerText}'");
                 return;
             }
             

@@ -43,7 +43,7 @@ namespace UI.Views
             _back.onClick.AddListener(() => OnBackClick?.Invoke());
             if (model is not TournamentSelectionModel tournamentSelectionModel)
             {
-                Classes.ValravioLogger.Log(Classes.LogTypes.Error, "Class: 'TournamentSelectionView', Method: 'Initialize', Message: 'model is not TournamentSelectionModel'");
+                Classes.ValravioLogger.Log(Classes.LogLevel.Error, "Class: 'TournamentSelectionView', Method: 'Initialize', Message: 'model is not TournamentSelectionModel'");
                 return;
             }
             

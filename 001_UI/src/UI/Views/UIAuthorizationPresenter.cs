@@ -107,7 +107,7 @@ namespace UI.Views
             
             if (_utilitiesModel == null)
             {
-                ValravioLogger.Log(LogTypes.Error, "Class: 'UIAuthorizationPresenter', Method: 'Unsubscribe', Message: '_utilitiesModel == null'");
+                ValravioLogger.Log(LogLevel.Error, "Class: 'UIAuthorizationPresenter', Method: 'Unsubscribe', Message: '_utilitiesModel == null'");
                 return;
             }
             
@@ -120,7 +120,7 @@ namespace UI.Views
         {
             if (_utilitiesModel == null)
             {
-                ValravioLogger.Log(LogTypes.Error, "Class: 'UIAuthorizationPresenter', Method: 'Subscribe', Message: '_utilitiesModel == null'");
+                ValravioLogger.Log(LogLevel.Error, "Class: 'UIAuthorizationPresenter', Method: 'Subscribe', Message: '_utilitiesModel == null'");
                 return;
             }
             
@@ -209,12 +209,12 @@ namespace UI.Views
                 }
                 else
                 {
-                    ValravioLogger.Log(LogTypes.Error, "Class: 'UIAuthorizationPresenter', Method: 'SetColorTheme', Message: 'modelsAvailable == false || currentModel == null'");
+                    ValravioLogger.Log(LogLevel.Error, "Class: 'UIAuthorizationPresenter', Method: 'SetColorTheme', Message: 'modelsAvailable == false || currentModel == null'");
                 }
             }
             catch (Exception e)
             {
-                ValravioLogger.Log(LogTypes.Error, "Class: 'UIAuthorizationPresenter', Method: 'SetColorTheme', Message: 'catch'");
+                ValravioLogger.Log(LogLevel.Error, "Class: 'UIAuthorizationPresenter', Method: 'SetColorTheme', Message: 'catch'");
                 Console.WriteLine(e);
                 throw;
             }
@@ -238,7 +238,7 @@ namespace UI.Views
             }
             catch (Exception e)
             {
-                ValravioLogger.Log(LogTypes.Info, "Class: 'UIAuthorizationPresenter', Method: 'SortSettingsModels', Message: 'catch'");
+                ValravioLogger.Log(LogLevel.Info, "Class: 'UIAuthorizationPresenter', Method: 'SortSettingsModels', Message: 'catch'");
                 Console.WriteLine(e);
                 throw;
             }
