@@ -71,8 +71,8 @@ public class Figure : ICloneable, IEquatable<Figure>
     /// </summary>
     private Cell CalcCellFromType()
     {
-        var cell_offset_x = 0;
-        var cell_offset_y = 0;
+        var cellX = 0;
+        var cellY = 0;
 
         // We need hard coding(
         switch (Type)
@@ -82,14 +82,14 @@ public class Figure : ICloneable, IEquatable<Figure>
             case FigureTypes.PawnCastle:
             case FigureTypes.PawnKnight:
             case FigureTypes.PawnBishop:
-                cell_offset_y = Team == GameTeam.White ? 2 : 7;
+                cellY = Team == GameTeam.White ? 2 : 7;
                 break;
             case FigureTypes.King:
             case FigureTypes.Queen:
             case FigureTypes.Castle:
             case FigureTypes.Knight:
             case FigureTypes.Bishop:
-                cell_offset_y = Team == GameTeam.White ? 1 : 8;
+                cellY = Team == GameTeam.White ? 1 : 8;
                 break;
             default:
                 throw new ArgumentOutOfRangeException(nameof(Type), Type, null);
@@ -100,31 +100,31 @@ public class Figure : ICloneable, IEquatable<Figure>
         {
             case FigureTypes.PawnHelga:
             case FigureTypes.King:
-                cell_offset_x = 5;
+                cellX = 5;
                 break;
             case FigureTypes.PawnQueen:
             case FigureTypes.Queen:
-                cell_offset_x = 4;
+                cellX = 4;
                 break;
             case FigureTypes.PawnCastle:
             case FigureTypes.Castle:
                 AssertsManager.AssertByNull(figureOnBoardSide);
-                cell_offset_x = figureOnBoardSide == FigureOnBoardSide.Left ? 1 : 8;
+                cellX = figureOnBoardSide == FigureOnBoardSide.Left ? 1 : 8;
                 break;
             case FigureTypes.PawnKnight:
             case FigureTypes.Knight:
                 AssertsManager.AssertByNull(figureOnBoardSide);
-                cell_offset_x = figureOnBoardSide == FigureOnBoardSide.Left ? 2 : 7;
+                cellX = figureOnBoardSide == FigureOnBoardSide.Left ? 2 : 7;
                 break;
             case FigureTypes.PawnBishop:
             case FigureTypes.Bishop:
                 AssertsManager.AssertByNull(figureOnBoardSide);
-                cell_offset_x = figureOnBoardSide == FigureOnBoardSide.Left ? 3 : 6;
+                cellX = figureOnBoardSide == FigureOnBoardSide.Left ? 3 : 6;
                 break;
             default:
                 throw new ArgumentOutOfRangeException(nameof(Type), Type, null);
         }
 
-        return new Cell(cell_offset_x, cell_offset_y);
+        return new Cell(cellX, cellY);
     }
 }

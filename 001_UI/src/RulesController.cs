@@ -159,8 +159,7 @@ public partial class RulesController //Правила игры
     {
         AssertsManager.AssertByNull(targetCell, "Для проверки хода требуется ячейка доски!");
 
-        // The first match wins; if two moves share an end cell, such as a queen pattern reaching a
-        // cell twice, only the first is seen.
+        // The first match wins; if two moves shared an end cell, only the first would be seen.
         foreach (var moveInfo in Moves)
             if (targetCell.Equals(moveInfo.EndCell))
                 return moveInfo;
@@ -192,37 +191,37 @@ public partial class RulesController //Правила игры
         Cell currentCell = targetFigure.Cell;
 
         //Фигура в предполагаемой ячейке для хода
-        bool t = board.TryGetTopFigure(targetFigure, xOffset, yOffset, out Figure tfigure);
+        bool hasEndFigure = board.TryGetTopFigure(targetFigure, xOffset, yOffset, out Figure endFigure);
 
         //Ячейка для продолжения перебора
         //1) найдена фигура на доске --- ячейка фигуры
         //2) фигура не найдена, но можем шагнуть по правилу и ячейка на доске --- смещенная на заданный шаг ячейка
         //3) фигура не найдена и ходить нельзя --- вернуть NULL, как признак тупика и отмены продолжения цикла
-        Cell? t_expectedCell = null;
+        Cell? endCell = null;
         // An occupied target cell is always accepted here whatever its team; friendly stacking is
         // a legal move in this variant, and only the king capture is filtered later.
-        if (t) 
-            t_expectedCell = tfigure.Cell;
+        if (hasEndFigure) 
+            endCell = endFigure.Cell;
         else if (Cell.IsOnBoardCell(currentCell.X + xOffset, currentCell.Y + yOffset))
-            t_expectedCell = new Cell(currentCell.X + xOffset, currentCell.Y + yOffset);
+            endCell = new Cell(currentCell.X + xOffset, currentCell.Y + yOffset);
         
         // False means the step left the board; sliding loops use it to stop a direction.
-        if (!t_expectedCell.HasValue) return false;
+        if (!endCell.HasValue) return false;
 
         //Добавляем ход в список
         var move = new MoveInfo(towerFigures);
-        move.EndCell = t_expectedCell;
-        move.EndFigure = tfigure;
+        move.EndCell = endCell;
+        move.EndFigure = endFigure;
         move.MoveType = RuleMoveType.Moving;
 
         // Landing on a flipped figure is recorded so the move handler can treat that target
         // specially.
-        if (tfigure != null && tfigure.IsFlipped)
+        if (endFigure != null && endFigure.IsFlipped)
             move.FlipTargets |= RuleMovingFlipTargets.Target;
 
         //Рассчитываем необходимость переворота передней фигуры
-        if (board.IsPawn(targetFigure) && ((targetFigure.Team == GameTeam.White && t_expectedCell.Value.Y == 8) ||
-                                           (targetFigure.Team == GameTeam.Black && t_expectedCell.Value.Y == 1) ))
+        if (board.IsPawn(targetFigure) && ((targetFigure.Team == GameTeam.White && endCell.Value.Y == 8) ||
+                                           (targetFigure.Team == GameTeam.Black && endCell.Value.Y == 1) ))
         {
             // A pawn reaching the far rank, Y 8 for White or Y 1 for Black, is marked to flip when
             // it lands.
@@ -345,8 +344,7 @@ public partial class RulesController //Правила игры
             if (!this.TryAddBaseMove(i, i, board, towerFigures, moves))
                 break;
 
-            // The Count check matters because moves may already hold entries from other rays or
-            // patterns; Last() is the move just added on this step.
+            // TryAddBaseMove returned true, so Last() is the move just added on this step.
             if (moves.Count > 0 && moves.Last().EndFigure != null)
                 break;
         }
@@ -487,7 +485,7 @@ public partial class RulesController //Правила игры
         //Рассчитываем ходы на стандартные правила, затем проверяем на возможность рокировки
         Figure topFigure = towerFigures.First();
 
-        // Unlike the other patterns, only reports the mismatch and continues.
+        // Like the other patterns, only reports the mismatch and continues.
         if (topFigure.Type != FigureTypes.King)
             CrashHandler.Report("Данное правило применимо только к волхву!");
 

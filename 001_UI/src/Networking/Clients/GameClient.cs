@@ -12,16 +12,12 @@ using UnityEngine;
 
 using EnemyMoveFigure = Networking.Responses.EnemyMoveFigure;
 
-using ProvideGameStateCommand = Networking.Commands.ProvideGameState;
-using MoveFigureCommand = Networking.Commands.MoveFigure;
-
 using EnemyStartFigureHover = Networking.Responses.EnemyStartFigureHover;
 using EnemyEndFigureHover = Networking.Responses.EnemyEndFigureHover;
 
 using ServerGameClockSync = Networking.Responses.ServerGameClockSync;
 using ClockSettingsSync = Networking.Responses.ClockSettingsSync;
 using ResponseGameTeam = Networking.Responses.ResponseGameTeam;
-using ServerStartedRoom = Networking.Responses.ServerWantToStartRoomResponse;
 using AnotherPlayerConnected = Networking.Responses.AnotherPlayerConnected;
 using OnRoomSuccessfulConnectedResponse = Networking.Responses.OnRoomSuccessfulConnectedResponse;
 using YourGameStartedMessage = Shared.Messaging.Messages.YourGameStartedMessage;

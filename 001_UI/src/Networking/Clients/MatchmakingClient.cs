@@ -60,7 +60,7 @@ namespace Networking.Clients
         {
             switch (message)
             {
-                case QuickGameQueueEnteredMessage quickGameQueueEnteredResponse:
+                case QuickGameQueueEnteredMessage:
                     OnQuickGameEnteredQueueMessageReceived();
                     break;
                 case YourGameStartedMessage yourGameStartedMessage:

@@ -71,8 +71,8 @@ namespace Networking.Clients
                 case TourStartedMessage:
                     OnTourStarted();
                     break;
-                case YourGameStartedMessage response:
-                    OnYourGameStartedMessageReceived(response);
+                case YourGameStartedMessage yourGameStartedMessage:
+                    OnYourGameStartedMessageReceived(yourGameStartedMessage);
                     break;
                 case TournamentStartedMessage tournamentStartedMessage:
                     OnTournamentStarted(tournamentStartedMessage);

@@ -85,9 +85,8 @@ namespace MyDebug.RuleControllerDevelopment.Core
                     if (GetCellFromMove(move).Equals(cellWithCorrectMove))
                     {
                         allResults.Add(new AvailableMove(cellWithCorrectMove, move));
-                        // The matched move is removed so that two targets on the same cell (for
-                        // example a base move and an en passant move) are each paired with a
-                        // different surviving move.
+                        // The matched move is removed so that two targets on the same cell are
+                        // each paired with a different surviving move.
                         moves.RemoveAt(i);
                         wasAdded = true;
                         break;
@@ -124,16 +123,15 @@ namespace MyDebug.RuleControllerDevelopment.Core
                 case PawnFigure pawn when pawn.IsPawnNow: return __PawnSquares(targetFigure);
                 default:
                     {
-                        IFigure figure = targetFigure;
                         switch (targetFigure.Type)
                         {
-                            case FigureType.Castle: return __LineSquares(figure);
-                            case FigureType.Bishop: return __DiagonalSquares(figure);
-                            case FigureType.Knight: return __KnightSquares(figure);
-                            case FigureType.King:   return __KingSquares(figure);
-                            case FigureType.Queen:  return __LineSquares(figure) | __DiagonalSquares(figure);
+                            case FigureType.Castle: return __LineSquares(targetFigure);
+                            case FigureType.Bishop: return __DiagonalSquares(targetFigure);
+                            case FigureType.Knight: return __KnightSquares(targetFigure);
+                            case FigureType.King:   return __KingSquares(targetFigure);
+                            case FigureType.Queen:  return __LineSquares(targetFigure) | __DiagonalSquares(targetFigure);
                             // Helga combines queen and knight patterns.
-                            case FigureType.Helga:  return __LineSquares(figure) | __DiagonalSquares(figure) | __KnightSquares(figure);
+                            case FigureType.Helga:  return __LineSquares(targetFigure) | __DiagonalSquares(targetFigure) | __KnightSquares(targetFigure);
                             default: throw new ArgumentOutOfRangeException(nameof(targetFigure));
                         }
                     }
@@ -463,10 +461,10 @@ namespace MyDebug.RuleControllerDevelopment.Core
             // (3,5); for a white victim the row is one lower.
             Cell targetBeatCell = new Cell(enemyPawnCell.X, baseCell.Y + yOffset);
             
-            DefaultMove ListedMove = new DefaultMove(_board, selectedFigure, targetBeatCell);
-            DefaultMove VictimPawnMove = new DefaultMove(_board, enemyPawnFigure, targetBeatCell);
+            DefaultMove pawnMove = new DefaultMove(_board, selectedFigure, targetBeatCell);
+            DefaultMove victimPawnMove = new DefaultMove(_board, enemyPawnFigure, targetBeatCell);
             
-            allMoves.Add(new CaptureEnPassantMove(ListedMove, VictimPawnMove));
+            allMoves.Add(new CaptureEnPassantMove(pawnMove, victimPawnMove));
         }
 
         private void CalcCastlingMove(List<IMove> allMoves, DefaultFigure kingFigure)

@@ -28,7 +28,7 @@ namespace MyDebug.RuleControllerDevelopment.Core.Moves
             
             // Must run before Apply. It looks at the destination tower before the moving tower
             // lands on it.
-            _flipTargets = CalсFlipTargets(_from, _to, _board.FindTower(_movingTowerBaseFigure), _movingTowerBaseFigure);
+            _flipTargets = CalcFlipTargets(_from, _to, _board.FindTower(_movingTowerBaseFigure), _movingTowerBaseFigure);
         }
 
         public void Apply()
@@ -65,7 +65,7 @@ namespace MyDebug.RuleControllerDevelopment.Core.Moves
             _flipTargets.TargetTowerFigure?.Flip();
         }
 
-        private FlipTargets CalсFlipTargets(Cell startCell, Cell destCell, Tower movingTower, IFigure slicingFigure)
+        private FlipTargets CalcFlipTargets(Cell startCell, Cell destCell, Tower movingTower, IFigure slicingFigure)
         {
             // The moving tower's top figure flips only if it is still a pawn and ends on the last
             // rank: Y 7 for White, Y 0 for Black.
