@@ -27,7 +27,7 @@ namespace UI.Views
             _circularTournamentView = circularTournamentView;
             Subscribe();
 
-            // Unlike the other presenters, subscription runs before the view is initialized.
+            // Subscription runs before the view is initialized, as in QuickGamePresenter.
             circularTournamentView.Initialize(circularTournamentModel);
         }
 

@@ -55,9 +55,9 @@ namespace UI.Views
 
             // Each game appears once per player, so decided results are counted twice here; other
             // results are counted once.
-            foreach (var tourResults in participantModels)
+            foreach (var participant in participantModels)
             {
-                foreach (var tourResult in tourResults.ParticipantTourResults)
+                foreach (var tourResult in participant.ParticipantTourResults)
                 {
                     if (tourResult == ParticipantTourResult.Win 
                         || tourResult == ParticipantTourResult.Loose
@@ -80,47 +80,41 @@ namespace UI.Views
 
         private void SetWin(ObservableList<ParticipantModel> participantModels)
         {
-            var tourResults = participantModels
+            var winCount = participantModels
                 .SelectMany(participant => participant.ParticipantTourResults)
                 .Count(tourResult => tourResult == ParticipantTourResult.Win);
 
             // Wins are not halved, since a game has at most one winner.
-            var res = CalculatePercentages(tourResults);
-            
-            _win.SetValue(res);
+            _win.SetValue(CalculatePercentages(winCount));
         }
 
         private void SetDraw(ObservableList<ParticipantModel> participantModels)
         {
-            var tourResults = participantModels
+            var drawCount = participantModels
                 .SelectMany(participant => participant.ParticipantTourResults)
                 .Count(tourResult => tourResult == ParticipantTourResult.Draw);
 
             // Both players record the draw, so halving turns entries into games.
-            tourResults /= 2;
-            var res = CalculatePercentages(tourResults);
-            
-            _draw.SetValue(res);
+            drawCount /= 2;
+            _draw.SetValue(CalculatePercentages(drawCount));
         }
 
         private void SetLate(ObservableList<ParticipantModel> participantModels)
         {
-            var tourResults = participantModels
+            var lateCount = participantModels
                 .SelectMany(participant => participant.ParticipantTourResults)
                 .Count(tourResult => tourResult == ParticipantTourResult.Late);
 
-            var res = CalculatePercentages(tourResults);
-            _late.SetValue(res);
+            _late.SetValue(CalculatePercentages(lateCount));
         }
 
         private void SetLack(ObservableList<ParticipantModel> participantModels)
         {
-            var tourResults = participantModels
+            var lackCount = participantModels
                 .SelectMany(participant => participant.ParticipantTourResults)
                 .Count(tourResult => tourResult == ParticipantTourResult.LackOfOpponent);
 
-            var res = CalculatePercentages(tourResults);
-            _lack.SetValue(res);
+            _lack.SetValue(CalculatePercentages(lackCount));
         }
 
         /// <summary>

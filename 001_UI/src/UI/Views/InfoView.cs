@@ -64,9 +64,7 @@ namespace UI.Views
         {
             for (int i = 0; i < _infoElements.Count; i++)
             {
-                // The loop index is copied into a local before it is passed on.
-                var index = i;
-                _infoElements[i].Initialize(index);
+                _infoElements[i].Initialize(i);
             }
         }
 

@@ -22,18 +22,18 @@ namespace UI.Views
             ThemeData.OnColorThemeChange -= SetButtonColors;
 
         /// <summary>
-        /// Pressed and disabled reuse the normal shade (index 1), so only hover and selection
-        /// change the button's look.
+        /// Pressed and disabled reuse the normal shade (ButtonState.BaseEmpty), so only hover
+        /// and selection change the button's look.
         /// </summary>
         private void SetButtonColors()
         {
             var colorBlock = _button.colors;
 
-            colorBlock.normalColor = ThemeData.GetElementColor(ColorsGroup.Interactive, 1);
+            colorBlock.normalColor = ThemeData.GetElementColor(ColorsGroup.Interactive, (int)ButtonState.BaseEmpty);
             colorBlock.highlightedColor = ThemeData.GetElementColor(ColorsGroup.Interactive, 3);
-            colorBlock.pressedColor = ThemeData.GetElementColor(ColorsGroup.Interactive, 1);
-            colorBlock.selectedColor = ThemeData.GetElementColor(ColorsGroup.Interactive, 9);
-            colorBlock.disabledColor = ThemeData.GetElementColor(ColorsGroup.Interactive, 1);
+            colorBlock.pressedColor = ThemeData.GetElementColor(ColorsGroup.Interactive, (int)ButtonState.BaseEmpty);
+            colorBlock.selectedColor = ThemeData.GetElementColor(ColorsGroup.Interactive, (int)ButtonState.Selected);
+            colorBlock.disabledColor = ThemeData.GetElementColor(ColorsGroup.Interactive, (int)ButtonState.BaseEmpty);
 
             _button.colors = colorBlock;
         }

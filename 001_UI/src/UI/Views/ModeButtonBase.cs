@@ -102,8 +102,8 @@ namespace UI.Views
         {
             _substrateDefault = ThemeData.GetElementColor(ColorsGroup.Base, 3);
             _substrateHighlighted = ThemeData.GetElementColor(ColorsGroup.Base, 4);
-            _substratePressed = ThemeData.GetElementColor(ColorsGroup.Interactive, 8);
-            _substrateDisable = ThemeData.GetElementColor(ColorsGroup.Interactive, 17);
+            _substratePressed = ThemeData.GetElementColor(ColorsGroup.Interactive, (int)ElementColorsInteractive.AccentDarkness);
+            _substrateDisable = ThemeData.GetElementColor(ColorsGroup.Interactive, (int)ElementColorsInteractive.Disabled);
 
             _labelDefault = ThemeData.GetElementColor(ColorsGroup.Text, 10);
             _labelHighlighted = ThemeData.GetElementColor(ColorsGroup.Text, 10);

@@ -155,7 +155,7 @@ namespace UI.Views
 
         private void SetColors()
         {
-            _defaultSubstrate = ThemeData.GetElementColor(ColorsGroup.Interactive, 1);
+            _defaultSubstrate = ThemeData.GetElementColor(ColorsGroup.Interactive, (int)ButtonState.BaseEmpty);
             _highlightedSubstrate = ThemeData.GetElementColor(ColorsGroup.Interactive, 2);
             // Pressed uses the same substrate level as highlighted, so pressing shows no extra
             // change over hover.

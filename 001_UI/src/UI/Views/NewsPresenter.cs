@@ -122,9 +122,9 @@ namespace UI.Views
         }
 
         private void AddPreviewNews(ObservableList<Observable<PreviewNewsModel>> sender,
-            ListChangedEventArgs<Observable<PreviewNewsModel>> newPreviewNewsModel)
+            ListChangedEventArgs<Observable<PreviewNewsModel>> e)
         {
-            NewsType newsType = newPreviewNewsModel.item.Value.NewsType;
+            NewsType newsType = e.item.Value.NewsType;
             
             // Under All every added item is visible, so the list is always rebuilt; under a
             // category only a matching item triggers a rebuild.
@@ -142,9 +142,9 @@ namespace UI.Views
         }
 
         private void RemovePreviewNews(ObservableList<Observable<PreviewNewsModel>> sender,
-            ListChangedEventArgs<Observable<PreviewNewsModel>> newPreviewNewsModel)
+            ListChangedEventArgs<Observable<PreviewNewsModel>> e)
         {
-            NewsType newsType = newPreviewNewsModel.item.Value.NewsType;
+            NewsType newsType = e.item.Value.NewsType;
             
             // Same rule as adding: rebuild only when the removed item could have been on screen.
             if (_selectedNewsType == NewsType.All)

@@ -5,7 +5,7 @@ namespace UI.Views
     /// </summary>
     public class ProfilePresenter : IUnsubscribe
     {
-        public ProfilePresenter(UIMenuPresenterBase uiMenuPresenter, ProfileModel uiModelsNewsModel, ProfileView requiredView)
+        public ProfilePresenter(UIMenuPresenterBase uiMenuPresenter, ProfileModel profileModel, ProfileView profileView)
         {
         }
 

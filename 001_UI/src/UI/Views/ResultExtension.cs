@@ -39,9 +39,9 @@ namespace UI.Views
         /// </summary>
         public static Color GetColor(this ParticipantTourResult tourResult)
         {
-            var emerald100 = ThemeData.GetElementColor(ColorsGroup.Interactive, 26);
+            var emerald100 = ThemeData.GetElementColor(ColorsGroup.Interactive, (int)ElementColorsInteractive.Attention);
             var white64 = ThemeData.GetElementColor(ColorsGroup.Text, 2);
-            var red24 = ThemeData.GetElementColor(ColorsGroup.Interactive, 24);
+            var red24 = ThemeData.GetElementColor(ColorsGroup.Interactive, (int)ElementColorsInteractive.Negative);
             var accentLime100 = ThemeData.GetElementColor(ColorsGroup.Text, 6);
 
             switch (tourResult)

@@ -75,8 +75,8 @@ namespace UI.Views
 
 		private void PlaySwitchingAnimation(int newIndex)
 		{
-			// Moving forward starts the new item 150 units to the right of its place and slides it
-			// left; moving back mirrors that.
+			// Moving forward starts the new item 150 units to the left of its place and slides it
+			// right; moving back mirrors that.
 			int additionalPositionX = -150;
 			if (newIndex < _index)
 				additionalPositionX = 150;

@@ -23,9 +23,9 @@ namespace UI.Views
 		/// Sets the switch with animation but raises no OnValueChanged, because only clicks invoke
 		/// OnSwitchClick.
 		/// </summary>
-		public void UpdateValue(bool highlightingMoves)
+		public void UpdateValue(bool value)
 		{
-			_switch.SetValue(highlightingMoves);
+			_switch.SetValue(value);
 		}
 
 		private void ValueChange(bool value)

@@ -61,9 +61,9 @@ namespace UI.Views
             // entry in it.
             _tabBar.Initialize();
             AddContentToList();
-            var tabIndex = SettingsType.Control;
-            _tabBar.SelectTab((int)tabIndex);
-            ShowSettingsContent(tabIndex);
+            var settingsType = SettingsType.Control;
+            _tabBar.SelectTab((int)settingsType);
+            ShowSettingsContent(settingsType);
             Subscribe();
             // Clicking the substrate closes the window the same way the Back action does.
             _substrate.onClick.AddListener(Hide);

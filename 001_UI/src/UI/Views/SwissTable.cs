@@ -107,9 +107,9 @@ namespace UI.Views
             // This is the first index of the current page. With 25 participants (last index 24)
             // the third page starts at 20 and is kept, and with 15 it would start at 20 and the
             // view resets to page 0.
-            var indexLastElementCurrentGroup = ContainerCapacity * _indexDisplayedGroup;
+            var indexFirstElementCurrentGroup = ContainerCapacity * _indexDisplayedGroup;
             
-            if (indexLastParticipant < indexLastElementCurrentGroup)
+            if (indexLastParticipant < indexFirstElementCurrentGroup)
             {
                 ShowGroupPlayers(0);
             }

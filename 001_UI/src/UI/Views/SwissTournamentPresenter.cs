@@ -21,15 +21,15 @@ namespace UI.Views
         {
             // Needs the concrete menu presenter for ShowTournamentSelection. If the cast fails,
             // construction stops with nothing wired.
-            var        tempPresenter = presenter as UIMenuPresenter; 
-            if (tempPresenter == null)
+            var uiMenuPresenter = presenter as UIMenuPresenter;
+            if (uiMenuPresenter == null)
             {
                 ValravioLogger.Log(LogLevel.Error,
                     "Class: 'SwissTournamentPresenter', Method: 'ctor', Message: 'presenter is not UIMenuPresenter'");
                 return;
             }
 
-            _uiMenuPresenter = tempPresenter;
+            _uiMenuPresenter = uiMenuPresenter;
             
             _swissTournamentModelWrapper = swissTournamentModelWrapper;
             
@@ -40,7 +40,7 @@ namespace UI.Views
             swissTournamentView.Initialize(swissTournamentModelWrapper.SwissTournamentLobby.Value);
             try
             {
-                var sortedParticipants = GetSortedAscendingOrder();
+                var sortedParticipants = GetSortedParticipants();
                 swissTournamentView.SetParticipantModels(sortedParticipants);
             }
             catch (Exception e)
@@ -61,7 +61,7 @@ namespace UI.Views
 
             try
             {
-                var participantModels = GetSortedAscendingOrder();
+                var participantModels = GetSortedParticipants();
                 _swissTournamentView.SetParticipantModels(participantModels);
             }
             catch (Exception e)
@@ -131,7 +131,7 @@ namespace UI.Views
             Subscribe();
             
             _swissTournamentView.UpdateSwissTournamentModel(current);
-            var participantModels = GetSortedAscendingOrder();
+            var participantModels = GetSortedParticipants();
             _swissTournamentView.SetParticipantModels(participantModels);
             SetInteractableBackButton();
         }
@@ -143,13 +143,13 @@ namespace UI.Views
 
         private void AddParticipant(Utils.ObservableList<ParticipantModel> sender, Utils.ListChangedEventArgs<ParticipantModel> e)
         {
-            var participantModels = GetSortedAscendingOrder();
+            var participantModels = GetSortedParticipants();
             _swissTournamentView.SetParticipantModels(participantModels);
         }
 
         private void RemoveParticipant(Utils.ObservableList<ParticipantModel> sender, Utils.ListChangedEventArgs<ParticipantModel> e)
         {
-            var participantModels = GetSortedAscendingOrder();
+            var participantModels = GetSortedParticipants();
             _swissTournamentView.SetParticipantModels(participantModels);
         }
         private void BackClick()
@@ -163,7 +163,7 @@ namespace UI.Views
         /// follow, ordered by rating descending. For example, points 3, 1, 0 and 0 with ratings
         /// 1500 and 1700 give the order 3, 1, then rating 1700, then rating 1500.
         /// </summary>
-        private List<ParticipantModel> GetSortedAscendingOrder()
+        private List<ParticipantModel> GetSortedParticipants()
         {
             var participantModels = new List<ParticipantModel>();
             // Null and zero points are both treated as having no points, so they are sorted by
@@ -201,7 +201,7 @@ namespace UI.Views
 
         private void ChangePoints(float current, float previous)
         {
-            var participantModels = GetSortedAscendingOrder();
+            var participantModels = GetSortedParticipants();
             _swissTournamentView.SetParticipantModels(participantModels);
         }
         private void SetParticipantStatus(ParticipantStatus current, ParticipantStatus previous)

@@ -293,21 +293,21 @@ namespace UI.Views
 
         private void SetDuration()
         {
-            string startTournament = $"Длительность: <color=#{_hexColor}>00:00</color>";
+            string duration = $"Длительность: <color=#{_hexColor}>00:00</color>";
 
             // A lobby with an empty Id shows a zeroed duration instead of reading the header's
             // start date.
             if (_swissTournamentLobby.Id == string.Empty)
             {
-                _tableWindow.SetDuration(startTournament);
+                _tableWindow.SetDuration(duration);
                 return;
             }
 
             DateTime startDate = _swissTournamentLobby.TournamentHeaderModel.StartDate;
             // Before the start date it shows the start time or a countdown. After it, it shows the
             // wait or the elapsed time.
-            startTournament = startDate > DateTime.Now ? GetTimeBeforeStart(startDate) : GetTimeAfterStart(startDate);
-            _tableWindow.SetDuration(startTournament);
+            duration = startDate > DateTime.Now ? GetTimeBeforeStart(startDate) : GetTimeAfterStart(startDate);
+            _tableWindow.SetDuration(duration);
         }
 
         private string GetTimeBeforeStart(DateTime startDate)
@@ -378,9 +378,9 @@ namespace UI.Views
 
         private void SetColor()
         {
-            Color hexColor = ThemeData.GetElementColor(ColorsGroup.Text, 6);
+            Color color = ThemeData.GetElementColor(ColorsGroup.Text, 6);
             // The colour is stored as RRGGBB without '#', because the format strings add the '#'.
-            _hexColor = ColorUtility.ToHtmlStringRGB(hexColor);
+            _hexColor = ColorUtility.ToHtmlStringRGB(color);
         }
 
         /// <summary>

@@ -95,7 +95,7 @@ namespace UI.Views
             _backStroke.color = ThemeData.GetElementColor(ColorsGroup.Base, 4);
             _frontStroke.color = ThemeData.GetElementColor(ColorsGroup.Base, 4);
             _backBackground.color = ThemeData.GetElementColor(ColorsGroup.Additional, 13);
-            _frontBackground.color = ThemeData.GetElementColor(ColorsGroup.Interactive, 12);
+            _frontBackground.color = ThemeData.GetElementColor(ColorsGroup.Interactive, (int)ButtonState.Highlighted);
         }
 
         private void SetClickColors()
@@ -103,21 +103,21 @@ namespace UI.Views
             if(!_button.interactable)
                 return;
             _fixingFlagBackground.color = ThemeData.GetElementColor(ColorsGroup.Base, 5);
-            _icon.color = ThemeData.GetElementColor(ColorsGroup.Interactive, 8);
-            _backStroke.color = ThemeData.GetElementColor(ColorsGroup.Interactive, 8);
-            _frontStroke.color = ThemeData.GetElementColor(ColorsGroup.Interactive, 8);
+            _icon.color = ThemeData.GetElementColor(ColorsGroup.Interactive, (int)ElementColorsInteractive.AccentDarkness);
+            _backStroke.color = ThemeData.GetElementColor(ColorsGroup.Interactive, (int)ElementColorsInteractive.AccentDarkness);
+            _frontStroke.color = ThemeData.GetElementColor(ColorsGroup.Interactive, (int)ElementColorsInteractive.AccentDarkness);
             _backBackground.color = ThemeData.GetElementColor(ColorsGroup.Additional, 13);
-            _frontBackground.color = ThemeData.GetElementColor(ColorsGroup.Interactive, 13);
+            _frontBackground.color = ThemeData.GetElementColor(ColorsGroup.Interactive, (int)ButtonState.Click);
         }
 
         private void SetDisableColors()
         {
-            _fixingFlagBackground.color = ThemeData.GetElementColor(ColorsGroup.Interactive, 17);
+            _fixingFlagBackground.color = ThemeData.GetElementColor(ColorsGroup.Interactive, (int)ElementColorsInteractive.Disabled);
             _icon.color = ThemeData.GetElementColor(ColorsGroup.Base, 2);
             _backStroke.color = ThemeData.GetElementColor(ColorsGroup.Text, 9);
             _frontStroke.color = ThemeData.GetElementColor(ColorsGroup.Text, 9);
-            _backBackground.color = ThemeData.GetElementColor(ColorsGroup.Interactive, 17);
-            _frontBackground.color = ThemeData.GetElementColor(ColorsGroup.Interactive, 17);
+            _backBackground.color = ThemeData.GetElementColor(ColorsGroup.Interactive, (int)ElementColorsInteractive.Disabled);
+            _frontBackground.color = ThemeData.GetElementColor(ColorsGroup.Interactive, (int)ElementColorsInteractive.Disabled);
         }
 
         private void SetInteractableStatus(int number)

@@ -65,7 +65,7 @@ namespace UI.Views
             // Earlier tweens are not killed, so quick repeated calls run alongside each other
             // until they finish in 0.1 s.
             _iconTween = _icon.DOColor(endValue, 0.1f);
-            _labelTween = ((Graphic)_label).DOColor(endValue, 0.1f);
+            _labelTween = _label.DOColor(endValue, 0.1f);
         }
 
         private void OnDestroy()

@@ -47,8 +47,7 @@ namespace UI.Views
             // only then are click handlers attached.
             InitializeAll();
             
-            var tabType = TabType.Game;
-            SelectTab(tabType);
+            SelectTab(TabType.Game);
             PlayAnimationPanelAppearance();
             Subscribe();
 

@@ -54,7 +54,7 @@ namespace UI.Views
             SetColor();
             SetData();
             // Passing the Observable relies on an implicit conversion to ParticipantStatus;
-            // statuses other than NotSigned and SignedOn leave both buttons as they were.
+            // statuses other than Guest and SignedOn leave both buttons as they were.
             SetActiveButtonStatus(tournamentHeaderModel.ParticipantStatus);
             Subscribe();
         }
@@ -171,10 +171,10 @@ namespace UI.Views
             _hexColor = ColorUtility.ToHtmlStringRGB(elementColor);
             SetData();
             
-            _default = ThemeData.GetElementColor(ColorsGroup.Interactive, 11);
-            _highlighted = ThemeData.GetElementColor(ColorsGroup.Interactive, 12);
-            _pressed = ThemeData.GetElementColor(ColorsGroup.Interactive, 13);
-            _disable = ThemeData.GetElementColor(ColorsGroup.Interactive, 17);
+            _default = ThemeData.GetElementColor(ColorsGroup.Interactive, (int)ButtonState.Default);
+            _highlighted = ThemeData.GetElementColor(ColorsGroup.Interactive, (int)ButtonState.Highlighted);
+            _pressed = ThemeData.GetElementColor(ColorsGroup.Interactive, (int)ButtonState.Click);
+            _disable = ThemeData.GetElementColor(ColorsGroup.Interactive, (int)ElementColorsInteractive.Disabled);
 
             // A row that is not interactable keeps the disabled tint; the hover and press handlers
             // check the same flag.

@@ -70,7 +70,7 @@ namespace UI.Views.CreateGame
 
             else
             {
-                _substrate.color = Data.ThemeData.GetElementColor(Data.ColorsGroup.Interactive, 17);
+                _substrate.color = Data.ThemeData.GetElementColor(Data.ColorsGroup.Interactive, (int)Data.ElementColorsInteractive.Disabled);
                 _lable.color = Data.ThemeData.GetElementColor(Data.ColorsGroup.Text, 7);
             }
         }
@@ -85,7 +85,7 @@ namespace UI.Views.CreateGame
         private void SetClickColors()
         {
             if (!_button.interactable) return;
-            _substrate.color = Data.ThemeData.GetElementColor(Data.ColorsGroup.Interactive, 8);
+            _substrate.color = Data.ThemeData.GetElementColor(Data.ColorsGroup.Interactive, (int)Data.ElementColorsInteractive.AccentDarkness);
         }
     }
 }

@@ -29,8 +29,7 @@ namespace UI.Views.CreateGame
                 OnButtonClick?.Invoke(_mainTime, _additionalTime);
             });
 
-            // This subscription is never removed in the shown code, so the static event keeps a
-            // reference to the button.
+            // ModeButtonBase.OnDestroy removes this handler again.
             Data.ThemeData.OnColorThemeChange += SetColors;
             SetColors();
         }
