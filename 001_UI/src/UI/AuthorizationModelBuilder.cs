@@ -18,7 +18,7 @@ namespace UI
 
         public UIModels Build()
         {
-            UIModels m = new UIModels();
+            UIModels uiModels = new UIModels();
             _awaitedTypes = new List<Type>()
             {
                 typeof(SignInModel),
@@ -51,10 +51,10 @@ namespace UI
             // Models are passed to UIModels only after both checks pass.
             foreach (IModel model in _loadedModels)
             {
-                m.SetModel(model);
+                uiModels.SetModel(model);
             }
             
-            return m;
+            return uiModels;
         }
     }
 }

@@ -19,7 +19,7 @@ namespace UI
 
         public UIModels Build()
         {
-            UIModels m = new UIModels();
+            UIModels uiModels = new UIModels();
             // SettingsModel is listed twice, so two SettingsModel instances must be added for the
             // counts and removals to match.
             _awaitedTypes = new List<Type>()
@@ -51,10 +51,10 @@ namespace UI
 
             foreach (IModel model in _loadedModels)
             {
-                m.SetModel(model);
+                uiModels.SetModel(model);
             }
             
-            return m;
+            return uiModels;
         }
     }
 }

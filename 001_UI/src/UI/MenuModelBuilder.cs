@@ -17,7 +17,7 @@ namespace UI
 
         public UIModels Build()
         {
-            UIModels m = new UIModels();
+            UIModels uiModels = new UIModels();
             // SettingsModel appears twice, so the menu needs two SettingsModel instances; fifteen
             // models are required in total.
             _awaitedTypes = new List<Type>()
@@ -61,10 +61,10 @@ namespace UI
             
             foreach (IModel model in _loadedModels)
             {
-                m.SetModel(model);
+                uiModels.SetModel(model);
             }
 
-            return m;
+            return uiModels;
         }
     }
 }

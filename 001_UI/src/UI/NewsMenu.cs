@@ -53,9 +53,7 @@ namespace UI
                 newsMenuTab.Initialize();
             }
 
-            var newsType = NewsType.All;
-
-            SelectNewsType(newsType);
+            SelectNewsType(NewsType.All);
 
             // Captured after the tabs are initialized, so the resting position reflects the layout
             // at this moment.

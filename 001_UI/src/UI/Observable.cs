@@ -38,9 +38,9 @@ namespace UI
 					return;
 				}
 				
-				T temp = _value;
+				T previous = _value;
 				_value = value;
-				ValueChanged?.Invoke(_value, temp);
+				ValueChanged?.Invoke(_value, previous);
 			}
 		}
 

@@ -125,7 +125,7 @@ namespace UI
 
 		private void SetDefaultColors()
 		{
-			_substrate.color = ThemeData.GetElementColor(ColorsGroup.Interactive, 1);
+			_substrate.color = ThemeData.GetElementColor(ColorsGroup.Interactive, (int)ButtonState.BaseEmpty);
 		}
 
 		private void SetHighlightColors()

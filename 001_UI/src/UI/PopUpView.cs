@@ -91,7 +91,7 @@ namespace UI
         /// </summary>
         private void CreateButtons(PopUpModel popUpModel)
         {
-            ClearNewsList();
+            ClearButtons();
             
             if (popUpModel.ButtonsModels == null)
             {
@@ -137,7 +137,7 @@ namespace UI
             LayoutRebuilder.ForceRebuildLayoutImmediate(_parentRectTransform);
         }
         
-        private void ClearNewsList()
+        private void ClearButtons()
         {
             foreach (GameObject button in _buttons)
             {

@@ -82,7 +82,7 @@ namespace UI
             
             _button.onClick.AddListener(() => OnProfileClick?.Invoke());
             
-            _notification.onClick.AddListener(EnableNotificationMessagesArea);
+            _notification.onClick.AddListener(ToggleNotificationMessagesArea);
             
             SetDefaultValue();
             HideNotification();
@@ -230,13 +230,13 @@ namespace UI
                 return;
             }
             
-            _substrate.color = ThemeData.GetElementColor(ColorsGroup.Interactive, 8);
+            _substrate.color = ThemeData.GetElementColor(ColorsGroup.Interactive, (int)ElementColorsInteractive.AccentDarkness);
         }
 
         /// <summary>
         /// Each click toggles the messages area between shown and hidden.
         /// </summary>
-        private void EnableNotificationMessagesArea()
+        private void ToggleNotificationMessagesArea()
         {
             _notificationMessagesArea.gameObject.SetActive(!_notificationMessagesArea.activeSelf);
         }

@@ -43,12 +43,10 @@ namespace UI
             // transparent.
             _canvasGroup.alpha = 0f;
             
-            int endAlpha = 1;
-            
             _canvasGroup.interactable = true;
             _canvasGroup.blocksRaycasts = true;
 
-            _tween = _canvasGroup.DOFade(endAlpha, 0.3f);
+            _tween = _canvasGroup.DOFade(1f, 0.3f);
         }
 
         protected abstract void Subscribe();

@@ -5,35 +5,34 @@ namespace UI
     public static class SettingsModelExtension
     {
         /// <summary>
-        /// Copies values from the second argument into the receiver, which is the opposite of what
-        /// the parameter names suggest.
+        /// Copies values from the second argument into the receiver.
         /// </summary>
-        public static void UpdateModel(this SettingsModel updatedSettingsModel, SettingsModel settingsModelToUpdate)
+        public static void UpdateModel(this SettingsModel targetSettingsModel, SettingsModel sourceSettingsModel)
         {
             // Assigning through Value keeps the receiver's observable instances, so existing
             // subscribers are notified instead of being detached.
-            updatedSettingsModel.ControlSettings.MouseSensitivity.Value = settingsModelToUpdate.ControlSettings.MouseSensitivity.Value;
+            targetSettingsModel.ControlSettings.MouseSensitivity.Value = sourceSettingsModel.ControlSettings.MouseSensitivity.Value;
             
-            updatedSettingsModel.GameSettings.OutlineAlpha.Value = settingsModelToUpdate.GameSettings.OutlineAlpha.Value;
-            updatedSettingsModel.GameSettings.OutlineWidth.Value = settingsModelToUpdate.GameSettings.OutlineWidth.Value;
-            updatedSettingsModel.GameSettings.HighlightingMoves.Value = settingsModelToUpdate.GameSettings.HighlightingMoves.Value;
-            updatedSettingsModel.GameSettings.OutlineColor.Value = settingsModelToUpdate.GameSettings.OutlineColor.Value;
-            updatedSettingsModel.GameSettings.OutlineFigures.Value = settingsModelToUpdate.GameSettings.OutlineFigures.Value;
+            targetSettingsModel.GameSettings.OutlineAlpha.Value = sourceSettingsModel.GameSettings.OutlineAlpha.Value;
+            targetSettingsModel.GameSettings.OutlineWidth.Value = sourceSettingsModel.GameSettings.OutlineWidth.Value;
+            targetSettingsModel.GameSettings.HighlightingMoves.Value = sourceSettingsModel.GameSettings.HighlightingMoves.Value;
+            targetSettingsModel.GameSettings.OutlineColor.Value = sourceSettingsModel.GameSettings.OutlineColor.Value;
+            targetSettingsModel.GameSettings.OutlineFigures.Value = sourceSettingsModel.GameSettings.OutlineFigures.Value;
             
-            updatedSettingsModel.GraphicSettings.GraphicQuality.Value = settingsModelToUpdate.GraphicSettings.GraphicQuality.Value;
+            targetSettingsModel.GraphicSettings.GraphicQuality.Value = sourceSettingsModel.GraphicSettings.GraphicQuality.Value;
             // Only the selected resolution index is copied. The rest of the ResolutionModel is
             // left as it was.
-            updatedSettingsModel.GraphicSettings.ResolutionModel.CurrentResolutionIndex.Value = settingsModelToUpdate.GraphicSettings.ResolutionModel.CurrentResolutionIndex.Value;
-            updatedSettingsModel.GraphicSettings.ScreenConfiguration.Value = settingsModelToUpdate.GraphicSettings.ScreenConfiguration.Value;
+            targetSettingsModel.GraphicSettings.ResolutionModel.CurrentResolutionIndex.Value = sourceSettingsModel.GraphicSettings.ResolutionModel.CurrentResolutionIndex.Value;
+            targetSettingsModel.GraphicSettings.ScreenConfiguration.Value = sourceSettingsModel.GraphicSettings.ScreenConfiguration.Value;
             
-            updatedSettingsModel.InterfaceSettings.Gamma.Value = settingsModelToUpdate.InterfaceSettings.Gamma.Value;
-            updatedSettingsModel.InterfaceSettings.Language.Value = settingsModelToUpdate.InterfaceSettings.Language.Value;
-            updatedSettingsModel.InterfaceSettings.InterfaceStyle.Value = settingsModelToUpdate.InterfaceSettings.InterfaceStyle.Value;
-            updatedSettingsModel.InterfaceSettings.ColorThemesName.Value = settingsModelToUpdate.InterfaceSettings.ColorThemesName.Value;
+            targetSettingsModel.InterfaceSettings.Gamma.Value = sourceSettingsModel.InterfaceSettings.Gamma.Value;
+            targetSettingsModel.InterfaceSettings.Language.Value = sourceSettingsModel.InterfaceSettings.Language.Value;
+            targetSettingsModel.InterfaceSettings.InterfaceStyle.Value = sourceSettingsModel.InterfaceSettings.InterfaceStyle.Value;
+            targetSettingsModel.InterfaceSettings.ColorThemesName.Value = sourceSettingsModel.InterfaceSettings.ColorThemesName.Value;
             
-            updatedSettingsModel.SoundSettings.GeneralVolume.Value = settingsModelToUpdate.SoundSettings.GeneralVolume.Value;
-            updatedSettingsModel.SoundSettings.MusicVolume.Value = settingsModelToUpdate.SoundSettings.MusicVolume.Value;
-            updatedSettingsModel.SoundSettings.SoundsVolume.Value = settingsModelToUpdate.SoundSettings.SoundsVolume.Value;
+            targetSettingsModel.SoundSettings.GeneralVolume.Value = sourceSettingsModel.SoundSettings.GeneralVolume.Value;
+            targetSettingsModel.SoundSettings.MusicVolume.Value = sourceSettingsModel.SoundSettings.MusicVolume.Value;
+            targetSettingsModel.SoundSettings.SoundsVolume.Value = sourceSettingsModel.SoundSettings.SoundsVolume.Value;
         }
         
         /// <summary>

@@ -90,8 +90,8 @@ namespace UI
                 return;
             }
             
-            _image.color = ThemeData.GetElementColor(ColorsGroup.Interactive, 1);
-            _label.color = ThemeData.GetElementColor(ColorsGroup.Text, 0);
+            _image.color = ThemeData.GetElementColor(ColorsGroup.Interactive, (int)ButtonState.BaseEmpty);
+            _label.color = ThemeData.GetElementColor(ColorsGroup.Text, (int)TextState.White);
         }
         
         private void SetHighlightColor()

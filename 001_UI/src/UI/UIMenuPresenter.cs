@@ -179,7 +179,7 @@ namespace UI
                 
                 if (modelsAvailable && currentModel != null)
                 {
-                    Data.ThemeData.ChangeColorTheme((Data.ColorThemesName)currentModel.InterfaceSettings.ColorThemesName);
+                    Data.ThemeData.ChangeColorTheme(currentModel.InterfaceSettings.ColorThemesName.Value);
                 }
                 else
                 {

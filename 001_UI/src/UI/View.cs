@@ -77,14 +77,13 @@ namespace UI
             KillTween();
             
             _canvasGroup.alpha = 0.0f;
-            float target = 1f;
             
             _canvasGroup.interactable = true;
             _canvasGroup.blocksRaycasts = true;
 
             // A fade-in always starts from alpha 0 and reaches 1 in 0.3 seconds, even if the view
             // was already visible.
-            _tween = _canvasGroup.DOFade(target, 0.3f);
+            _tween = _canvasGroup.DOFade(1f, 0.3f);
         }
 
         private void PlayFadeOutAnimation()
@@ -99,7 +98,6 @@ namespace UI
             KillTween();
             
             _canvasGroup.alpha = 1.0f;
-            float target = 0f;
             
             // Input is cut before the fade so a hidden view stops taking clicks at once.
             _canvasGroup.interactable = false;
@@ -107,7 +105,7 @@ namespace UI
 
             // A duration of 0 makes the hide effectively instant; it still goes through DOTween so
             // KillTween can cancel it the same way.
-            _tween = _canvasGroup.DOFade(target, 0.0f);
+            _tween = _canvasGroup.DOFade(0f, 0.0f);
         }
 
         private void KillTween()

@@ -79,11 +79,11 @@ namespace UI
         /// </summary>
         public void DestroyWindow(View view)
         {
-            foreach (View viewsOnScene in _viewsOnScene)
+            foreach (View viewOnScene in _viewsOnScene)
             {
-                if (viewsOnScene == view)
+                if (viewOnScene == view)
                 {
-                    _viewsOnScene.Remove(viewsOnScene);
+                    _viewsOnScene.Remove(viewOnScene);
                     Destroy(view.gameObject); 
                     return;
                 }

@@ -17,11 +17,11 @@ namespace UI.Components
         /// Points and TieBreak are turned into text with ToString, so the number format follows the
         /// current culture.
         /// </summary>
-        public void Initialize(in ParticipantModel participantModels)
+        public void Initialize(in ParticipantModel participantModel)
         {
-            _nickname.text = participantModels.Nickname;
-            _points.SetValue(participantModels.Points.ToString());
-            _tieBreak.SetValue(participantModels.TieBreak.ToString());
+            _nickname.text = participantModel.Nickname;
+            _points.SetValue(participantModel.Points.ToString());
+            _tieBreak.SetValue(participantModel.TieBreak.ToString());
             _performance.SetValue("0");
         }
     }

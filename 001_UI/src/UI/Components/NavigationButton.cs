@@ -85,7 +85,7 @@ namespace UI.Components
 		/// </summary>
 		private void SetColors()
 		{
-			_substrateDefault = ThemeData.GetElementColor(ColorsGroup.Interactive, 1);
+			_substrateDefault = ThemeData.GetElementColor(ColorsGroup.Interactive, (int)ButtonState.BaseEmpty);
 			_substrateHighlighted = ThemeData.GetElementColor(ColorsGroup.Interactive, 2);
 			_substratePressed = ThemeData.GetElementColor(ColorsGroup.Interactive, 5);
 			_substrateSelected = ThemeData.GetElementColor(ColorsGroup.Interactive, 3);

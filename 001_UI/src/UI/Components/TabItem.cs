@@ -71,11 +71,11 @@ namespace UI.Components
 		/// </summary>
 		private void SetColors()
 		{
-			_default = ThemeData.GetElementColor(ColorsGroup.Interactive, 1);
+			_default = ThemeData.GetElementColor(ColorsGroup.Interactive, (int)ButtonState.BaseEmpty);
 			_highlighted = ThemeData.GetElementColor(ColorsGroup.Interactive, 2);
 			_pressed = ThemeData.GetElementColor(ColorsGroup.Interactive, 5);
 			_selected = ThemeData.GetElementColor(ColorsGroup.Additional, 7);
-			_whiteText = ThemeData.GetElementColor(ColorsGroup.Text, 0);
+			_whiteText = ThemeData.GetElementColor(ColorsGroup.Text, (int)TextState.White);
 			_selectedText = ThemeData.GetElementColor(ColorsGroup.Text, 4);
 
 			if (_isSelected)

@@ -17,22 +17,22 @@ namespace UI.Data
             {
                 ControlSettings = new ControlSettingsModel()
                 {
-                    MouseSensitivity = (Observable<float>)0.5f
+                    MouseSensitivity = 0.5f
                 },
                 InterfaceSettings = new InterfaceSettingsModel()
                 {
-                    Gamma = (Observable<float>)0.5f,
-                    ColorThemesName = (Observable<ColorThemesName>)ThemeData.SelectedColorTheme,
-                    Language = (Observable<Language>)Language.Russian,
-                    InterfaceStyle = (Observable<InterfaceStyle>)InterfaceStyle.Classic
+                    Gamma = 0.5f,
+                    ColorThemesName = ThemeData.SelectedColorTheme,
+                    Language = Language.Russian,
+                    InterfaceStyle = InterfaceStyle.Classic
                 },
                 GameSettings = new GameSettingsModel()
                 {
-                    HighlightingMoves = (Observable<bool>)true,
-                    OutlineFigures = (Observable<bool>)false,
+                    HighlightingMoves = true,
+                    OutlineFigures = false,
                     OutlineColor = new Observable<Color>(),
-                    OutlineWidth = (Observable<float>)0.5f,
-                    OutlineAlpha = (Observable<float>)0.5f,
+                    OutlineWidth = 0.5f,
+                    OutlineAlpha = 0.5f,
                 },
                 GraphicSettings = new GraphicSettingsModel()
                 {
@@ -51,15 +51,15 @@ namespace UI.Data
                                 width = 2560, height = 1440,
                             }
                         },
-                        CurrentResolutionIndex = (Observable<int>)0
+                        CurrentResolutionIndex = 0
                     },
                     ScreenConfiguration = new Observable<ScreenConfiguration>() { Value = ScreenConfiguration.Fullscreen}
                 },
                 SoundSettings = new SoundSettingsModel()
                 {
-                    GeneralVolume = (Observable<float>)0.5f,
-                    SoundsVolume = (Observable<float>)0.5f,
-                    MusicVolume = (Observable<float>)0.5f
+                    GeneralVolume = 0.5f,
+                    SoundsVolume = 0.5f,
+                    MusicVolume = 0.5f
                 }
             };
             return settingsModel;

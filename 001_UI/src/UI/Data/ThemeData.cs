@@ -9,7 +9,7 @@ namespace UI.Data
     public static class ThemeData
     {
         private static ThemeDataSerializable ThemeDataSerializable;
-        public static List<ColorTheme> ColorThemes { get => ThemeDataSerializable.СolorThemes; }
+        public static List<ColorTheme> ColorThemes { get => ThemeDataSerializable.ColorThemes; }
         public static ColorThemesName SelectedColorTheme { get => ThemeDataSerializable.SelectedColorTheme; }
 
         public static System.Action OnColorThemeChange;
@@ -67,7 +67,7 @@ namespace UI.Data
         [SerializeField]
         private ColorThemesName selectedColorTheme;
 
-        public List<ColorTheme> СolorThemes { get => _colorThemes; }
+        public List<ColorTheme> ColorThemes { get => _colorThemes; }
         public ColorThemesName SelectedColorTheme { get => selectedColorTheme; }
 
         /// <summary>

@@ -33,8 +33,8 @@ namespace UI.Game
         public void Unsubscribe()
         {
             _gameModel.Room.WhoTurn.ValueChanged -= ChangeActivePlayer;
-            _gameModel.MainPlayer.TimeMs.ValueChanged -= ChangeWhiteTime;
-            _gameModel.OpponentPlayer.TimeMs.ValueChanged -= ChangeBlackTime;
+            _gameModel.MainPlayer.TimeMs.ValueChanged -= ChangeTimeMsMainPlayer;
+            _gameModel.OpponentPlayer.TimeMs.ValueChanged -= ChangeTimeMsOpponent;
             _gameModel.HistoryMoveInfo.ValueChanged -= ChangeMoveHistory;
             _gameModel.IsOpenedHistory.ValueChanged -= ChangePanelsShowStatus;
             
@@ -56,7 +56,7 @@ namespace UI.Game
                 _gameModel.Notification.ValueChanged -= _classicGameView.UpdateNumberNotification;
             
             _classicGameView.OnRulesCloseClick -= RulesCloseClick;
-            _classicGameView.OnRulesClick -= ToggleRules;
+            _classicGameView.OnRulesClick -= RulesClick;
             _classicGameView.OnGiveUpClick -= _gameModel.GiveUp;
             _classicGameView.OnExitClick -= _gameModel.Exit;
             _classicGameView.OnDrawClick -= _gameModel.Draw;
@@ -68,8 +68,8 @@ namespace UI.Game
         {
             _gameModel.Room.WhoTurn.ValueChanged += ChangeActivePlayer;
             // The main player's timer goes to the main-player display, whatever its colour.
-            _gameModel.MainPlayer.TimeMs.ValueChanged += ChangeWhiteTime;
-            _gameModel.OpponentPlayer.TimeMs.ValueChanged += ChangeBlackTime;
+            _gameModel.MainPlayer.TimeMs.ValueChanged += ChangeTimeMsMainPlayer;
+            _gameModel.OpponentPlayer.TimeMs.ValueChanged += ChangeTimeMsOpponent;
             _gameModel.HistoryMoveInfo.ValueChanged += ChangeMoveHistory;
             _gameModel.IsOpenedHistory.ValueChanged += ChangePanelsShowStatus;
             
@@ -89,7 +89,7 @@ namespace UI.Game
                 _gameModel.Notification.ValueChanged += _classicGameView.UpdateNumberNotification;
 
             _classicGameView.OnRulesCloseClick += RulesCloseClick;
-            _classicGameView.OnRulesClick += ToggleRules;
+            _classicGameView.OnRulesClick += RulesClick;
             _classicGameView.OnGiveUpClick += _gameModel.GiveUp;
             _classicGameView.OnExitClick += _gameModel.Exit;
             _classicGameView.OnDrawClick += _gameModel.Draw;
@@ -99,7 +99,7 @@ namespace UI.Game
 
         private void RulesCloseClick() => _gameModel.CloseOverlay();
 
-        private void ToggleRules() => _gameModel.OpenOverlay();
+        private void RulesClick() => _gameModel.OpenOverlay();
 
         private void CancelMove()
         {
@@ -111,12 +111,12 @@ namespace UI.Game
             _classicGameView.ChangeActivePlayer(current);
         }
 
-        private void ChangeWhiteTime(int current, int previous)
+        private void ChangeTimeMsMainPlayer(int current, int previous)
         {
             _classicGameView.ChangeTimeMainPlayer(current);
         }
 
-        private void ChangeBlackTime(int current, int previous)
+        private void ChangeTimeMsOpponent(int current, int previous)
         {
             _classicGameView.ChangeTimeOpponentPlayer(current);
         }

@@ -43,7 +43,8 @@ namespace UI.Game
             _gameControlPanelClassic.ChangeActivePlayer(gameModel.Room.WhoTurn.Value);
             _gameControlPanelClassic.SetStatusPanelShow(gameModel.IsOpenedHistory.Value);
             _gameControlPanelClassic.SetDrawCooldown(gameModel.DrawCooldown.Value);
-            // Closing at start also raises OnRulesCloseClick, so the presenter closes the overlay.
+            // Closing at start also raises OnRulesCloseClick, before the presenter has subscribed,
+            // so no one hears it.
             CloseInfo();
             // Subscribes last, after the panel already holds the current cooldown.
             Subscribe();

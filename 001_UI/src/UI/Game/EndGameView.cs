@@ -124,7 +124,7 @@ namespace UI.Game
         {
             // Texts are written from the main player's side; a status missing from this table
             // throws ArgumentOutOfRangeException.
-            string reason = _endGameModel.MatchEndStatus switch
+            return _endGameModel.MatchEndStatus switch
             {
                 MatchEndStatus.Mate => "Вы поставили мат",
                 MatchEndStatus.Time => "У соперника закончилось время",
@@ -134,13 +134,11 @@ namespace UI.Game
                 MatchEndStatus.Draw => "Стороны выбрали ничью",
                 _ => throw new ArgumentOutOfRangeException()
             };
-
-            return reason;
         }
 
         private string GetDefeatReason()
         {
-            string reason = _endGameModel.MatchEndStatus switch
+            return _endGameModel.MatchEndStatus switch
             {
                 MatchEndStatus.Mate => "Соперник поставил мат",
                 MatchEndStatus.Time => "У вас закончилось время",
@@ -150,8 +148,6 @@ namespace UI.Game
                 MatchEndStatus.Draw => "Стороны выбрали ничью",
                 _ => throw new ArgumentOutOfRangeException()
             };
-
-            return reason;
         }
 
         private void SetColors()

@@ -50,7 +50,7 @@ namespace UI.Game
         {
             _historyMoves.Initialize();
             
-            _showPanel.onClick.AddListener(ShowControlPanel);
+            _showPanel.onClick.AddListener(ToggleControlPanel);
 
             _game.onClick.AddListener(() => {  });
             _friends.onClick.AddListener(() => {  });
@@ -92,7 +92,7 @@ namespace UI.Game
 
         public void ToggleHistory()
         {
-            ShowControlPanel();
+            ToggleControlPanel();
         }
 
         public void ChangeMoveHistory(HistoryMoveInfo historyMoveInfo)
@@ -108,7 +108,7 @@ namespace UI.Game
         {
             if (_isShowed != isShowed)
             {
-                ShowControlPanel();
+                ToggleControlPanel();
             }
         }
         
@@ -116,7 +116,7 @@ namespace UI.Game
         /// Fires the toggle event before flipping the flag, so subscribers still see the old state
         /// through IsShowed.
         /// </summary>
-        protected virtual void ShowControlPanel()
+        protected virtual void ToggleControlPanel()
         {
             OnHistoryToggle?.Invoke();
             

@@ -56,9 +56,9 @@ namespace UI.Game
             _opponentPlayerClassic.SetTime(current);
         }
 
-        protected override void ShowControlPanel()
+        protected override void ToggleControlPanel()
         {
-            base.ShowControlPanel();
+            base.ToggleControlPanel();
 
             // After the base call, IsShowed true means the full panel is open, so the compact
             // scoreboards hide; when it is closed they show.

@@ -14,7 +14,7 @@ namespace UI.Game
 		private GameModel _gameModel;
 		private GameView _gameView;
 		
-		public GamePresenter(UIGamePresenter uiMenuPresenter, GameModel gameModel, GameView gameView)
+		public GamePresenter(UIGamePresenter uiGamePresenter, GameModel gameModel, GameView gameView)
 		{
 			_gameModel = gameModel;
 			_gameView = gameView;
@@ -33,9 +33,9 @@ namespace UI.Game
 
 		}
 		
-		private void UpdateViewersCounter(int numberNotifications)
+		private void UpdateViewersCounter(int numberViewers)
 		{
-			_gameView.UpdateViewersCounter(numberNotifications);
+			_gameView.UpdateViewersCounter(numberViewers);
 		}
 		
 		private void UpdateNotificationCounter(int numberNotifications)

@@ -45,8 +45,7 @@ namespace UI.Game
             _mainPlayerScoreboardModern.Initialize(gameModel.MainPlayer);
             _opponentPlayerScoreboardModern.Initialize(gameModel.OpponentPlayer);
             SetID(gameModel.Room.ID);
-            // Assumes WhoTurn uses the same numeric values as OwnerTeam.
-            SetActivePlayer((OwnerTeam)gameModel.Room.WhoTurn);
+            SetActivePlayer(gameModel.Room.WhoTurn.Value);
         }
 
         public void SetActivePlayer(OwnerTeam team)

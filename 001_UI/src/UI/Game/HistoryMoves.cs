@@ -96,8 +96,8 @@ namespace UI.Game
             {
                 _isNewTurn = true;
                 
-                var moveNumber = _moveItems.Count - 1;
-                moveItem = _moveItems[moveNumber];
+                var lastIndex = _moveItems.Count - 1;
+                moveItem = _moveItems[lastIndex];
             }
 
             return moveItem;

@@ -57,7 +57,7 @@ namespace UI.Game
             _gameModel.OnGameEnd -= _gamePresenter.ShowEndGame;
             
             _modernGameView.OnRulesCloseClick -= RulesCloseClick;
-            _modernGameView.OnRulesClick -= ToggleRules;
+            _modernGameView.OnRulesClick -= RulesClick;
             _modernGameView.OnGiveUpClick -= _gameModel.GiveUp;
             _modernGameView.OnExitClick -= _gameModel.Exit;
             _modernGameView.OnDrawClick -= _gameModel.Draw;
@@ -92,7 +92,7 @@ namespace UI.Game
             _gameModel.OnGameEnd += _gamePresenter.ShowEndGame;
             
             _modernGameView.OnRulesCloseClick += RulesCloseClick;
-            _modernGameView.OnRulesClick += ToggleRules;
+            _modernGameView.OnRulesClick += RulesClick;
             _modernGameView.OnGiveUpClick += _gameModel.GiveUp;
             _modernGameView.OnExitClick += _gameModel.Exit;
             _modernGameView.OnDrawClick += _gameModel.Draw;
@@ -106,10 +106,9 @@ namespace UI.Game
         }
 
         /// <summary>
-        /// Although named ToggleRules, this only opens the overlay; the view shows the rules
-        /// itself, and RulesCloseClick closes the overlay.
+        /// Opens the overlay; the view shows the rules itself, and RulesCloseClick closes it.
         /// </summary>
-        private void ToggleRules()
+        private void RulesClick()
         {
             _gameModel.OpenOverlay();
         }

@@ -28,10 +28,9 @@ namespace UI.Game
 
             // Starts from fully transparent so the fade always runs its full 0.3 s.
             _canvasGroup.alpha = 0;
-            int alpha = 1;
             _canvasGroup.interactable = true;
             _canvasGroup.blocksRaycasts = true;
-            _tween = _canvasGroup.DOFade(alpha, 0.3f);
+            _tween = _canvasGroup.DOFade(1f, 0.3f);
         }
 
         private void PlayFadeOutAnimation()
@@ -39,11 +38,10 @@ namespace UI.Game
             _tween?.Kill();
 
             _canvasGroup.alpha = 1;
-            int alpha = 0;
             _canvasGroup.interactable = false;
             _canvasGroup.blocksRaycasts = false;
             // Zero duration makes the hide instant; input is blocked at once.
-            _tween = _canvasGroup.DOFade(alpha, 0);
+            _tween = _canvasGroup.DOFade(0f, 0);
         }
     }
 }

@@ -314,8 +314,8 @@ namespace UI.Game
                 var modelsAvailble = _uiModels.TryGetModels<SettingsModel>(out var models);
                 var currentModel = default(SettingsModel);
                 var defaultModel = default(SettingsModel);
-                // Runs before the availability check, so a null list throws here and is logged,
-                // then rethrown by the catch.
+                // A failed lookup gives an empty list, so nothing is sorted and the check below
+                // logs it.
                 SortSettingsModels(models, ref currentModel, ref defaultModel);
 
                 if (!modelsAvailble || currentModel == null)
@@ -327,8 +327,7 @@ namespace UI.Game
                     return;
                 }
                 
-                // Assumes the stored theme number matches the ColorThemesName values.
-                ThemeData.ChangeColorTheme((ColorThemesName)currentModel.InterfaceSettings.ColorThemesName);
+                ThemeData.ChangeColorTheme(currentModel.InterfaceSettings.ColorThemesName.Value);
             }
             catch (Exception e)
             {

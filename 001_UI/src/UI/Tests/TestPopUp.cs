@@ -32,9 +32,7 @@ namespace UI.Tests
                 builder.AddModel(model);
             }
             
-            var uiModels = builder.Build();
-            
-            _uiModels = uiModels;
+            _uiModels = builder.Build();
             // On failure _utilitiesModel keeps its earlier value, which may be null, so every
             // button below would then throw.
             if (_uiModels.TryGetModel(out UtilitiesModel utilitiesModel) == false)
@@ -55,9 +53,7 @@ namespace UI.Tests
                 builder.AddModel(model);
             }
             
-            var uiModels = builder.Build();
-            
-            _uiModels = uiModels;
+            _uiModels = builder.Build();
             if (_uiModels.TryGetModel(out UtilitiesModel utilitiesModel) == false)
             {
                 Debug.LogError("UtilitiesModel not available");
@@ -76,9 +72,7 @@ namespace UI.Tests
                 builder.AddModel(model);
             }
             
-            var uiModels = builder.Build();
-            
-            _uiModels = uiModels;
+            _uiModels = builder.Build();
             if (_uiModels.TryGetModel(out UtilitiesModel utilitiesModel) == false)
             {
                 Debug.LogError("UtilitiesModel not available");

@@ -30,9 +30,7 @@ namespace UI.Tests
                 builder.AddModel(model);
             }
 
-            var uiModels = builder.Build();
-            
-            _uiModels = uiModels;
+            _uiModels = builder.Build();
             // Either model may be missing; the matching fields then stay null and the buttons that
             // use them throw.
             if (_uiModels.TryGetModel<SwissTournamentModelWrapper>(out var swissTournamentModelWrapper))
@@ -85,10 +83,9 @@ namespace UI.Tests
             var currentTour = swissTournamentModelWrapper.SwissTournamentLobby.Value.Participants[0].ParticipantTourResults.Count - 1;
             for (int i = 0; i < currentTour; i++)
             {
-                var result = ParticipantTourResult.Absent;
                 // Adds a plain enum to an ObservableList of Observable, so an implicit conversion
                 // from ParticipantTourResult must exist.
-                participant.ParticipantTourResults.Add(result);
+                participant.ParticipantTourResults.Add(ParticipantTourResult.Absent);
             }
             
             swissTournamentModelWrapper.SwissTournamentLobby.Value.Participants.Add(participant);
