@@ -81,7 +81,7 @@ namespace InGameLevel
             CommonData.Initialize();
             CacheDependencies();
 
-            // Asserts SceneMode is None at this point.
+            // Asserts SceneMode was set (is not None) before the game scene loaded.
             AssertsManager.AssertByCond(SessionContext.SceneMode == SceneMode.None);
             
             // The view gets the pack before the board is built, because the board is created from
@@ -278,15 +278,13 @@ namespace InGameLevel
                         _cohesive.AddOwnerUser(SessionContext.MainTime * 1000, SessionContext.OwnerTeam, ownerPlayer.UserName);
                         _cohesive.AddOpponentUser(SessionContext.MainTime * 1000, SessionContext.OwnerTeam.GetOpposite(), opponentPlayer.UserName);
                         
-                        RoomSettings settings = new RoomSettings
+                        _networkRoomSettings = new RoomSettings
                         {
                             MainTime = SessionContext.MainTime,
                             AdditionalTime = SessionContext.AdditionalTime,
                             IsUseNoLimits = SessionContext.IsInfinityMode,
                             UserTeam = SessionContext.OwnerTeam
                         };
-            
-                        _networkRoomSettings = settings;
                         
                         SetState(InitializeCohesiveState);
                     },

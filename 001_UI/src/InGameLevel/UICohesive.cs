@@ -246,7 +246,7 @@ namespace InGameLevel
 		}
 
 		/// <summary>
-		/// The server reports clocks in seconds and the models hold milliseconds. For example,
+		/// The game clock reports times in seconds and the models hold milliseconds. For example,
 		/// 12.3456 s gives 12345 ms; the cast truncates toward zero. The team is mapped to main or
 		/// opponent by the main player's colour.
 		/// </summary>

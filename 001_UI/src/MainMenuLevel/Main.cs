@@ -459,8 +459,8 @@ namespace MainMenuLevel
             {
                 // Each pass waits one second, so the timeout is in seconds. For example, 10 gives
                 // ten checks before the error pop-up.
-                int awaitTimeoutMS = Consts.NETWORK_CONNECTION_AWAIT_TIME_S;
-                while (awaitTimeoutMS > 0)
+                int secondsLeft = Consts.NETWORK_CONNECTION_AWAIT_TIME_S;
+                while (secondsLeft > 0)
                 {
                     if (_networkManager.MatchmakingNetworkService.State == NetworkService.ConnectionState.Online)
                     {
@@ -470,7 +470,7 @@ namespace MainMenuLevel
                         yield break;
                     }
 
-                    awaitTimeoutMS--;
+                    secondsLeft--;
                     yield return new WaitForSeconds(1);
                 }
 
@@ -539,8 +539,8 @@ namespace MainMenuLevel
 
             IEnumerator ConnectAwaitingCoroutine()
             {
-                int awaitTimeoutMS = Consts.NETWORK_CONNECTION_AWAIT_TIME_S;
-                while (awaitTimeoutMS > 0)
+                int secondsLeft = Consts.NETWORK_CONNECTION_AWAIT_TIME_S;
+                while (secondsLeft > 0)
                 {
                     if (_networkManager.TournamentNetworkService.State == NetworkService.ConnectionState.Online)
                     {
@@ -550,7 +550,7 @@ namespace MainMenuLevel
                         yield break;
                     }
 
-                    awaitTimeoutMS--;
+                    secondsLeft--;
                     yield return new WaitForSeconds(1);
                 }
 

@@ -1396,7 +1396,7 @@ namespace MainMenuLevel
                             // Kept as TryUpdateTokensState keeps it, so the request below carries
                             // the new access token.
                             SecretsHandler.UpdateAuth(tokens.AccessToken, tokens.RefreshToken);
-                            TrueWork();
+                            SignOn();
                         },
                         error =>
                         {
@@ -1407,10 +1407,10 @@ namespace MainMenuLevel
             }
             else
             {
-                TrueWork();
+                SignOn();
             }
 
-            void TrueWork()
+            void SignOn()
             {
                 _tournamentsService.SignOnTournamentAsync(tournamentId, 
                     SecretsHandler.Auth.AccessToken, 
@@ -1448,7 +1448,7 @@ namespace MainMenuLevel
                         (tokens) =>
                         {
                             SecretsHandler.UpdateAuth(tokens.AccessToken, tokens.RefreshToken);
-                            TrueWork();
+                            SignOff();
                         }, 
                         (error) =>
                         {
@@ -1459,10 +1459,10 @@ namespace MainMenuLevel
             }
             else
             {
-                TrueWork();
+                SignOff();
             }
 
-            void TrueWork()
+            void SignOff()
             {
                 _tournamentsService.SignOffTournamentAsync(tournamentId, 
                     SecretsHandler.Auth.AccessToken, 

@@ -43,22 +43,22 @@ namespace Misc
         {
             AssertsManager.AssertByNull(moveInfo);
 
-            Figure movingTowerBaseFigure = moveInfo.MovingTowerFigures.First();
-            Figure movingTowerTopFigure = moveInfo.MovingTowerFigures.Last();
+            Figure movingTowerTopFigure = moveInfo.MovingTowerFigures.First();
+            Figure movingTowerBaseFigure = moveInfo.MovingTowerFigures.Last();
             var historyMove = new UI.Data.HistoryMoveInfo();
             historyMove.FromCell = moveInfo.StartCell.Value.ToString();
             historyMove.ToCell = moveInfo.EndCell.Value.ToString();
-            // The count is base Index minus top Index plus 1, so Index runs downward. For example,
-            // base 3 and top 1 gives 3 figures.
-            historyMove.FromCount = movingTowerBaseFigure.Index - movingTowerTopFigure.Index + 1;
+            // The count is top Index minus base Index plus 1 (Index grows upward). For example,
+            // base 1 and top 3 gives 3 figures.
+            historyMove.FromCount = movingTowerTopFigure.Index - movingTowerBaseFigure.Index + 1;
             
-            int moveFigureCount = movingTowerBaseFigure.Index - movingTowerTopFigure.Index + 1;
-            // The whole tower moves when the count equals base Index plus 1, which means the top
+            int moveFigureCount = movingTowerTopFigure.Index - movingTowerBaseFigure.Index + 1;
+            // The whole tower moves when the count equals top Index plus 1, which means the base
             // figure has Index 0.
-            int fullTowerMoveFigureCount = movingTowerBaseFigure.Index + 1; 
+            int fullTowerMoveFigureCount = movingTowerTopFigure.Index + 1; 
             historyMove.IsFullTowerMoving = moveFigureCount == fullTowerMoveFigureCount;            
             
-            historyMove.Team = Utils.Converter.ConvertLegacy(movingTowerBaseFigure.Team);
+            historyMove.Team = Utils.Converter.ConvertLegacy(movingTowerTopFigure.Team);
             historyMove.IsCheck = moveInfo.IsEnemyKingUnderCheck;
             InGameLevel.UICohesive.Instance.AddMoveStepToHistory(historyMove);
         }

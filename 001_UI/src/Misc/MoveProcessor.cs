@@ -37,13 +37,13 @@ namespace Misc
             var movingTowerFigures = moveInfo.MovingTowerFigures;
             // The last figure of the moving list is passed, and the board moves it along with
             // everything above it.
-            Figure movingTowerTopFigure = movingTowerFigures[^1];
+            Figure movingTowerBaseFigure = movingTowerFigures[^1];
             Cell movingTowerDestCell = moveInfo.EndCell.Value;
             
             switch (moveInfo.MoveType)  
             {
                 case RuleMoveType.Moving:
-                    PlaceFigureByDefault(movingTowerTopFigure, movingTowerDestCell, moveInfo.FlipTargets);
+                    PlaceFigureByDefault(movingTowerBaseFigure, movingTowerDestCell, moveInfo.FlipTargets);
                     break;
                
                 case RuleMoveType.Castling:
@@ -52,7 +52,7 @@ namespace Misc
                     {
                         throw new System.Exception("При рокировке фигуры не могут переворачиваться!");
                     }
-                    PlaceFigureWithCastling(movingTowerTopFigure, movingTowerDestCell, moveInfo.MoveTypeParams[0] as Figure, (Cell)moveInfo.MoveTypeParams[1]);
+                    PlaceFigureWithCastling(movingTowerBaseFigure, movingTowerDestCell, moveInfo.MoveTypeParams[0] as Figure, (Cell)moveInfo.MoveTypeParams[1]);
                     break;
 
                 case RuleMoveType.CaptureEnPassant:
@@ -60,7 +60,7 @@ namespace Misc
                     {
                         throw new System.Exception("При взятии на проходе фигуры не могут переворачиваться!");
                     }
-                    PlaceFigureWithCaptureEnPassant(movingTowerTopFigure, movingTowerDestCell, moveInfo.MoveTypeParams[0] as Figure);
+                    PlaceFigureWithCaptureEnPassant(movingTowerBaseFigure, movingTowerDestCell, moveInfo.MoveTypeParams[0] as Figure);
                     break;
                 
                 default:

@@ -11,31 +11,27 @@ namespace Utils
         /// </summary>
         public static OwnerTeam ConvertLegacy(this Types.GameTeam team)
         {
-            OwnerTeam result = team switch
+            return team switch
             {
                 Types.GameTeam.White => OwnerTeam.White,
                 Types.GameTeam.Black => OwnerTeam.Black,
                 _ => throw new ArgumentException()
             };
-
-            return result;
         }
         
         public static Types.GameTeam ConvertLegacy(OwnerTeam team)
         {
-            Types.GameTeam result = team switch
+            return team switch
             {
                 OwnerTeam.White => Types.GameTeam.White,
                 OwnerTeam.Black => Types.GameTeam.Black,
                 _ => throw new ArgumentException()
             };
-            
-            return result;
         }
         
         public static UI.Data.ParticipantTourResult ConvertLegacy(Networking.Api.Common.ParticipantTourResult result)
         {
-            UI.Data.ParticipantTourResult finalResult = result switch
+            return result switch
             {
                 Networking.Api.Common.ParticipantTourResult.Absent => UI.Data.ParticipantTourResult.Absent,
                 Networking.Api.Common.ParticipantTourResult.Late => UI.Data.ParticipantTourResult.Late,
@@ -46,16 +42,14 @@ namespace Utils
                 Networking.Api.Common.ParticipantTourResult.InGame => UI.Data.ParticipantTourResult.InGame,
                 _ => throw new ArgumentException()
             };
-
-            return finalResult;
         }
 
         public static DateTime ConvertJwtTime(ulong seconds)
         {
             // JWT times are Unix seconds; for example, 86400 becomes 2 January 1970 UTC before
             // being converted to local time.
-            DateTime result = new(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-            return result.AddSeconds(seconds).ToLocalTime();
+            DateTime unixEpoch = new(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+            return unixEpoch.AddSeconds(seconds).ToLocalTime();
         }
 
         public static int FloatToIntTruncated(float value)

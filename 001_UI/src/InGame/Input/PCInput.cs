@@ -19,7 +19,7 @@ namespace InGame.Input
         /// Pivot position captured at initialization so Shift+F can return focus to where the match
         /// started.
         /// </summary>
-        private Vector3 c_initPivotPointPosition;
+        private Vector3 _initialPivotPointPosition;
 
         public IPointer Pointer => _pointer;
 
@@ -38,7 +38,7 @@ namespace InGame.Input
             AssertsManager.AssertByNull(_cameraController, "Не найден компонент скрипта в основной камере!");
             _cameraController.Initialize(DataHandler.GP_PARAMS.Scripts.Camera.PivotPointObject);
 
-            c_initPivotPointPosition = DataHandler.GP_PARAMS.Scripts.Camera.PivotPointObject.transform.position;
+            _initialPivotPointPosition = DataHandler.GP_PARAMS.Scripts.Camera.PivotPointObject.transform.position;
         }
 
         /// <summary>
@@ -105,7 +105,7 @@ namespace InGame.Input
                     if (UnityEngine.Input.GetKey(KeyCode.LeftShift)) // Возврат фокуса к исходной точке
                     {
                         var pivotPointObject = DataHandler.GP_PARAMS.Scripts.Camera.PivotPointObject;
-                        pivotPointObject.transform.position = c_initPivotPointPosition;
+                        pivotPointObject.transform.position = _initialPivotPointPosition;
                         _cameraController.SetFocusOnObject(pivotPointObject);
                     }
                     else if (UnityEngine.Input.GetKey(KeyCode.LeftAlt)) // Перевод фокуса на фигуру под курсором

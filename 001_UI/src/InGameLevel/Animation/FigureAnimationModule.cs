@@ -206,10 +206,9 @@ namespace InGameLevel.Animation
                 var targetFlipActivities = new ActivitiesChainBuilder();
 
                 var fromPosition = GetCellPosition(targetTopModel.Cell, targetTopModel.Index);
-                var pullUpPosition = fromPosition;
                 // The offset is added once, so the flipped figure rises one offset above its
                 // cell. This keeps it below the height the mover hovers at.
-                pullUpPosition += FlipPullUpPathOffset;
+                var pullUpPosition = fromPosition + FlipPullUpPathOffset;
 
                 targetFlipActivities.AddNode(new MoveToActivity
                 (
@@ -700,13 +699,13 @@ namespace InGameLevel.Animation
             // sees them as occupied.
             foreach (var f in figures) _figureActivityMap[f] = activityToStore;
             
-            IActivity padding = toAppend; // валит ошибку без выделения в новую переменную
+            IActivity busyActivityHandle = toAppend; // валит ошибку без выделения в новую переменную
             // When the queue reaches this point, the views are mapped again to the chain being
             // run, so lookups made during the wait point at the right activity.
-            _activitiesProvider.AppendAfterLast(ref padding,
-                new NotifyingActivity(() => AddFiguresToActivityMap(padding, figures)));
-            _activitiesProvider.AppendAfterLast(ref padding, activityToStore);
-            AddFiguresToActivityMap(padding, figures);
+            _activitiesProvider.AppendAfterLast(ref busyActivityHandle,
+                new NotifyingActivity(() => AddFiguresToActivityMap(busyActivityHandle, figures)));
+            _activitiesProvider.AppendAfterLast(ref busyActivityHandle, activityToStore);
+            AddFiguresToActivityMap(busyActivityHandle, figures);
         }
         #endregion
 

@@ -147,9 +147,7 @@ namespace Misc.Settings
             var valueType = valueField.FieldType;
             // A new Field is built from the value type, so it does not depend on the declared
             // field type being constructible.
-            var filedinstance = (object)Activator.CreateInstance(typeof(Field<>).MakeGenericType(valueType));
-
-            return filedinstance;
+            return Activator.CreateInstance(typeof(Field<>).MakeGenericType(valueType));
         }
         
         /// <summary>

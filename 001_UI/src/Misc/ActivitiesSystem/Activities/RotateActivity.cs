@@ -27,8 +27,7 @@ namespace Misc.ActivitiesSystem.Activities
 
             // Multiplying on the right applies the rotation in the figure's local space. Example:
             // axis (0,1,0) and angle 90 turn it 90 degrees about its own up axis.
-            Quaternion destinationRotation = _initialRotation * Quaternion.Euler(rotationAxis * angle);
-            _destinationRotation = destinationRotation;
+            _destinationRotation = _initialRotation * Quaternion.Euler(rotationAxis * angle);
 
             _t = 0f;
         }

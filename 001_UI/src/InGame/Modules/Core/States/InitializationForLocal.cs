@@ -42,10 +42,7 @@ namespace InGame.Modules.Core.States
                 return;
             }
             
-            var mainTime = SessionContext.MainTime;
-            var additionalTime = SessionContext.AdditionalTime;
-
-            GameClock.SetSettings(mainTime, additionalTime);
+            GameClock.SetSettings(SessionContext.MainTime, SessionContext.AdditionalTime);
         }
     }
 }

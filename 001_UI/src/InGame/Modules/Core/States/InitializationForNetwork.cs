@@ -48,8 +48,7 @@ namespace InGame.Modules.Core.States
                 CameraController.Instance.SetBasePosition(playerTeam);
             }
 
-            var roomSettings = Core.RoomSettings;
-            SetupTimers(roomSettings);
+            SetupTimers(Core.RoomSettings);
 
             // Sync takes priority; otherwise the first player waits for an opponent and the second
             // goes directly to a turn.

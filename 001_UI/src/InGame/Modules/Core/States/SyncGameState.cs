@@ -115,8 +115,8 @@ namespace InGame.Modules.Core.States
             // Moving the last tower figure carries the whole tower; views are then moved to each
             // figure's updated cell and index.
             Board.MoveTowerToTop(move.MovingTowerFigures[^1], move.EndCell);
-            foreach (var fVisual in move.MovingTowerFigures)
-                ViewModule.RelocateFigureTo(fVisual.ViewFigureView, GetCellPosition(fVisual.Cell, fVisual.Index));
+            foreach (var towerFigure in move.MovingTowerFigures)
+                ViewModule.RelocateFigureTo(towerFigure.ViewFigureView, GetCellPosition(towerFigure.Cell, towerFigure.Index));
         }
 
         private void PlaceEnPassant(MoveInfo move)
@@ -131,8 +131,8 @@ namespace InGame.Modules.Core.States
             Board.MoveTowerToTop(thisMoveFigure, move.EndCell);
             ViewModule.RelocateFigureTo(eatenFigure.ViewFigureView, GetCellPosition(eatenFigure.Cell, eatenFigure.Index));
 
-            foreach (var fVisual in move.MovingTowerFigures)
-                ViewModule.RelocateFigureTo(fVisual.ViewFigureView, GetCellPosition(fVisual.Cell, fVisual.Index));
+            foreach (var towerFigure in move.MovingTowerFigures)
+                ViewModule.RelocateFigureTo(towerFigure.ViewFigureView, GetCellPosition(towerFigure.Cell, towerFigure.Index));
         }
 
         private void PlaceFigureWithCastling(MoveInfo move)
@@ -143,8 +143,8 @@ namespace InGame.Modules.Core.States
             
             Board.MoveFigureToTop(move.MovingTowerFigures[^1], move.EndCell);
             Board.MoveFigureToTop(rookFigure, rookFigureCell);
-            foreach (var fVisual in move.MovingTowerFigures)
-                ViewModule.RelocateFigureTo(fVisual.ViewFigureView, GetCellPosition(fVisual.Cell, fVisual.Index));
+            foreach (var towerFigure in move.MovingTowerFigures)
+                ViewModule.RelocateFigureTo(towerFigure.ViewFigureView, GetCellPosition(towerFigure.Cell, towerFigure.Index));
             
             ViewModule.RelocateFigureTo(rookFigure.ViewFigureView, GetCellPosition(rookFigure.Cell, rookFigure.Index));
         }
