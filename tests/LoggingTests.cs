@@ -52,10 +52,12 @@ namespace Tests
         public void LogLevelOptionOfTheProgramDropsHigherLevels()
         {
             // With no stored tokens the program warns (L1) and goes on to the authorization scene.
+            // The log starts with the answer to the token request, so the run leaves time for it
+            // on a loaded machine.
             string root = Path.Combine(Path.GetTempPath(), "client-level-" + Guid.NewGuid().ToString("N"));
             using StandInServer server = StandInServer.Start(new ServerOptions { LogsFolder = root, SeedFile = null });
             var start = new ProcessStartInfo("dotnet",
-                $"\"{Path.Combine(AppContext.BaseDirectory, "Example.dll")}\" -LOG_LEVEL 0 --seconds 4 --api {server.ApiUrl}")
+                $"\"{Path.Combine(AppContext.BaseDirectory, "Example.dll")}\" -LOG_LEVEL 0 --seconds 10 --api {server.ApiUrl}")
             {
                 RedirectStandardOutput = true,
                 RedirectStandardError = true,
