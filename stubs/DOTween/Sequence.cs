@@ -57,9 +57,7 @@ namespace DG.Tweening
                     {
                         continue;
                     }
-                    tween.ApplyAt(tween.Duration);
-                    tween.IsComplete = true;
-                    tween.OnCompleteCallback?.Invoke();
+                    tween.Complete();
                     continue;
                 }
                 tween.ApplyAt(tween.Duration <= 0f ? 0f : local % tween.Duration);

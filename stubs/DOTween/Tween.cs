@@ -46,12 +46,18 @@ namespace DG.Tweening
             }
             if (complete && !IsComplete)
             {
-                ApplyAt(Duration);
-                IsComplete = true;
-                OnCompleteCallback?.Invoke();
+                Complete();
             }
             IsKilled = true;
             OnKilled();
+        }
+
+        /// <summary>Puts the target at the tween's end and runs its complete callback.</summary>
+        internal void Complete()
+        {
+            ApplyAt(Duration);
+            IsComplete = true;
+            OnCompleteCallback?.Invoke();
         }
 
         /// <summary>True until the tween is killed (a finished tween kills itself).</summary>
