@@ -238,6 +238,19 @@ namespace Tests
             elsewhere.Disconnect();
         }
 
+        [Fact]
+        public void AGameDataRequestThatFailsLeadsBackToTheMenu()
+        {
+            using var game = new Game();
+            // The room takes Ann, but the API that holds the game's data can't be reached.
+            Scenes.RegisterAll(new Options { ApiUrl = NetHarness.DeadUrl() });
+            SecretsHandler.UpdateAuth(game.Ann.AccessToken, game.Ann.RefreshToken);
+            Host.LoadScene(Consts.SCENES_IN_GAME_NAME);
+
+            Assert.True(game.Net.RunUntil(() =>
+                UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == Consts.SCENES_MAIN_MENU_NAME));
+        }
+
         private static (string Main, string Opponent) Ratings()
         {
             var view = UnityEngine.Object.FindObjectOfType<UI.Game.EndGameView>();

@@ -261,7 +261,8 @@ namespace InGameLevel
         private IEnumerator LoadNetworkDataState()
         {
             // The request is asynchronous: this state switches to Idle at once and the callback
-            // later moves on to InitializeCohesiveState. On error the machine stays in Idle.
+            // later moves on to InitializeCohesiveState. On error the game can't be set up, and
+            // the main menu loads.
             _gamesService.GetGameDataAsync(SessionContext.RoomID, result =>
             {
                 result.Match(
@@ -288,7 +289,11 @@ namespace InGameLevel
                         
                         SetState(InitializeCohesiveState);
                     },
-                    error => { ValravioLogger.LogWarning(LogLevel.Warning, "Не удалось получить данные партии"); }
+                    error =>
+                    {
+                        ValravioLogger.LogWarning(LogLevel.Warning, "Не удалось получить данные партии");
+                        SceneManager.LoadScene(Consts.SCENES_MAIN_MENU_NAME);
+                    }
                 );
             });
 

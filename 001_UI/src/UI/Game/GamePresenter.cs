@@ -14,8 +14,9 @@ namespace UI.Game
 		private GameModel _gameModel;
 		private GameView _gameView;
 		
-		public GamePresenter(UIGamePresenter uiGamePresenter, GameModel gameModel, GameView gameView)
+		public GamePresenter(UIMenuPresenter uiMenuPresenter, GameModel gameModel, GameView gameView)
 		{
+			_uiMenuPresenter = uiMenuPresenter;
 			_gameModel = gameModel;
 			_gameView = gameView;
 			
@@ -24,7 +25,6 @@ namespace UI.Game
 
 		private void Subscribe()
 		{
-			// Uses the menu presenter field, which the constructor never assigns.
 			_gameView.OnMenuClick += _uiMenuPresenter.LaunchUI;
 		}
 
